@@ -1,0 +1,27 @@
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Code.Game.Battle.Actions.Software
+{
+    public class AttackStaticAction : BaseAction
+    {
+        public override void PerformAction(List<Actor> targetActors)
+        {
+            base.PerformAction(targetActors);
+            if (DoesPhysicalActionHit())
+            {
+                StartCoroutine(DoDamage("Attack"));
+            }
+            else
+            {
+                StartCoroutine(WaitForDodge("Attack"));
+            }
+        }
+
+        public override IEnumerator DoDamage(string actorAnimationId = null, string idleAnimationId = null)
+        {
+            yield return StartCoroutine(base.DoDamage(actorAnimationId));
+            Finish();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using DG.Tweening;
+using UnityEngine.PlayerLoop;
+
+namespace Code.Game.Battle.Behaviours
+{
+    public class BattleGridHorizontalLine : MonoBehaviour
+    {
+        public float DistanceToTravel = 1;
+        public float Duration = 1;
+
+        public void Start()
+        {
+            var t = transform;
+        
+            GetComponent<RectTransform>().DOAnchorPosY(DistanceToTravel, Duration, true).SetEase(Ease.Linear).SetLoops(-1);
+        }
+    }
+}

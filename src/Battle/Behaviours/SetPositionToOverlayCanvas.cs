@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Code.Game.Battle.Behaviours
+{
+    public class SetPositionToOverlayCanvas : MonoBehaviour
+    {
+        public Canvas OverlayCanvas;
+    }
+}

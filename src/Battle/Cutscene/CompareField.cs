@@ -1,0 +1,10 @@
+namespace Code.Game.Battle.Cutscene
+{
+    public enum CompareField
+    {
+        Health,
+        HealthPercent,
+        CharacterTurnsElapsed,
+        GlobalTurnsElapsed
+    }
+}

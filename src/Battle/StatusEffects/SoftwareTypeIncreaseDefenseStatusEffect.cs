@@ -1,0 +1,45 @@
+using System;
+using Code.Game.Battle.StatusEffects.Types;
+using Code.Game.Character.Equipment.Software;
+
+namespace Code.Game.Battle.StatusEffects
+{
+    public class SoftwareTypeIncreaseDefenseStatusEffect : BaseStatusEffect, ISoftwareTypeStatusEffect
+    {
+		public SoftwareType SoftwareType { get; set; }
+
+		public void InitialiseStatusEffect(SoftwareType softwareType, StatusEffectType statusEffectType)
+		{
+			SoftwareType = softwareType;
+			StatusEffectType = statusEffectType;
+		}
+
+		public override void StartStatusEffect()
+		{
+			StatusEffectApplicationType = StatusEffectApplicationType.Defending;
+			TimerType = TimerType.TurnTimer;
+			UnitsDuration = 999;
+			Actor.StatusEffectIcons.SetStatusEffectIconState(StatusEffectType, true);
+		}
+
+		public override void EndStatusEffect()
+		{
+			Actor.StatusEffectIcons.SetStatusEffectIconState(StatusEffectType, false);
+		}
+
+		public override int GetDamageModifier(int inputValue, StatusEffectApplicationType statusEffectApplicationType, SoftwareType elementalDamageType = SoftwareType.Physical)
+		{
+			if (statusEffectApplicationType == StatusEffectApplicationType && 
+				elementalDamageType == SoftwareType)
+			{
+				if (UnityEngine.Random.Range(0, 65535) < 1000)
+				{
+					return -(int)Math.Round(inputValue / 2f);
+				}
+				return -(int)Math.Round(inputValue / 3f);
+			}
+
+			return 0;
+		}
+	}
+}

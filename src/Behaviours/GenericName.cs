@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+namespace Code.Game.Behaviours
+{
+    [Serializable]
+    public class GenericName
+    {
+        public GameObject Name;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Code.Game.Character.Equipment.Software.CustomEnemySoftware
+{
+    public class PigdogMechRamSoftware : EnemySoftware
+    {
+        public AnimationCurve RamMovementCurve;
+    }
+}

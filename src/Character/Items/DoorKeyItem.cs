@@ -1,0 +1,8 @@
+using Code.Game.Character.Equipment.Software;
+using UnityEngine;
+
+namespace Code.Game.Character.Items {
+    [CreateAssetMenu(menuName = "Jack Move/Quest Item/Door Key", order = 1)]
+    public class DoorKeyItem : BaseItem {
+    }
+}

@@ -1,0 +1,16 @@
+using Code.Game.Character.Items;
+using Code.Game.Session;
+using Code.Utils;
+using UnityEngine;
+
+namespace Code.Game.Cutscene.CutsceneActions.Item {
+    public class ItemGiveQuestItem : BaseCutsceneAction {
+        public BaseItem Item;
+
+        public override void PerformAction() {
+            SingletonMonoBehaviour<SessionManager>.Instance.SessionData.PlayerCharacterSheet.QuestItems.Add(Item);
+
+            Complete = true;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using Code.Utils;
+
+
+namespace Code.Game.Gui.Widgets
+{
+	public class InfoText : MonoBehaviour
+	{
+        public string Text;
+	}
+}

@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using System.Linq;
+using Code.Game.Input;
+using Code.Utils;
+using InControl;
+using UnityEngine;
+
+namespace Code.Game
+{
+    public class InputController : SingletonMonoBehaviour<InputController>
+    {
+        public List<InputIconSet> InputIconSets = new List<InputIconSet>();
+
+        public PlayerActions PlayerActions;
+
+        public InputDeviceClass InputDeviceClass;
+        public InputDeviceStyle InputDeviceStyle;
+
+        // Don't instanciate
+        void Start()
+        {
+            DontDestroyOnLoad(this);
+
+
+            InputManager.ActiveDevice.LeftStick.LowerDeadZone = 0.35f;
+
+            InputDeviceClass = InputManager.ActiveDevice.DeviceClass;
+            InputDeviceStyle = InputManager.ActiveDevice.DeviceStyle;
+
+            PlayerActions = new PlayerActions();
+        }
+
+        public void Update()
+        {
+            InputManager.ActiveDevice.LeftStick.LowerDeadZone = 0.35f;
+
+            if (InputManager.ActiveDevice.DeviceClass != InputDeviceClass || InputManager.ActiveDevice.DeviceStyle != InputDeviceStyle)
+            {
+                deviceChanged();
+            }
+        }
+
+        public InputIconSet GetCurrentIconSet()
+        {
+            InputDeviceClass deviceClass = PlayerActions.LastDeviceClass;
+            InputDeviceStyle deviceStyle = PlayerActions.LastDeviceStyle;
+
+            InputIconSet returnIconSet = null;
+
+            if (deviceClass == InputDeviceClass.Keyboard)
+            {
+                returnIconSet = InputIconSets.FirstOrDefault(iIs => iIs.InputDeviceClass == deviceClass);
+            }
+            else if (deviceClass == InputDeviceClass.Controller)
+            {
+                returnIconSet = InputIconSets.FirstOrDefault(iIs => iIs.InputDeviceClass == deviceClass && iIs.InputDeviceStyle == deviceStyle);
+            }
+
+            // If it still hasn't found one, then find the first Keyboard one in the list
+            if (returnIconSet == null)
+            {
+                returnIconSet = InputIconSets.First(iIs => iIs.InputDeviceClass == InputDeviceClass.Keyboard);
+            }
+
+
+            return returnIconSet;
+        }
+
+        void deviceChanged()
+        {
+            InputDeviceClass = InputManager.ActiveDevice.DeviceClass;
+            InputDeviceStyle = InputManager.ActiveDevice.DeviceStyle;
+
+            Debug.Log("Device class changed: " + InputDeviceClass);
+            Debug.Log("Device style changed: " + InputDeviceStyle);
+            Debug.Log("Device: " + InputManager.ActiveDevice.Name);
+            Debug.Log("Meta: " + InputManager.ActiveDevice.Meta);
+        }
+    }
+}

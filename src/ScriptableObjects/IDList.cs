@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Code.Game.ScriptableObjects
+{
+    public class IDList : ScriptableObject
+    {
+        public List<string> IDs = new List<string>();
+    }
+}

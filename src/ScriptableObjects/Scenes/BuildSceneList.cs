@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Code.Game.ScriptableObjects.Scenes
+{
+    public class BuildSceneList : ScriptableObject
+    {
+        public List<BuildScene> LocalScenes;
+    }
+}
