@@ -5,7 +5,6 @@ using System.Linq;
 using Code.Events;
 using Code.Events.EventTypes.Battle;
 using Code.Events.EventTypes.Gui;
-using Code.Events.EventTypes.VisualNovel;
 using Code.Events.EventTypes.World;
 using Code.Game.Battle;
 using Code.Game.Battle.Actions;
@@ -19,7 +18,6 @@ using Code.Game.Character.Equipment.Software;
 using Code.Game.Gui;
 using Code.Game.ScriptableObjects.Battle;
 using Code.Game.Session;
-using Code.Game.Session.Progress;
 using Code.Utils;
 using DG.Tweening;
 using InControl;
@@ -268,7 +266,7 @@ namespace Code.Game
                     break;
 
                 case BattleState.PlayerChooseAction:
-                    if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.Alpha5))
+                    if (Debug.isDebugBuild && UnityEngine.Input.GetKeyUp(KeyCode.Alpha5))
                     {
                         var killAllGameObject = new GameObject("KillAll");
                         
@@ -447,7 +445,7 @@ namespace Code.Game
             if (battleState != BattleState.TurnInProgress && battleState != BattleState.PostBattle)
                 updateSliders();
 
-            if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.Alpha7))
+            if (Debug.isDebugBuild && UnityEngine.Input.GetKeyUp(KeyCode.Alpha7))
             {
                 PlayerActor.TurnTimer.TimerValue = PlayerActor.TurnTimer.UnitSize;
             }

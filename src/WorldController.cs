@@ -372,7 +372,7 @@ namespace Code.Game
                         //Sets screen to default select state
                         DebugGuiManager.Show();
                     }
-                } else if (Input.GetKeyUp("9"))
+                } else if (UnityEngine.Input.GetKeyUp("9"))
                 {
                     Raise(new WarpToMapEvent("test_all_enemies", false));
                 }

@@ -168,7 +168,7 @@ namespace Code.Game.Battle
                 k++;
             }
 
-            BattleController.Instance.SetStartingTimers(timers);
+            BattleController.Instance.SetStartingTimers(timers, false);
             Enemies.Add(spawnedEnemyContainer);
             return spawnedEnemyContainer;
         }

@@ -1,8 +1,6 @@
 using Code.Events.EventTypes.Cutscene;
-using Code.Events.EventTypes.Game;
 using Code.Game.Cutscene;
 using Code.Game.Entities;
-using Code.Game.SaveLoad;
 using Code.Utils;
 
 namespace Code.Game.Behaviours

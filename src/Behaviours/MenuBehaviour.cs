@@ -248,7 +248,7 @@ namespace Code.Game.Behaviours
         #region Other Functions
         private void processTitles()
         {
-            if (Input.GetKey(KeyCode.Escape)) { Application.Quit(); }
+            if (UnityEngine.Input.GetKey(KeyCode.Escape)) { Application.Quit(); }
 
              if (currentTime > audioTime - 1)
             {

@@ -28,7 +28,7 @@ namespace Code.Game.Behaviours
         public void OnTriggerEnter(Collider col)
         {
             PlayerEntity playerEntity = col.GetComponent<PlayerEntity>();
-            if (playerEntity != null && WorldController.Instance.WorldState == WorldState.Active && WorldGuiManager.Instance != null)
+            if (playerEntity != null && WorldController.Instance.WorldState == WorldState.Gameplay && WorldGuiManager.Instance != null)
             {
                 if (Session.SessionManager.Instance.SessionData.PlayerCharacterSheet.ShowEncounterTutorial)
                 {
@@ -54,12 +54,12 @@ namespace Code.Game.Behaviours
                 }
 
                 playerEntity.IsInEncounterArea = true;
-                if (playerEntity.IsMoving && !WorldController.Instance.IsStealthEnabled && WorldController.Instance.WorldState == WorldState.Active)
+                if (playerEntity.IsMoving && !WorldController.Instance.IsStealthEnabled && WorldController.Instance.WorldState == WorldState.Gameplay)
                 {
                     rollBattle();
                 }
                 
-                if (Debug.isDebugBuild && Input.GetKeyUp("8"))
+                if (Debug.isDebugBuild && UnityEngine.Input.GetKeyUp("8"))
                 {
                     if (WorldController.Instance.WorldState != WorldState.BattleInitiate && WorldController.Instance.WorldState != WorldState.Battle)
                     {

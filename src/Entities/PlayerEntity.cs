@@ -3,7 +3,6 @@ using Code.Game.Battle;
 using Code.Game.Behaviours;
 using Code.Game.Character.Items;
 using Code.Game.Gui;
-using Code.Game.ScriptableObjects.BattleActions;
 using Code.Game.Session;
 using Code.Utils;
 using DG.Tweening;
@@ -131,7 +130,7 @@ namespace Code.Game.Entities
 
                 cachedTransform.localPosition = new Vector3((float)Math.Round(transform.localPosition.x), cachedTransform.localPosition.y, (float)Math.Round(transform.localPosition.z));
 
-                setMoveAnimation();
+                SetMoveAnimation();
 
                 Physics.SyncTransforms();
             }
@@ -170,7 +169,7 @@ namespace Code.Game.Entities
             {
                 cachedTransform.localPosition = BasicActor.RoundPosition(cachedTransform.localPosition);
             }
-            setMoveAnimation();
+            SetMoveAnimation();
         }
 
         public void SetInitiateBattle()
@@ -204,7 +203,7 @@ namespace Code.Game.Entities
 
             randomBattleBehaviour = other.GetComponent<RandomBattleBehaviour>();
 
-            bool isInWorld = WorldController.Instance.WorldState != WorldStates.Explore;
+            bool isInWorld = WorldController.Instance.WorldState != WorldState.Gameplay;
 
             if (collidingInteractableBehaviour != null && collidingInteractableBehaviour.IsInteractable(this))
             {
@@ -214,7 +213,7 @@ namespace Code.Game.Entities
             else if (randomBattleBehaviour != null)
             {
                 IsInEncounterArea = true;
-                if (InputController.Instance.PlayerActions.Stealth.IsPressed && WorldController.Instance.WorldState == WorldStates.Explore)
+                if (InputController.Instance.PlayerActions.Stealth.IsPressed && WorldController.Instance.WorldState == WorldState.Gameplay)
                 {
                     IsStealthEnabled = true;
                     ShowStealthSign();
@@ -302,7 +301,7 @@ namespace Code.Game.Entities
 
         #region Animation Things
 
-        private void setMoveAnimation()
+        public override void SetMoveAnimation()
         {
             // being anal about animations here
             string animToPlay = string.Empty;

@@ -5,7 +5,6 @@ using System.Linq;
 using Code.Events.EventTypes.Battle;
 using Code.Events.EventTypes.Battle.Cutscene;
 using Code.Events.EventTypes.Gui;
-using Code.Events.GlobalEventManager;
 using Code.Game.Battle;
 using Code.Game.Battle.Actions;
 using Code.Game.Battle.Actions.Software;
@@ -48,7 +47,7 @@ namespace Code.Game.Gui {
         public GameObject ItemPanel;
         public GameObject ItemScrollPanelContent;
 
-        public Dialog Dialog;
+        public Widgets.Dialog Dialog;
         public GameObject UserPanel;
         public GameObject StatusEffectIcons;
 

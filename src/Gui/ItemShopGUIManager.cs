@@ -4,7 +4,6 @@ using Code.Game.Behaviours;
 using Code.Game.Character;
 using Code.Game.Gui.Widgets;
 using Code.Game.Gui.Widgets.Shop;
-using Code.Game.Items;
 using Code.Game.ScriptableObjects.Localisation;
 using Code.Game.ScriptableObjects.Shop;
 using Code.Game.Session;

@@ -1,11 +1,10 @@
 using Code.Events;
 using Code.Events.EventTypes.Cutscene;
 using Code.Events.EventTypes.Gui;
-using Code.Events.EventTypes.Input;
 using Code.Events.EventTypes.World;
 using Code.Utils;
 using Code.Game.Cutscene;
-using Code.Game.Cutscene.CutsceneActions.GiveItem;
+using Code.Game.Cutscene.CutsceneActions.Item;
 using Code.Game.Gui.Widgets;
 using Code.Game.Gui.Widgets.Objectives;
 using Code.Game.Gui.Widgets.World;

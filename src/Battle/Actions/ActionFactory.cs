@@ -1,5 +1,4 @@
 using System;
-using Code.Game.Battle.Commands;
 using Code.Game.Character.Equipment.Software;
 using UnityEngine;
 

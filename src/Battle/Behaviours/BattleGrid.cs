@@ -1,4 +1,3 @@
-using Code.Game.Commands;
 using DG.Tweening;
 using UnityEngine;
 

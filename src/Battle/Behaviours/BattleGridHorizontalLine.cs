@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using UnityEngine.PlayerLoop;
 
 namespace Code.Game.Battle.Behaviours
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Code.Game.Battle.StatusEffects.Types;
 using Code.Game.Character.Equipment.Software;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System;
-using Code.Game.Battle.StatusEffects.Types;
 using Code.Game.Character.Equipment.Software;
 
 namespace Code.Game.Battle.StatusEffects

@@ -1,4 +1,3 @@
-using Code.Game.Battle.StatusEffects.Types;
 using Code.Game.Character.Equipment.Software;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Code.Game.Battle.StatusEffects.Types;
 using UnityEngine;
 
 namespace Code.Game.Battle.StatusEffects

@@ -1,6 +1,5 @@
 using Code.Game.Battle.StatusEffects;
 using Code.Game.Character.Items.ItemMenuActions;
-using Code.Game.ScriptableObjects.Objectives.Actions;
 using Code.Utils;
 using System;
 using Rotorz.TypeReferences;

@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Code.Tools;
 using UnityEngine;
 
 namespace Code.Game.Character.Items {

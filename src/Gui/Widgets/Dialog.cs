@@ -39,7 +39,7 @@ namespace Code.Game.Gui.Widgets
 		
 		private DialogState dialogState;
 		private Code.Game.Cutscene.CutsceneActions.Dialog.Dialog cutsceneAction;
-		private Battle.Cutscene.CutsceneActions.Dialog battleCutsceneAction;
+		private Game.Battle.Cutscene.CutsceneActions.Dialog battleCutsceneAction;
 		private Sprite portraitSprite;
 
 		private float timeoutMax = 0.2f; // prevent player holding down mouse or button to instantly confirm
@@ -78,7 +78,7 @@ namespace Code.Game.Gui.Widgets
 		{
 			if( dialogState == DialogState.NotShowing )
 			{
-				this.battleCutsceneAction = (Battle.Cutscene.CutsceneActions.Dialog) inCutsceneAction;
+				this.battleCutsceneAction = (Game.Battle.Cutscene.CutsceneActions.Dialog) inCutsceneAction;
 				ShowDialog( title, body );
 			}
 		}

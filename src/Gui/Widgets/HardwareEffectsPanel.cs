@@ -8,7 +8,6 @@
  */
 using Code.Game.Character;
 using Code.Game.Character.Equipment.Hardware;
-using Code.Game.Core;
 using Code.Game.Session;
 using System.Collections;
 using Code.Game.Battle.StatusEffects;

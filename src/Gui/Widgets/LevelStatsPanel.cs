@@ -1,5 +1,4 @@
 using Code.Utils;
-using Code.Utils.StateMachines;
 using UnityEngine;
 using UnityEngine.UI;
 

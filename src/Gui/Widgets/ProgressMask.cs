@@ -22,7 +22,7 @@ namespace Code.Game.Gui.Widgets
         //Takes the maximum height of the mask and scales that by how much you want it to show
         {
             float num = ScaleNumber(0, 100, MinSize, MaxSize, percent);
-            Debug.Log(percent.ToString() + " : " + num.ToString());
+            UnityEngine.Debug.Log(percent.ToString() + " : " + num.ToString());
             MaskRectTransform.sizeDelta = new Vector2(cachedSize.x, Mathf.Floor(num));
         }
     }

@@ -1,6 +1,5 @@
 using Code.Events;
 using Code.Events.EventTypes.Battle.Cutscene;
-using Code.Events.EventTypes.Bonus;
 using Code.Game.Attributes;
 using Code.Game.ScriptableObjects.Localisation;
 using Code.Utils;

@@ -4,7 +4,6 @@
  */
 using Code.Game.Character;
 using Code.Game.Session;
-using Code.Tools;
 using Code.Utils;
 
 namespace Code.Game.Character.Items.ItemMenuActions {

@@ -686,13 +686,13 @@ namespace Code.Game.Gui.Widgets.GameMenu
 			yield return null;
 			if (baseSoftware == null)
 			{
-				Debug.Log("No base software");
+				UnityEngine.Debug.Log("No base software");
 				yield break;
 			}
 
 			Selectable selectable = null;
 			var currentSoftwareSelectable = CurrentSoftwareListContent.GetComponentsInChildren<CurrentSoftwareSelectable>().ToList().FirstOrDefault(i => i.Software.JmGuid == baseSoftware.JmGuid);
-			Debug.Log(currentSoftwareSelectable, currentSoftwareSelectable);
+			UnityEngine.Debug.Log(currentSoftwareSelectable, currentSoftwareSelectable);
 			if (currentSoftwareSelectable != null)
 			{
 				currentSoftwareSelectable.ResetTriggers();
@@ -702,7 +702,7 @@ namespace Code.Game.Gui.Widgets.GameMenu
 			}
 
 			var availableSoftwareSelectable = AvailableSoftwareListContent.GetComponentsInChildren<CurrentSoftwareSelectable>().ToList().FirstOrDefault(i => i.Software.JmGuid == baseSoftware.JmGuid);
-			Debug.Log(availableSoftwareSelectable, availableSoftwareSelectable);
+			UnityEngine.Debug.Log(availableSoftwareSelectable, availableSoftwareSelectable);
 			if (availableSoftwareSelectable != null)
 			{
 				availableSoftwareSelectable.ResetTriggers();

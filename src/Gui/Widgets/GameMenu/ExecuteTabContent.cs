@@ -6,7 +6,6 @@ using Code.Game.Session;
 using Code.Game.Gui.Behaviours;
 using Code.Game.Gui.Widgets.Tabs;
 using Code.Utils;
-using PELTEFEN.EventSystems.Gui;
 using System.Collections;
 using System.Linq;
 using UnityEngine;

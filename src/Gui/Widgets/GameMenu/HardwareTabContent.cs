@@ -7,7 +7,6 @@ using Code.Game.Character.Equipment;
 using Code.Game.Character.Equipment.Hardware;
 using Code.Game.Character.Equipment.Software;
 using Code.Game.Gui.Widgets.Battle;
-using Code.Game.Gui.Widgets.Menu;
 using Code.Game.Gui.Widgets.Tabs;
 using Code.Game.Session;
 using Code.Utils;

@@ -1,4 +1,3 @@
-using Code.Game.Sound;
 using Code.Game.Gui.Widgets.GameMenu;
 using Code.Game.Gui.Widgets.Tabs;
 using Code.Utils;

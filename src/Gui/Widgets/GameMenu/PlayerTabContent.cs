@@ -1,7 +1,6 @@
 using Code.Events;
 using Code.Events.EventTypes.Gui;
 using Code.Game.Session;
-using Code.Game.Sound;
 using Code.Game.Gui.Widgets.Tabs;
 using Code.Game.ScriptableObjects.Localisation;
 using Code.Utils;

@@ -1,4 +1,3 @@
-using Code.Game.Gui.Controllers;
 using Code.Utils;
 using UnityEngine;
 using UnityEngine.UI;

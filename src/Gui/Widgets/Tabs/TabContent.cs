@@ -9,17 +9,17 @@ namespace Code.Game.Gui.Widgets.Tabs
 
         public virtual void OnTabEnable()
         {
-            Debug.LogWarning("OnTabEnable not implemented");
+            UnityEngine.Debug.LogWarning("OnTabEnable not implemented");
         }
 
         public virtual void OnTabDisable()
         {
-            Debug.LogWarning("OnTabDisable not implemented");
+            UnityEngine.Debug.LogWarning("OnTabDisable not implemented");
         }
 
         public virtual void OnCancelPressed()
         {
-            Debug.LogWarning("OnCancelPressed not implemented");
+            UnityEngine.Debug.LogWarning("OnCancelPressed not implemented");
         }
 
         public virtual bool CanSelectNextTab()

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Code.Game.Battle.Actions.EnemyAI;
-using Code.Game.Battle.Behaviours.JumpingAttacks;
 using Code.Events.EventTypes;
 using Code.Events.EventTypes.Battle;
 using UnityEngine;

@@ -1,0 +1,115 @@
+// Does Unity's part for the game: loads the JSON assets, registers the scene builders of the build list
+// and the maps, builds scene 0 and runs the frames; turns commands into key presses and prints the screen.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Sirenix.OdinInspector;
+using StandIn;
+using UnityEngine;
+
+namespace Host
+{
+    public sealed class GameHost
+    {
+        public bool Quit => Engine.QuitRequested;
+
+        private GameHost() { }
+
+        /// <summary>Starts the game from scene 0, as the player does, on a fresh engine.</summary>
+        public static GameHost Boot(bool debug = false)
+        {
+            Engine.Reset();
+            Engine.DebugBuild = debug;
+            Scenes.Register();
+            Resources.LoadAssets(ResourcesFolder(), new[] { typeof(Code.Game.GameController).Assembly });
+            Engine.LoadSceneNow(0);
+            var host = new GameHost();
+            // Scene 0 hands on to the first scene at the end of its first frame; that scene then starts.
+            for (int i = 0; i < 60 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 0; i++) host.Frames(1);
+            host.Frames(1);
+            return host;
+        }
+
+        /// <summary>src/Resources, found from the working folder or from the program's folder upwards.</summary>
+        public static string ResourcesFolder()
+        {
+            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            {
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                {
+                    var candidate = Path.Combine(dir.FullName, "src", "Resources");
+                    if (Directory.Exists(candidate)) return candidate;
+                }
+            }
+            throw new DirectoryNotFoundException("src/Resources not found");
+        }
+
+        /// <summary>Runs one console command and returns what it prints.</summary>
+        public string Run(string line)
+        {
+            var parts = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return "";
+            switch (parts[0])
+            {
+                case "quit":
+                    Engine.QuitRequested = true;
+                    return "";
+                case "screen":
+                    return Screen.Print();
+                case "wait":
+                    Wait(float.Parse(parts[1], CultureInfo.InvariantCulture));
+                    return "";
+                case "hold":
+                    Hold(Key(parts[1]), int.Parse(parts[2], CultureInfo.InvariantCulture));
+                    return "";
+                case "button":
+                    return Button(parts[1], parts[2]);
+                default:
+                    Press(Key(parts[0]));
+                    return "";
+            }
+        }
+
+        // A KeyCode name; a lone digit is the digit row's key, as a player types it.
+        private static KeyCode Key(string name) =>
+            name.Length == 1 && char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0')
+            : !char.IsDigit(name[0]) && Enum.TryParse<KeyCode>(name, true, out var key) ? key
+            : throw new ArgumentException($"unknown key {name}");
+
+        /// <summary>Presses the key for one frame and lets it go on the next.</summary>
+        public void Press(KeyCode key) => Hold(key, 1);
+
+        /// <summary>Holds the key for that many frames, then lets it go for one.</summary>
+        public void Hold(KeyCode key, int frames)
+        {
+            Engine.HeldKeys.Add(key);
+            Frames(frames);
+            Engine.HeldKeys.Remove(key);
+            Frames(1);
+        }
+
+        public void Wait(float seconds) => Frames((int)Math.Round(seconds / Engine.FrameTime));
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count && !Quit; i++) Engine.Frame();
+        }
+
+        /// <summary>Presses an inspector button (an Odin [Button] method) on the named object of the open scene.</summary>
+        public string Button(string objectName, string method)
+        {
+            var go = Engine.SceneObjects().FirstOrDefault(g => g.name == objectName);
+            if (go == null) return $"no object {objectName}";
+            foreach (var c in go.GetComponents<Component>())
+            {
+                var m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                if (m == null || !m.IsDefined(typeof(ButtonAttribute), true)) continue;
+                m.Invoke(c, null);
+                return "";
+            }
+            return $"no button {method} on {objectName}";
+        }
+    }
+}

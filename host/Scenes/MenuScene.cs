@@ -1,0 +1,69 @@
+// Scene 3, the main menu: MenuBehaviour with its splash, titles, new-game confirmation, instructions and
+// loading icon, the fade overlay, and an EventSystem driven by InControl's module and the game's adapter.
+using Code.Game.Behaviours;
+using Code.Game.CameraUtils;
+using Code.Game.Input;
+using InControl;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    internal static class MenuScene
+    {
+        public static void Create()
+        {
+            var camera = Build.Add<Camera>("Main Camera");
+            camera.tag = "MainCamera";
+            camera.orthographic = true;
+
+            var events = Build.Add<EventSystem>("EventSystem");
+            events.gameObject.AddComponent<InControlInputModule>();
+            events.gameObject.AddComponent<InputModuleActionAdapter>();
+
+            var menu = Build.Add<MenuBehaviour>("Menu");
+            var canvas = Build.Canvas("Canvas").transform;
+
+            menu.SplashScreens = Build.Ui("SplashScreens", canvas);
+            menu.CalsaTorSplash = Build.Image("CalsaTorSplash", menu.SplashScreens.transform, "splash_logo");
+            menu.CalsaTorSplashText = Localised(Build.Text("CalsaTorSplashText", menu.SplashScreens.transform), "Splash");
+            menu.TalvirioSplash = Build.Image("TalvirioSplash", menu.SplashScreens.transform, "splash_logo_2");
+            menu.TalvirioSplashText = Localised(Build.Text("TalvirioSplashText", menu.SplashScreens.transform), "Splash2");
+
+            var titles = Build.Image("Titles", canvas, "title_background");
+            menu.Titles = titles.gameObject;
+            Build.Image("Logo", titles.transform, "title_logo");
+            menu.NewGameSelectable = Build.Button("NewGame", titles.transform, "", menu, nameof(MenuBehaviour.ShowNewGameConfirm));
+            Localised(menu.NewGameSelectable.GetComponentInChildren<Text>(), "NewGame");
+            menu.ContinueSelectable = Build.Button("Continue", titles.transform, "", menu, nameof(MenuBehaviour.ContinueGame));
+            Localised(menu.ContinueSelectable.GetComponentInChildren<Text>(), "Continue");
+            menu.Version = Build.Text("Version", titles.transform);
+
+            menu.NewGameConfirm = Build.Ui("NewGameConfirm", titles.transform);
+            Localised(Build.Text("Question", menu.NewGameConfirm.transform), "NewGameConfirm");
+            menu.NewGameConfirmYesSelectable = Build.Button("Yes", menu.NewGameConfirm.transform, "", menu, nameof(MenuBehaviour.StartNewGame));
+            Localised(menu.NewGameConfirmYesSelectable.GetComponentInChildren<Text>(), "Yes");
+            menu.NewGameConfirmNoSelectable = Build.Button("No", menu.NewGameConfirm.transform, "", menu, nameof(MenuBehaviour.CancelNewGameConfirm));
+            Localised(menu.NewGameConfirmNoSelectable.GetComponentInChildren<Text>(), "No");
+
+            menu.Instructions = Build.Ui("Instructions", canvas);
+            Localised(Build.Text("InstructionsText", menu.Instructions.transform), "Instructions");
+            menu.InstructionsButtons = Build.Ui("InstructionsButtons", menu.Instructions.transform);
+            Localised(Build.Text("InstructionsButtonsText", menu.InstructionsButtons.transform), "InstructionsButtons");
+            menu.LoadingIcon = Build.Image("LoadingIcon", menu.Instructions.transform, "loading_icon").gameObject;
+
+            menu.CameraFade = Build.Add<CameraFade>("CameraFade", canvas);
+            menu.CameraFade.OverlayImage = Build.Image("Overlay", menu.CameraFade.transform, null, Color.black);
+            menu.CameraFade.CurrentColor = Color.black;
+        }
+
+        private static Text Localised(Text text, string id)
+        {
+            var l = text.gameObject.AddComponent<LocalisedStringBehaviour>();
+            l.Text = text;
+            l.LocalisedString = id;
+            return text;
+        }
+    }
+}

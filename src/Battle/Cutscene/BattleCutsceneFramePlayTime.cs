@@ -1,0 +1,11 @@
+namespace Code.Game.Battle.Cutscene
+{
+    public enum BattleCutsceneFramePlayTime
+    {
+        None,
+        WaitForTurn,
+        PreTurn,
+        PostTurn,
+        PostTurnDeathCheck
+    }
+}

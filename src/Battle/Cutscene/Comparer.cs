@@ -1,0 +1,9 @@
+namespace Code.Game.Battle.Cutscene
+{
+    public enum Comparer
+    {
+        Equals,
+        GreaterThan,
+        LessThan
+    }
+}

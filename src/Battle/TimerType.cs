@@ -1,0 +1,9 @@
+namespace Code.Game.Battle
+{
+    public enum TimerType
+    {
+        VTimer,
+        CTimer,
+        TurnTimer
+    }
+}

@@ -1,0 +1,9 @@
+namespace Code.Game.Gui.Widgets.Shop
+{
+    public enum PurchaseState
+    {
+        ChoosingAmount,
+        Confirmation,
+        ConfirmationLimited
+    }
+}

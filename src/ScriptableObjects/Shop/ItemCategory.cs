@@ -1,0 +1,9 @@
+namespace Code.Game.ScriptableObjects.Shop
+{
+    public enum ItemCategory
+    {
+        Item,
+        Software,
+        Hardware
+    }
+}
