@@ -62,7 +62,7 @@ namespace Host
                     Wait(float.Parse(parts[1], CultureInfo.InvariantCulture));
                     return "";
                 case "hold":
-                    Hold(Key(parts[1]), int.Parse(parts[2], CultureInfo.InvariantCulture));
+                    Hold(parts[1].Split('+').Select(Key).ToArray(), int.Parse(parts[2], CultureInfo.InvariantCulture));
                     return "";
                 case "button":
                     return Button(parts[1], parts[2]);
@@ -81,12 +81,14 @@ namespace Host
         /// <summary>Presses the key for one frame and lets it go on the next.</summary>
         public void Press(KeyCode key) => Hold(key, 1);
 
-        /// <summary>Holds the key for that many frames, then lets it go for one.</summary>
-        public void Hold(KeyCode key, int frames)
+        public void Hold(KeyCode key, int frames) => Hold(new[] { key }, frames);
+
+        /// <summary>Holds the keys together for that many frames, then lets them go for one.</summary>
+        public void Hold(KeyCode[] keys, int frames)
         {
-            Engine.HeldKeys.Add(key);
+            Engine.HeldKeys.UnionWith(keys);
             Frames(frames);
-            Engine.HeldKeys.Remove(key);
+            Engine.HeldKeys.ExceptWith(keys);
             Frames(1);
         }
 

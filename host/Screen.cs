@@ -1,6 +1,6 @@
 // The host's `screen`: what a player would see and hear now — the active scene, visible texts, images and
-// sprites (colour where not white, material values the code set), the selected UI element, the
-// post-processing effects in force and the audio clips playing.
+// sprites (colour where not white, material values the code set), bars (value/maximum), the selected UI
+// element, the post-processing effects in force and the audio clips playing.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -24,7 +24,7 @@ namespace Host
 
             foreach (var text in objects.SelectMany(g => g.GetComponents<Text>()))
             {
-                if (Visible(text) && !string.IsNullOrEmpty(text.text)) sb.AppendLine($"text: {text.text.Replace("\n", " / ")}");
+                if (Visible(text) && Icons(text) is var shown && shown != "") sb.AppendLine($"text: {shown.Replace("\n", " / ")}{(text.GetComponentInParent<Selectable>() is Selectable s && !s.IsInteractable() ? " (disabled)" : "")}");
             }
             foreach (var image in objects.SelectMany(g => g.GetComponents<Graphic>()))
             {
@@ -32,13 +32,18 @@ namespace Host
                 var name = image is Image i ? i.sprite?.name : (image as RawImage)?.texture?.name;
                 sb.AppendLine($"image: {name ?? "[" + image.name + "]"}{Colour(image.color)}");
             }
+            foreach (var bar in objects.SelectMany(g => g.GetComponents<Slider>()))
+            {
+                if (bar.isActiveAndEnabled && bar.GetComponentInParent<Canvas>() is Canvas c && c.enabled) sb.AppendLine($"bar: {bar.name} {Value(bar.value)}/{Value(bar.maxValue)}");
+            }
             foreach (var sprite in objects.SelectMany(g => g.GetComponents<SpriteRenderer>()))
             {
                 if (!sprite.enabled || sprite.sprite == null || sprite.color.a <= 0) continue;
                 sb.AppendLine($"sprite: {sprite.sprite.name}{Colour(sprite.color)}{Materials(sprite)}");
             }
             var selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
-            if (selected != null) sb.AppendLine($"selected: {selected.name}");
+            var label = selected != null ? selected.GetComponentInChildren<Text>()?.text : null;
+            if (selected != null) sb.AppendLine($"selected: {selected.name}{(string.IsNullOrEmpty(label) || label == selected.name ? "" : $" ({Rich(label)})")}");
             foreach (var effect in UnityEngine.Rendering.PostProcessing.PostProcessFrame.Last)
             {
                 sb.AppendLine($"effect: {effect}");
@@ -50,6 +55,14 @@ namespace Host
             }
             return sb.ToString().TrimEnd();
         }
+
+        // A TextPic shows each icon's sprite in place of its name.
+        private static string Icons(Text t) => t is UnityEngine.UI.Extensions.TextPic p
+            ? p.inspectorIconList.Where(i => i.sprite != null).Aggregate(Rich(t.text), (s, i) => s.Replace(i.name, $"<{i.sprite.name}>")) : Rich(t.text);
+
+        // Rich text as drawn: text in a fully transparent colour is not seen, and the tags are not shown.
+        private static string Rich(string s) => System.Text.RegularExpressions.Regex.Replace(
+            System.Text.RegularExpressions.Regex.Replace(s, "<color=#[0-9A-Fa-f]{6}00>.*?</color>", ""), "</?(color|b|i|size)(=[^>]*)?>", "");
 
         private static bool Visible(Graphic g) => g.IsShown;
 

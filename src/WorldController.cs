@@ -431,7 +431,7 @@ namespace Code.Game
                     }
                     if (InputController.Instance != null && InputController.Instance.PlayerActions.QuickLoad.WasPressed)
                     {
-                        SessionManager.Instance.LoadSave();
+                        SessionManager.Instance.LoadSave(true);
                     }
 
                     break;

@@ -7,6 +7,7 @@ using InControl;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 
 namespace Host
 {
@@ -48,14 +49,27 @@ namespace Host
             Localised(menu.NewGameConfirmNoSelectable.GetComponentInChildren<Text>(), "No");
 
             menu.Instructions = Build.Ui("Instructions", canvas);
-            Localised(Build.Text("InstructionsText", menu.Instructions.transform), "Instructions");
+            foreach (var key in new[] { InputKeyType.Up, InputKeyType.Down, InputKeyType.Left, InputKeyType.Right })
+            {
+                Build.Image(key + "Key", menu.Instructions.transform).gameObject.AddComponent<ReplaceInputSprite>().InputKeyType = key;
+            }
+            Localised(IconText("InstructionsText", menu.Instructions.transform, "[confirm]", "[cancel]", "[stealth]", "[inventory]"), "Instructions");
             menu.InstructionsButtons = Build.Ui("InstructionsButtons", menu.Instructions.transform);
-            Localised(Build.Text("InstructionsButtonsText", menu.InstructionsButtons.transform), "InstructionsButtons");
+            Localised(IconText("InstructionsButtonsText", menu.InstructionsButtons.transform, "[confirm]", "[cancel]"), "InstructionsButtons");
             menu.LoadingIcon = Build.Image("LoadingIcon", menu.Instructions.transform, "loading_icon").gameObject;
 
             menu.CameraFade = Build.Add<CameraFade>("CameraFade", canvas);
             menu.CameraFade.OverlayImage = Build.Image("Overlay", menu.CameraFade.transform, null, Color.black);
             menu.CameraFade.CurrentColor = Color.black;
+        }
+
+        /// <summary>A TextPic with inline icons for the key names, swapped for the current device's icons.</summary>
+        private static Text IconText(string name, Transform parent, params string[] icons)
+        {
+            var text = Build.Ui(name, parent).AddComponent<TextPic>();
+            foreach (var icon in icons) text.inspectorIconList.Add(new TextPic.IconName { name = icon });
+            text.gameObject.AddComponent<ReplaceTextPicSprites>().TextPic = text;
+            return text;
         }
 
         private static Text Localised(Text text, string id)

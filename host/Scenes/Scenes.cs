@@ -1,5 +1,6 @@
-// The build list (read off the indices in the code) and its scene builders. Each builder makes in code
-// what the scene file holds: the objects, their components and the values an inspector would hold.
+// The build list (read off the indices in the code), the maps (loaded by name) and the prefabs that assets
+// and scenes name. Each builder makes in code what the scene file holds: the objects, their components and
+// the values an inspector would hold.
 using StandIn;
 
 namespace Host
@@ -9,7 +10,15 @@ namespace Host
         public static void Register()
         {
             Engine.RegisterScene(0, "Boot", BootScene.Create);
+            Engine.RegisterScene(1, "World", WorldShell.Create);
+            Engine.RegisterScene(2, "Battle", BattleScene.Create);
             Engine.RegisterScene(3, "MainMenu", MenuScene.Create);
+            Engine.RegisterScene(4, "docks", Docks.Create);
+            Engine.RegisterScene(5, "alley", Alley.Create);
+            Engine.RegisterScene(6, "test_all_enemies", TestAllEnemies.Create);
+
+            EnemyPrefabs.Register();
+            BattlePrefabs.Register();
         }
     }
 }

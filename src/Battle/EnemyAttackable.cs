@@ -29,7 +29,8 @@ namespace Code.Game.Battle
             }
             else
             {
-                var nullAction = new NullAction();
+                var nullAction = gameObject.AddComponent<NullAction>();
+                nullAction.Actor = actor;
                 var targetList = new System.Collections.Generic.List<Actor>();
                 targetList.Add(playerTarget);
                 var emptyTurn = new BattleTurn(actor, targetList, nullAction);

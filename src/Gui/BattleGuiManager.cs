@@ -145,6 +145,7 @@ namespace Code.Game.Gui {
 
             AddListener<HideSoftwareInstallPanelEvent>(OnHideInstall);
             AddListener<BattleCutsceneShowDialogEvent>(OnShowDialog);
+            AddListener<ProgressUpdateEvent>(OnUpdateProgressBar);
 
             SetInitializingText();
         }
@@ -336,7 +337,7 @@ namespace Code.Game.Gui {
                 DefendButtonAction.GetComponent<Selectable>().interactable = false;
             }
 
-            MenuPanel.GetComponentInChildren<VerticalLayoutGroup>().CalculateLayoutInputVertical();
+            MenuPanel.GetComponentInChildren<VerticalLayoutGroup>(true).CalculateLayoutInputVertical();
             MenuPanel.SetActive(true);
 
          
@@ -894,11 +895,13 @@ namespace Code.Game.Gui {
                     break;
                 case ProgressBarType.Magic:
                     MagicSlider.maxValue = updateEvent.MaxValue;
+                    MagicSlider.value = updateEvent.CurrentValue;
                     var magicText = MagicSlider.gameObject.GetComponentInChildren<Text>();
                     magicText.text = updateEvent.CurrentValue.ToString();
                     break;
                 case ProgressBarType.BonusMove:
                     BonusMoveSlider.maxValue = updateEvent.MaxValue;
+                    BonusMoveSlider.value = updateEvent.CurrentValue;
                     break;
             }
         }

@@ -87,6 +87,7 @@ namespace Code.Game.Gui {
 				// FinishedLevellingUp, so the experience is applied exactly once.
 				case BattleResultsGuiState.ApplyLevelUp:
 					Leveller.ApplyXPToPlayer(playerCharacter, xpRewarded);
+					playerCharacter.Money += moneyRewarded;
 
 					// The max-level check is repeated here because a software's level is read at
 					// apply time, not when the list was built.

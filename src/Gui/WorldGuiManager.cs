@@ -52,6 +52,7 @@ namespace Code.Game.Gui
 		public GuiTutorial                     EncounterTutorial;
 		private bool                           areCutsceneBlackBarsShowing;
 		private UnityEngine.Camera                          cameraMain;
+		private Sequence                       locationTitleSequence;
 
 		protected override void Awake()
 		{
@@ -245,6 +246,7 @@ namespace Code.Game.Gui
 
 		public void OnShowLocationTitle( ShowLocationTitleEvent showLocationTitleEvent )
 		{
+			locationTitleSequence.Kill(); // a title still showing from the last map would hide this one when it ends
 			LocationText.gameObject.SetActive( true );
 			LocationText.text  = showLocationTitleEvent.LocationName;
 			LocationText.color = LocationText.color = new Color( LocationText.color.r, LocationText.color.g, LocationText.color.b, 0f );
@@ -253,7 +255,7 @@ namespace Code.Game.Gui
 			float timeToCenter  = 0.7f;
 			float timeToFadeOut = SingletonMonoBehaviour<GameController>.Instance.GlobalValues.TimeToShowLocation;
 
-			var seq = DOTween.Sequence();
+			var seq = locationTitleSequence = DOTween.Sequence();
 			seq
 				.AppendInterval( 0.5f )
 				.Append( LocationText.DOFade( 1f, timeToFadeIn ) )

@@ -53,11 +53,14 @@ namespace Code.Game.SaveSystem
             playerCharacter.ShowBattleTutorial = serializablePlayerCharacter.ShowBattleTutorial;
             playerCharacter.ShowEncounterTutorial = serializablePlayerCharacter.ShowEncounterTutorial;
 
+            playerCharacter.Objectives.Clear();
             foreach (var serializableObjective in serializablePlayerCharacter.Objectives)
             {
                 var objective = (Objective)ScriptableObjectLoader.GetScriptableObjectByTypeAndGuid<Objective>(serializableObjective.JmGuid);
                 objective.Complete = serializableObjective.Complete;
+                playerCharacter.Objectives.Add(objective);
             }
+            playerCharacter.BonusSoftware = serializablePlayerCharacter.SerializableBonusSoftware.Select(CreateSoftware).ToList();
 
             // The deck and inventory are rebuilt from their own saved forms and replace whatever
             // the copied asset held.
@@ -100,7 +103,7 @@ namespace Code.Game.SaveSystem
             // match in AvailableHardware makes First throw.
             foreach (var expansionSlot in deck.ExpansionSlots)
             {
-                if (expansionSlot.HardwareId != null)
+                if (!string.IsNullOrEmpty(expansionSlot.HardwareId))
                 {
                     expansionSlot.BaseHardware = deck.AvailableHardware.First(h => h.JmGuid == expansionSlot.HardwareId);
                 }

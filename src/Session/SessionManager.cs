@@ -37,6 +37,7 @@ namespace Code.Game.Session
                 if (gameSettings.StartFromAutoSave)
                 {
                     LoadSave(true);
+                    return;
                 } else
                 {
                     SetupNewSession(gameSettings.DebugPlayerCharacterSheet, initialMap);
@@ -95,12 +96,13 @@ namespace Code.Game.Session
                     SceneManager.LoadScene((int)WorldScenes.World);
                     return;
                 }
-                WorldController.Instance.LoadLevel(SessionData.PlayerPosition, null);
+                StartSession();
             }
         }
 
         public void StartSession()
         {
+            SessionData.PlayTimer.Start();
             WorldController.Instance.LoadLevel(SessionData.PlayerPosition, null);
         }
 

@@ -1,10 +1,12 @@
 // Stand-in for Unity's Animator family: Animator, RuntimeAnimatorController, AnimatorControllerParameter,
-// AnimatorStateInfo and AnimationEvent. No clips, blending or animation events: an animator keeps its
-// parameters and the current state of its base layer. At its update (after Update, as Unity's animators
-// run) a set trigger takes it to the state of the trigger's name, and Play to the state named; a state's
-// normalized time is its time over its length and goes past 1 once it has played (a state of unknown
-// length is at 1 when entered). When it is enabled again, or given another controller, it starts over
-// from the default state with its parameters cleared.
+// AnimatorStateInfo and AnimationEvent. No clips or blending: an animator keeps its parameters and the
+// current state of its base layer. At its update (after Update, as Unity's animators run) a set trigger
+// takes it to the state of the trigger's name, and Play to the state named; a state's normalized time is
+// its time over its length and goes past 1 once it has played (a state of unknown length is at 1 when
+// entered); a state's animation events (a function name at a time) call that function (given an
+// AnimationEvent if it takes one) on the scripts of the animator's object as its time passes them. When it
+// is enabled again, or given another controller, it starts over from the default state with its
+// parameters cleared.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,6 +48,8 @@ namespace UnityEngine
             public string name = "";
             /// <summary>Seconds; 0 where unknown.</summary>
             public float length;
+            /// <summary>Animation events: the function called at that time (seconds) into the state.</summary>
+            public List<(float time, string function)> events = new List<(float, string)>();
         }
 
         /// <summary>One clip a state, of the state's name and length.</summary>
@@ -184,6 +188,12 @@ namespace UnityEngine
         {
             if (!Playing()) return;
             stateTime += dt;
+            var state = Controller.States.FirstOrDefault(s => StringToHash(s.name) == stateHash);
+            foreach (var e in state?.events ?? new List<(float, string)>())
+            {
+                if (e.time <= stateTime - dt || e.time > stateTime) continue;
+                foreach (var script in GetComponents<MonoBehaviour>()) LifeCycle.Invoke(script, e.function, new AnimationEvent());
+            }
             if (playHash.HasValue)
             {
                 Enter(playHash.Value, playTime);

@@ -131,7 +131,7 @@ namespace Code.Game.Battle.Actions
             var receivingActorLevel = targetActor.CharacterSheet.BaseStats.Level;
             var physicalDamageDefensiveFactor = GameController.Instance.GlobalValues.MaximumVitality * 2f;
             var physicalPowerLevelScaler = GameController.Instance.GlobalValues.PhysicalPowerLevelScaler;
-            var damage = (int)Math.Truncate((attack + (attackingActorLevel * attack) * (physicalDamageDefensiveFactor - defense)) / physicalDamageDefensiveFactor *
+            var damage = (int)Math.Truncate((attack + attackingActorLevel * attack) * (physicalDamageDefensiveFactor - defense) / physicalDamageDefensiveFactor *
                          (Software.Power + attackingActorLevel * physicalPowerLevelScaler - physicalPowerLevelScaler));
 
             IsCrit = false;
@@ -387,7 +387,6 @@ namespace Code.Game.Battle.Actions
                 yield return new WaitForSeconds(0.2f);
             }
             
-            Destroy(menuAction);
             
             while (battleDamages.Where(battleDamage => !battleDamage.IsComplete).ToList().Count > 0)
             {
@@ -400,6 +399,7 @@ namespace Code.Game.Battle.Actions
             if (item != null)
             {
                 menuAction.ApplyActionBattle();
+                Destroy(menuAction);
                 switch (item.ActionStatType)
                 {
                     case ActionStatType.Regeneration:

@@ -24,7 +24,7 @@ namespace Code.Game.Battle.StatusEffects
 
         public override void PostTurnAction(Actor turnActor, List<Actor> targetActors)
         {
-            if (targetActors.Contains(Actor) && !Actor.IsDead() && !turnActor.IsDead())
+            if (turnActor != Actor && targetActors.Contains(Actor) && !Actor.IsDead() && !turnActor.IsDead())
             {
                 var newTargetList = new List<Actor> {turnActor};
                 var attackAction = Actor.GetComponent<AttackAction>();

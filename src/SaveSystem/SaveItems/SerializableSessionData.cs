@@ -17,7 +17,7 @@ namespace Code.Game.SaveSystem.SaveItems
 
         public int TotalSecondsPlayTimeElapsed;
         public string LastPortalId = String.Empty;
-        public List<string> CompletedCutscenes;
+        public List<string> CompletedCutscenes = new List<string>();
         public List<string> OpenedChests = new List<string>();
     }
 }

@@ -812,7 +812,7 @@ namespace Code.Game.Gui.Widgets.GameMenu
 			if (BattleController.Instance != null && dirty)
 			{
 				BattleController.Instance.QueueBattleTurn(
-					new BattleTurn(BattleController.Instance.PlayerActor, new List<Actor>(), new InstallSoftwareAction(), false)
+					new BattleTurn(BattleController.Instance.PlayerActor, new List<Actor>(), new GameObject("InstallSoftware").AddComponent<InstallSoftwareAction>(), false)
 				);
 			}
 			Raise(new HideSoftwareInstallPanelEvent(dirty));

@@ -87,6 +87,7 @@ namespace Code.Game.Battle.Actions.Software.EnemySoftware
             i = 0;
             foreach (var target in targets)
             {
+                target.CharacterSheet.DecrementHealth(damages[i]);
                 target.CreateDamageText(damages[i].ToString(), IsCrit);
                 i++;
             }

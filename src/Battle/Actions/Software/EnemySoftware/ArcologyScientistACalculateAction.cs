@@ -11,7 +11,7 @@ namespace Code.Game.Battle.Actions.Software.EnemySoftware
         public override void PerformAction(List<Actor> targetActors)
         {
             base.PerformAction(targetActors);
-            MoveToTargets(targetActors, FinishedStartMove);
+            StartCoroutine(MoveToTargets(targetActors, FinishedStartMove));
         }
 
         void FinishedStartMove()

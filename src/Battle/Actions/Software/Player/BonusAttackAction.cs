@@ -13,7 +13,7 @@ namespace Code.Game.Battle.Actions.Software.Player
             base.PerformAction(targetActors);
 
             // Start the move, and attack once we arrive
-            MoveToTargets(targetActors, FinishedStartMove);
+            StartCoroutine(MoveToTargets(targetActors, FinishedStartMove));
         }
 
         void FinishedStartMove()

@@ -10,7 +10,7 @@ namespace Code.Game.Battle.Actions.Software.Player
         public override void PerformAction(List<Actor> targetActors)
         {
             base.PerformAction(targetActors);
-            MoveToTargets(targetActors, FinishedStartMove);
+            StartCoroutine(MoveToTargets(targetActors, FinishedStartMove));
         }
 
         void FinishedStartMove()
