@@ -64,7 +64,14 @@ namespace Host
         private static string Rich(string s) => System.Text.RegularExpressions.Regex.Replace(
             System.Text.RegularExpressions.Regex.Replace(s, "<color=#[0-9A-Fa-f]{6}00>.*?</color>", ""), "</?(color|b|i|size)(=[^>]*)?>", "");
 
-        private static bool Visible(Graphic g) => g.IsShown;
+        // Shown, and not wholly off the 1280x720 screen (as a bar parked beyond an edge is).
+        private static bool Visible(Graphic g)
+        {
+            if (!g.IsShown) return false;
+            var corners = new Vector3[4];
+            ((RectTransform)g.transform).GetWorldCorners(corners);
+            return corners[2].x > 0 && corners[0].x < UnityEngine.Screen.width && corners[2].y > 0 && corners[0].y < UnityEngine.Screen.height;
+        }
 
         private static string Value(object v) => v is float f ? f.ToString("0.###", CultureInfo.InvariantCulture) : v?.ToString() ?? "null";
 

@@ -59,6 +59,7 @@ namespace Code.Game
             WorldController.Instance.CameraFade.Fade(new Color(0, 0, 0, 1), 1, () =>
             {
                 StopCutscene();
+                if (CurrentCutsceneData.CutsceneMeta != WorldController.Instance.CutsceneMetaPreBattle) AddCutsceneToCompletedCutscenes(CurrentCutsceneData); // a skipped cutscene has been played too; one before a battle counts once the battle is won
 
                 //show other stuff
                 foreach (CutsceneFrame cfr in CurrentCutsceneData.SkipCutsceneFrames)

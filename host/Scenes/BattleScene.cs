@@ -62,11 +62,14 @@ namespace Host
             battle.WorldCanvasAnimator = BattlePrefabs.Anim(worldCanvas.gameObject, "Intro");
             battle.PlayerPosition = Rect("PlayerPosition", worldCanvas, new Vector2(-320, -60), new Vector2(64, 64));
             enemies.EnemyPositionPanel = Rect("EnemyPositionPanel", worldCanvas, new Vector2(300, -60), new Vector2(480, 64));
-            gui.StatusEffectIcons = gui.StatusEffectIconsContainer = Build.Ui("StatusEffectIcons", worldCanvas);
+            // The containers of what follows the actors fill the canvas: a position in them is a world position.
+            gui.StatusEffectIcons = gui.StatusEffectIconsContainer = Rect("StatusEffectIcons", worldCanvas, Vector2.zero, new Vector2(1280, 720)).gameObject;
             player.StatusEffectIcons = BattlePrefabs.StatusEffectIcons("PlayerStatusEffects", gui.StatusEffectIconsContainer.transform);
             player.StatusEffectIcons.Actor = player;
-            gui.SelectIconContainer = Build.Ui("SelectIcons", worldCanvas);
-            gui.StatTextsContainer = Build.Ui("StatTexts", worldCanvas);
+            var row = (RectTransform)player.StatusEffectIcons.transform;
+            (row.anchorMin, row.anchorMax, row.anchoredPosition) = (Vector2.zero, Vector2.zero, new Vector2(320, 350));
+            gui.SelectIconContainer = Rect("SelectIcons", worldCanvas, Vector2.zero, new Vector2(1280, 720)).gameObject;
+            gui.StatTextsContainer = Rect("StatTexts", worldCanvas, Vector2.zero, new Vector2(1280, 720)).gameObject;
 
             var background = gui.BackgroundCanvas = Build.Canvas("BackgroundCanvas");
             gui.BackgroundCanvasPosition = (RectTransform)background.transform;

@@ -16,6 +16,9 @@ namespace Host
             Engine.RegisterScene(4, "docks", Docks.Create);
             Engine.RegisterScene(5, "alley", Alley.Create);
             Engine.RegisterScene(6, "test_all_enemies", TestAllEnemies.Create);
+            Engine.RegisterScene(7, "plaza", Plaza.Create);
+
+            UnityEngine.LayerMask.Define(8, "Floor"); // the project's layers, as its tag and layer settings name them
 
             EnemyPrefabs.Register();
             BattlePrefabs.Register();

@@ -40,6 +40,9 @@ namespace Host
             gui.PlayerStealth = Build.Image("Stealth", gui.PlayerUI, "sign_stealth").gameObject;
             gui.PlayerShop = Build.Image("Shop", gui.PlayerUI, "sign_shop").gameObject;
             gui.ThinkIcon = (RectTransform)Build.Image("ThinkIcon", gui.PlayerPanel, "icon_think").transform;
+            // UpdateGUI places the signs and the think icon at the player's screen point, from the screen's bottom-left corner.
+            (gui.PlayerPanel.anchorMin, gui.PlayerPanel.anchorMax, gui.PlayerPanel.sizeDelta) = (Vector2.zero, Vector2.one, Vector2.zero);
+            gui.PlayerUI.anchorMin = gui.PlayerUI.anchorMax = gui.ThinkIcon.anchorMin = gui.ThinkIcon.anchorMax = Vector2.zero;
 
             gui.DangerIcon = Build.Image("DangerIcon", ui, "icon_danger").gameObject;
             gui.LoadingIcon = Build.Image("LoadingIcon", ui, "loading_icon").gameObject;

@@ -24,7 +24,7 @@ namespace Code.Game.CameraUtils
         private void Awake()
         {
             cameraTransform = transform;
-            preShakeCameraPosition = cameraTransform.position;
+            preShakeCameraPosition = cameraTransform.localPosition;
             
             AddListener<Events.EventTypes.CameraShakeEvent>(OnShake);
             AddListener<Events.EventTypes.CameraShakeEndEvent>(OnShakeEnd);
@@ -43,7 +43,7 @@ namespace Code.Game.CameraUtils
         {
             // Only the first of overlapping shakes records the position, so a shake started
             // mid-shake still restores to the original rest point and not to a shaken one.
-            if (!isShaking) preShakeCameraPosition = cameraTransform.position;
+            if (!isShaking) preShakeCameraPosition = cameraTransform.localPosition;
 
             isShaking = true;
 
@@ -59,7 +59,7 @@ namespace Code.Game.CameraUtils
         {
             isShaking = false;
             BattleDamage.IsShaking = false;
-            cameraTransform.position = preShakeCameraPosition;
+            cameraTransform.localPosition = preShakeCameraPosition;
         }
     }
 }

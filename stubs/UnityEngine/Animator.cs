@@ -4,9 +4,9 @@
 // takes it to the state of the trigger's name, and Play to the state named; a state's normalized time is
 // its time over its length and goes past 1 once it has played (a state of unknown length is at 1 when
 // entered); a state's animation events (a function name at a time) call that function (given an
-// AnimationEvent if it takes one) on the scripts of the animator's object as its time passes them. When it
-// is enabled again, or given another controller, it starts over from the default state with its
-// parameters cleared.
+// AnimationEvent if it takes one) on the scripts of the animator's object as its time passes them, and its
+// constant curves set their properties when it is entered. When it is enabled again, or given another
+// controller, it starts over from the default state with its parameters cleared.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,6 +50,9 @@ namespace UnityEngine
             public float length;
             /// <summary>Animation events: the function called at that time (seconds) into the state.</summary>
             public List<(float time, string function)> events = new List<(float, string)>();
+            /// <summary>Constant curves of the state's clip: on entering the state, the property of that name on the
+            /// first component having it, of the object at the path under the animator's ("" its own), takes the value.</summary>
+            public List<(string path, string property, object value)> curves = new List<(string, string, object)>();
         }
 
         /// <summary>One clip a state, of the state's name and length.</summary>
@@ -176,6 +179,12 @@ namespace UnityEngine
             stateHash = hash;
             stateLength = Controller.Length(hash);
             stateTime = normalizedTime * stateLength;
+            foreach (var (path, property, value) in Controller.States.FirstOrDefault(s => StringToHash(s.name) == hash)?.curves ?? new List<(string, string, object)>())
+            {
+                var target = path == "" ? transform : transform.Find(path);
+                var c = target?.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetProperty(property) != null);
+                c?.GetType().GetProperty(property).SetValue(c, value);
+            }
         }
 
         private static void UpdateAll()

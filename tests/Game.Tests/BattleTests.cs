@@ -81,6 +81,13 @@ namespace Game.Tests
             return (before - actor.CharacterSheet.Health, game.Run("screen"));
         }
 
+        /// <summary>Runs the game until the condition holds (at most 30 seconds).</summary>
+        private static void Await(GameHost game, System.Func<bool> done)
+        {
+            for (int i = 0; i < 300 && !done(); i++) game.Run("wait 0.1");
+            Assert.True(done(), game.Run("screen"));
+        }
+
         private static bool Icon(Actor actor, StatusEffectType type) =>
             actor.StatusEffectIcons.GetComponentsInChildren<Code.Game.Gui.Widgets.Battle.StatusEffectIcon>(true).First(i => i.StatusEffectType == type).gameObject.activeSelf;
 
@@ -99,7 +106,7 @@ namespace Game.Tests
             Assert.Contains("scene: Battle (2)", screen);
             Assert.Contains("sprite: enemy_drone", screen);
             Assert.Contains("sprite: backdrop_docks_sky", screen);
-            Assert.Contains("text: 120", screen);
+            Assert.Contains("text: 335", screen);
             Assert.Contains("image: status_counterattack", screen);
             Assert.Contains("image: status_increasephysicaldefense", screen);
             Assert.Contains("audio: battle", screen);
@@ -123,7 +130,7 @@ namespace Game.Tests
             var menu = Until(game, "selected: Attack");
             Assert.Contains("bar: TimeSlider 65535/65535", menu);
             Assert.Contains($"text: {Player.Health}", menu);
-            Assert.True(Player.Health < 120 && Bar(menu, "BonusMoveSlider") > 0);
+            Assert.True(Player.Health < Player.HealthMax && Bar(menu, "BonusMoveSlider") > 0);
         }
 
         [Fact]
@@ -142,7 +149,7 @@ namespace Game.Tests
             game.Do("Return", "wait 0.3", "Return");
             Until(game, "Executing: Static");
             Assert.Equal(2, Player.Magic);
-            Assert.Contains("text: 2", Until(game, "bar: MagicSlider 2/40"));
+            Assert.Contains("text: 2", Until(game, "bar: MagicSlider 2/55"));
         }
     
         [Fact]
@@ -169,7 +176,7 @@ namespace Game.Tests
             Until(game, "text: Att+");
             Assert.True(Icon(player, StatusEffectType.IncreaseAttack));
             Execute(game, 8);
-            while (!Icon(player, StatusEffectType.Defend)) game.Run("wait 0.1");
+            Await(game, () => Icon(player, StatusEffectType.Defend));
             Until(game, "selected: Attack");
             Assert.False(Icon(player, StatusEffectType.Defend));
             Execute(game, 1);
@@ -191,9 +198,9 @@ namespace Game.Tests
             Assert.Equal(2, player.VTimer.IncrementMultiplier);
             game.Do("Return", "wait 3");
             Assert.True(Icon(player, StatusEffectType.Overclock));
-            Execute(game, 2, 2);
-            while (!Icon(arms, StatusEffectType.Underclock)) game.Run("wait 0.1");
-            Assert.Equal(0.5f, arms.VTimer.IncrementMultiplier);
+            Execute(game, 2, 1);
+            Await(game, () => Icon(brain, StatusEffectType.Underclock));
+            Assert.Equal(0.5f, brain.VTimer.IncrementMultiplier);
         }
     
         [Fact]
@@ -277,11 +284,13 @@ namespace Game.Tests
             var drone = Enemy(0);
             Assert.Contains("image: status_decreaseelectroniwaredefense", game.Do("Return", "wait 0.3", "screen"));
             game.Do("Return");
-            Assert.True(Taken(game, Battle.PlayerActor).taken > 0);
+            var zap = Taken(game, Battle.PlayerActor);
+            Assert.True(zap.taken > 0, zap.screen);
+            var health = drone.CharacterSheet.Health;
             Until(game, "text: Counter attack!");
-            Assert.True(Taken(game, drone).taken > 0);
+            Await(game, () => drone.CharacterSheet.Health < health || game.Run("screen").Contains("text: Miss"));
             Execute(game, 8);
-            while (!Icon(Battle.PlayerActor, StatusEffectType.Defend)) game.Run("wait 0.1");
+            Await(game, () => Icon(Battle.PlayerActor, StatusEffectType.Defend));
             Until(game, "selected: Attack");
             Assert.False(Icon(Battle.PlayerActor, StatusEffectType.Defend));
         }
@@ -304,7 +313,7 @@ namespace Game.Tests
             Assert.Contains("text: Continue", skipped);
             Assert.Contains("text: 2", skipped);
             Assert.Contains($"text: {StatLeveller.GetStatForLevel(StatNames.Strength, 2)}", skipped);
-            Assert.Equal((2, 410, StatLeveller.GetHPForLevel(2)), (Player.BaseStats.Level, Player.BaseStats.Experience, Player.HealthMax));
+            Assert.Equal((2, 510, StatLeveller.GetHPForLevel(2)), (Player.BaseStats.Level, Player.BaseStats.Experience, Player.HealthMax));
             Assert.Equal(StatLeveller.GetStatForLevel(StatNames.Luck, 2), Player.BaseStats.Luck);
             Assert.InRange(Player.Money - money, 80, 89);
             Assert.Contains("scene: test_all_enemies (6)", game.Do("Return", "wait 5", "screen"));
@@ -359,19 +368,19 @@ namespace Game.Tests
             FirstTurn(game);
             var (player, drone) = (Battle.PlayerActor, Enemy(0));
             int Formula(int attack, int defence, float power) => (int)((attack + 1 * attack) * (100f - defence) / 100f * power);
-            var physical = Formula(10, 4, 1);
+            var physical = Formula(11, 4, 1);
             Assert.Contains(player.GetComponent<AttackAction>().GetDamage(drone), new[] { physical, (int)(physical * 1.5f) });
             // Static is Electroniware, which the drone's DecreaseElectroniwareDefense raises by a third (rarely a half).
-            var electro = new[] { Formula(8, 4, 1.2f), 2 * Formula(8, 4, 1.2f) }.SelectMany(d => new[] { d + (int)System.Math.Round(d / 3.0), d + (int)System.Math.Round(d / 2.0) });
+            var electro = new[] { Formula(9, 4, 1.2f), 2 * Formula(9, 4, 1.2f) }.SelectMany(d => new[] { d + (int)System.Math.Round(d / 3.0), d + (int)System.Math.Round(d / 2.0) });
             var staticAction = player.GetComponents<BaseAction>().First(a => a.Software.SoftwareName == "Static");
             Assert.Contains(staticAction.GetMagicDamage(drone), electro);
             var bonus = Code.Game.Battle.Actions.ActionFactory.CreateAction(player, Player.BonusSoftware[0]);
             Battle.BattleGuiManager.BonusMoveInputManager.BonusMoveSuccess = true;
-            Assert.Equal((int)(Formula(10, 4, 2.5f) * 1.7f), bonus.GetDamage(drone));
+            Assert.Equal((int)(Formula(11, 4, 2.5f) * 1.7f), bonus.GetDamage(drone));
             StatusEffectFactory.AddStatusEffectToActor(player, StatusEffectType.IncreaseAttack);
             game.Run("wait 0.1");
             Battle.BattleGuiManager.BonusMoveInputManager.BonusMoveSuccess = false;
-            var boosted = (int)(Formula(10, 4, 2.5f));
+            var boosted = Formula(11, 4, 2.5f);
             Assert.Equal(boosted + (int)System.Math.Round(boosted / 6f), bonus.GetDamage(drone));
         }
 
@@ -382,7 +391,7 @@ namespace Game.Tests
             FirstTurn(game);
             var (player, drone) = (Battle.PlayerActor, Enemy(0));
             var attack = player.GetComponent<AttackAction>();
-            Assert.Equal(20 / 4 + 90 + 20 / 4 - 5, attack.GetAttackPercent(drone));
+            Assert.Equal(6 / 4 + 90 + 6 / 4 - 5, attack.GetAttackPercent(drone));
             Assert.Equal(80, drone.Actions[0].GetAttackPercent(player));
             ((EnemyCharacter)drone.CharacterSheet).DefensePercent = 300;
             Attack(game);

@@ -14,11 +14,13 @@ namespace Host
         {
             var rainTiles = Engine.Art<Material>("RainTiles");
             var scenery = MapKit.Roots("tiles_alley", rainTiles, new Color(0.3f, 0.3f, 0.45f));
+            AlleyTiles.Create(GameObject.Find("Tilemap").transform);
             var gate = MapKit.Portal("AlleyGate", scenery, new Vector3(-192, 0, 0), "docks", "DocksGate", new Vector3(48, 0, 0));
             gate.StartingLight = MapKit.Zone<AmbientLightLerper>("GateLight", scenery, new Vector3(-144, 0, 48), new Vector3(64, 16, 96));
             (gate.StartingLight.FromColor, gate.StartingLight.FromIntensity) = (new Color(0.2f, 0.2f, 0.4f), 0.6f);
             (gate.StartingLight.ToColor, gate.StartingLight.ToIntensity) = (new Color(0.3f, 0.3f, 0.45f), 1f);
             gate.StartingEnvironmentalSFX = MapKit.Zone<AmbientSFXLerper>("GateSound", scenery, new Vector3(-144, 0, 48), new Vector3(64, 16, 96));
+            MapKit.Portal("AlleyPlaza", scenery, new Vector3(192, 0, 0), "plaza", "PlazaGate", new Vector3(-48, 0, 0));
 
             var player = MapKit.Player(Vector3.zero);
             var gusts = Build.Add<ApplyPhysicsForce>("WindGusts", scenery);

@@ -21,6 +21,7 @@ namespace Host
             encounters.EnemyNames = new List<EnemyNames> { Build.Asset<EnemyNames>("Data/Encounters/DocksDrone"), Build.Asset<EnemyNames>("Data/Encounters/DocksThugs") };
             encounters.BattleBackdropSet = Resources.Load<BattleBackdropSet>("Data/Backdrops/Docks");
             MapKit.Zone<SlowPlayer>("Puddles", scenery, new Vector3(-192, 0, 0), new Vector3(96, 16, 64));
+            ShopKeeper.Create(scenery, new Vector3(0, 0, -128), "Data/Shops/Docks", "DocksShop");
 
             var player = MapKit.Player(Vector3.zero);
             MapKit.CameraRig(player, false);
