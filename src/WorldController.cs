@@ -309,6 +309,7 @@ namespace Code.Game
 
 
                     WorldGuiManager.Instance.HideLoadingIcon();
+                    SessionManager.Instance.SessionData.PlayerPosition.SetPlayerPosition(PlayerPosition.SceneId, PlayerTransform.position); // the autosave at its end is on this map
                     Debug.Log($"Playing scene start cutscene: {autoPlayCutscene.CutsceneMeta.name}", autoPlayCutscene.gameObject);
                     Raise(new CutscenePlayEvent(autoPlayCutscene));
                 }

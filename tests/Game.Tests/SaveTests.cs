@@ -136,6 +136,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterContinueAPlayedCutsceneStaysPlayedAnOpenedChestStaysOpenAndTheGateItOpensStaysOpen()
+        {
+            // Through the alley to the plaza, past its arrival cutscene, the chest opened; each cutscene's end autosaves.
+            NewGame().Do("hold RightArrow 90", "Return", "wait 3", "hold RightArrow 160", "Return", "wait 7", "Return", "wait 1",
+                "hold DownArrow 15", "Return", "wait 2.6", "Return", "wait 1.5");
+            var game = Continue();
+            Assert.Equal(WorldState.Gameplay, WorldController.Instance.WorldState);
+            Assert.True(GameObject.Find("PlazaChest").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("open"));
+            Assert.Contains("scene: alley (5)", game.Do("hold UpArrow 30", "hold LeftArrow 30", "Return", "wait 3", "screen"));
+        }
+
+        [Fact]
         public void F9ReloadsTheAutosaveFromInsideTheWorld()
         {
             var game = NewGame();

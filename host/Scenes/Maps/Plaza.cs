@@ -1,8 +1,9 @@
-// The map "plaza", east of the alley: the gate back to the alley, the fixer by his back-room door, a chest,
+// The map "plaza", east of the alley: the gate back to the alley (open once the arrival has played), the fixer by his back-room door, a chest,
 // a fountain under a street lamp, a drone that fights, a taxi to the docks, and the last train, whose way a
 // guard holds until the fixer has been seen; their cutscenes are in PlazaCutscenes.cs.
 using System.Linq;
 using Code.Game.Behaviours;
+using Code.Game.Cutscene;
 using Code.Game.Entities;
 using StandIn;
 using UnityEngine;
@@ -14,7 +15,8 @@ namespace Host
         public static void Create()
         {
             var scenery = MapKit.Roots("tiles_plaza", null, new Color(0.5f, 0.5f, 0.6f));
-            MapKit.Portal("PlazaGate", scenery, new Vector3(-192, 0, 0), "alley", "AlleyPlaza", new Vector3(48, 0, 0));
+            MapKit.Portal("PlazaGate", scenery, new Vector3(-192, 0, 0), "alley", "AlleyPlaza", new Vector3(48, 0, 0))
+                .RequiredCutscenes.Add(Resources.Load<CutsceneMeta>("Data/CutsceneMeta/New/PlazaArrival"));
             var player = MapKit.Player(Vector3.zero);
             MapKit.CameraRig(player, false);
 
