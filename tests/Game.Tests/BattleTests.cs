@@ -316,6 +316,7 @@ namespace Game.Tests
             Assert.Equal((2, 510, StatLeveller.GetHPForLevel(2)), (Player.BaseStats.Level, Player.BaseStats.Experience, Player.HealthMax));
             Assert.Equal(StatLeveller.GetStatForLevel(StatNames.Luck, 2), Player.BaseStats.Luck);
             Assert.InRange(Player.Money - money, 80, 89);
+            Assert.Contains($"text: c{Player.Money}", skipped);
             Assert.Contains("scene: test_all_enemies (6)", game.Do("Return", "wait 5", "screen"));
         }
 

@@ -80,6 +80,7 @@ namespace Code.Game.Gui.Widgets
         {
             StopCoroutine(LevelUpCoroutine);
             UpdateGuiElements(currentTotalXP + receivedXP);
+            if (MoneyText != null) MoneyText.text = getMoneyString(currentMoney + receivedMoney);
             hasFinishedLevellingUp = true;
         }
 
