@@ -19,6 +19,7 @@ namespace Host
             Engine.RegisterScene(7, "plaza", Plaza.Create);
 
             UnityEngine.LayerMask.Define(8, "Floor"); // the project's layers, as its tag and layer settings name them
+            UnityEngine.LayerMask.Define(9, "Noclip");
 
             EnemyPrefabs.Register();
             BattlePrefabs.Register();

@@ -81,6 +81,8 @@ namespace Code.Game.Gui {
 			MainControls.SetActive(true);
 			CutsceneMetaContainer.SetActive(false);
 			HardwareContainer.SetActive(false);
+			SoftwareContainer.SetActive(false);
+			MapsContainer.SetActive(false);
 
 			previouslySelectedSelectable = EventSystem.current.currentSelectedGameObject;
 

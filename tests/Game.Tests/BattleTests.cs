@@ -319,6 +319,21 @@ namespace Game.Tests
             Assert.Contains("scene: test_all_enemies (6)", game.Do("Return", "wait 5", "screen"));
         }
 
+        [Fact]
+        public void InADevelopmentBuildSevenFillsThePlayersTimerAndFiveKillsEveryEnemy()
+        {
+            var game = Fight("RightArrow");
+            FirstTurn(game);
+            Attack(game);
+            Until(game, "bar: TimeSlider 0/65535");
+            game.Run("7");
+            Assert.Equal(Battle.PlayerActor.TurnTimer.UnitSize, Battle.PlayerActor.TurnTimer.TimerValue);
+            Until(game, "selected: Attack");
+            game.Run("5");
+            Until(game, "text: Intrusion repelled");
+            Assert.True(Battle.EnemyActors.Count > 1 && Battle.EnemyActors.All(e => e.IsDead()));
+        }
+
         private static GameHost Lose()
         {
             var game = Fight();
