@@ -66,6 +66,9 @@ namespace Host
                     return "";
                 case "button":
                     return Button(parts[1], parts[2]);
+                case "window": // the player resizes the game's window
+                    (UnityEngine.Screen.width, UnityEngine.Screen.height) = (int.Parse(parts[1], CultureInfo.InvariantCulture), int.Parse(parts[2], CultureInfo.InvariantCulture));
+                    return "";
                 default:
                     Press(Key(parts[0]));
                     return "";

@@ -1,6 +1,7 @@
 // The host's `screen`: what a player would see and hear now — the active scene, visible texts, images and
-// sprites (colour where not white, material values the code set), bars (value/maximum), the selected UI
-// element, the post-processing effects in force and the audio clips playing.
+// sprites (colour where not white, material values the code set), bars (value/maximum), the lights on, the
+// camera's position, the selected UI element, the post-processing effects in force (with the shader passes
+// their renderers drew) and the audio clips playing.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -30,7 +31,7 @@ namespace Host
             {
                 if (image is Text || !Visible(image)) continue;
                 var name = image is Image i ? i.sprite?.name : (image as RawImage)?.texture?.name;
-                sb.AppendLine($"image: {name ?? "[" + image.name + "]"}{Colour(image.color)}");
+                sb.AppendLine($"image: {name ?? "[" + image.name + "]"}{Colour(image.color)}{Values(image.material.values, null)}");
             }
             foreach (var bar in objects.SelectMany(g => g.GetComponents<Slider>()))
             {
@@ -39,14 +40,20 @@ namespace Host
             foreach (var sprite in objects.SelectMany(g => g.GetComponents<SpriteRenderer>()))
             {
                 if (!sprite.enabled || sprite.sprite == null || sprite.color.a <= 0) continue;
-                sb.AppendLine($"sprite: {sprite.sprite.name}{Colour(sprite.color)}{Materials(sprite)}");
+                sb.AppendLine($"sprite: {sprite.sprite.name}{Colour(sprite.color)}{Values(sprite.sharedMaterial?.values, sprite.block)}");
             }
+            foreach (var light in objects.SelectMany(g => g.GetComponents<Light>()))
+            {
+                if (light.enabled) sb.AppendLine($"light: {light.name} {Value(light.intensity)}{Colour(light.color)}");
+            }
+            if (Camera.main != null) sb.AppendLine($"camera: {Camera.main.transform.position}");
             var selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
             var label = selected != null ? selected.GetComponentInChildren<Text>()?.text : null;
             if (selected != null) sb.AppendLine($"selected: {selected.name}{(string.IsNullOrEmpty(label) || label == selected.name ? "" : $" ({Rich(label)})")}");
             foreach (var effect in UnityEngine.Rendering.PostProcessing.PostProcessFrame.Last)
             {
                 sb.AppendLine($"effect: {effect}");
+                foreach (var pass in effect.Commands.Where(c => c.Kind == "Blit" && c.Shader != "Hidden/PostProcessing/Copy")) sb.AppendLine($"  {pass}");
             }
             foreach (var source in AudioSource.All)
             {
@@ -78,12 +85,12 @@ namespace Host
         private static string Colour(Color c) =>
             c == Color.white ? "" : string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##}, {2:0.##}, {3:0.##})", c.r, c.g, c.b, c.a);
 
-        private static string Materials(Renderer r)
+        // The values set on a material, then those of a renderer's property block.
+        private static string Values(PropertyValues material, PropertyValues block)
         {
             var values = new List<string>();
-            var material = r.sharedMaterial;
-            if (material != null) values.AddRange(material.values.ByName().Select(v => $"{v.Key}={Value(v.Value)}"));
-            values.AddRange(r.block.ByName().Select(v => $"{v.Key}={Value(v.Value)}"));
+            if (material != null) values.AddRange(material.ByName().Select(v => $"{v.Key}={Value(v.Value)}"));
+            if (block != null) values.AddRange(block.ByName().Select(v => $"{v.Key}={Value(v.Value)}"));
             return values.Count == 0 ? "" : " [" + string.Join(", ", values) + "]";
         }
     }

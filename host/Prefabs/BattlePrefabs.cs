@@ -45,7 +45,7 @@ namespace Host
         }
 
         /// <summary>An Animator with the named controller: its trigger parameters and states (the first the default;
-        /// a state's length in seconds and its animation events).</summary>
+        /// a state's length in seconds and its animation events, with their float parameters).</summary>
         public static Animator Anim(GameObject go, string controller)
         {
             var animator = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
@@ -74,9 +74,9 @@ namespace Host
                 };
                 c.Parameters = triggers.Select(t => new AnimatorControllerParameter { name = t, type = AnimatorControllerParameterType.Trigger }).ToList();
                 c.States = states.Select(s => s.Split(':')).Select(s => new RuntimeAnimatorController.State { name = s[0], length = float.Parse(s[1]) }).ToList();
-                if (controller == "BonusTimer") c.States[0].events.AddRange(new[] { (0.3f, "EnableInput"), (1.4f, "DisableInput") });
-                if (controller == "Intro") c.States[1].events.Add((0.8f, "HideStatusText"));
-                if (controller == "Fx") c.States[1].events.AddRange(new[] { (0.1f, "DoShake"), (0.1f, "DoFlash") });
+                if (controller == "BonusTimer") c.States[0].events.AddRange(new[] { (0.3f, "EnableInput", 0f), (1.4f, "DisableInput", 0f) });
+                if (controller == "Intro") c.States[1].events.Add((0.8f, "HideStatusText", 0f));
+                if (controller == "Fx") c.States[1].events.AddRange(new[] { (0.1f, "DoShake", 3f), (0.1f, "DoFlash", 0f) }); // a shake of 3 px
             }
             return c;
         }

@@ -2,11 +2,14 @@
 // cutscene controller on one object), the battle world (backdrop, the player's actor, the enemies' slot),
 // the world canvas (positions, status icon rows, select icons, stat texts), the battle canvas (player panel,
 // ticker, turn order, battle menu, software/target/item lists, dialog, tutorial, install panel, bonus move
-// input, flash), the results screen and an EventSystem, wired as in the editor.
+// input, flash), the results screen (the battle blurred behind it) and an EventSystem, wired as in the editor.
+// The camera shakes on hits; BattleResolution lays the battle out again when the render size changes.
 using System.Collections.Generic;
 using Code.Game;
 using Code.Game.Battle;
 using Code.Game.Battle.Behaviours;
+using Code.Game.Behaviours.Sprites;
+using Code.Game.CameraUtils;
 using Code.Game.Entities;
 using Code.Game.Gui;
 using Code.Game.Gui.Behaviours;
@@ -14,10 +17,12 @@ using Code.Game.Gui.Widgets;
 using Code.Game.Gui.Widgets.Battle;
 using Code.Game.Gui.Widgets.GameMenu;
 using Code.Game.Input;
+using Code.Game.PostProcessing;
 using InControl;
 using StandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
@@ -30,6 +35,7 @@ namespace Host
             var camera = Build.Add<Camera>("Main Camera");
             camera.tag = "MainCamera";
             camera.orthographic = true;
+            camera.gameObject.AddComponent<CameraShake>().Camera = camera;
 
             var events = Build.Add<EventSystem>("EventSystem");
             events.gameObject.AddComponent<InControlInputModule>();
@@ -53,6 +59,8 @@ namespace Host
             var backdrop = battle.BattleBackdrop = Build.Go("Backdrop", world.transform).AddComponent<BattleBackdrop>();
             (backdrop.Sky, backdrop.Background, backdrop.Far, backdrop.Mid, backdrop.Near) =
                 (Layer("Sky", backdrop), Layer("Background", backdrop), Layer("Far", backdrop), Layer("Mid", backdrop), Layer("Near", backdrop));
+            var glitch = backdrop.Background.gameObject.AddComponent<BattleBackgroundGlitch>();
+            (glitch.PixelSize, glitch.GlitchIntensity) = (2, 0.25f);
             var player = battle.PlayerActor = EnemyPrefabs.Actor("PlayerActor", Build.Go("PlayerContainer", world.transform).transform, "player_battle");
             battle.Player = player.gameObject;
             player.IsPlayer = true;
@@ -61,7 +69,8 @@ namespace Host
             var worldCanvas = Build.Canvas("WorldCanvas").transform;
             battle.WorldCanvasAnimator = BattlePrefabs.Anim(worldCanvas.gameObject, "Intro");
             battle.PlayerPosition = Rect("PlayerPosition", worldCanvas, new Vector2(-320, -60), new Vector2(64, 64));
-            enemies.EnemyPositionPanel = Rect("EnemyPositionPanel", worldCanvas, new Vector2(300, -60), new Vector2(480, 64));
+            enemies.EnemyPositionPanel = Rect("EnemyPositionPanel", worldCanvas, new Vector2(301, -61), new Vector2(480, 64));
+            enemies.EnemyPositionPanel.gameObject.AddComponent<PixelPerfecter>();
             // The containers of what follows the actors fill the canvas: a position in them is a world position.
             gui.StatusEffectIcons = gui.StatusEffectIconsContainer = Rect("StatusEffectIcons", worldCanvas, Vector2.zero, new Vector2(1280, 720)).gameObject;
             player.StatusEffectIcons = BattlePrefabs.StatusEffectIcons("PlayerStatusEffects", gui.StatusEffectIconsContainer.transform);
@@ -79,6 +88,7 @@ namespace Host
             var grid = gui.TopGridScroll.AddComponent<UIColorFlash>();
             grid.Image = gui.TopGridScroll.GetComponent<Image>();
             (grid.ImageColor, grid.ImageColorFlash) = (new Color(1, 1, 1, 0.5f), new Color(1, 0.3f, 0.3f, 0.8f));
+            GridLines(background.transform);
 
             var canvas = Build.Canvas("BattleCanvas").transform;
             gui.MainCamera = camera;
@@ -102,6 +112,10 @@ namespace Host
             gui.StatTextPrefab = Engine.GetPrefab("StatText");
 
             Results();
+
+            var resolution = Build.Add<BattleResolution>("BattleResolution");
+            (resolution.MainCamera, resolution.PixelRenderer) = (camera, camera.gameObject.AddComponent<PixelRenderer>());
+            (resolution.WorldCanvas, resolution.BattleController, resolution.BattleEnemyController) = (worldCanvas.GetComponent<Canvas>(), battle, enemies);
         }
 
         private static AudioClip Clip(string name, float length)
@@ -121,6 +135,17 @@ namespace Host
         // A backdrop layer: a sprite on a UI object, under a parent that is hidden when the set has no such layer.
         private static SpriteRenderer Layer(string name, BattleBackdrop backdrop) =>
             Build.Ui(name, Build.Go(name + "Layer", backdrop.transform).transform).AddComponent<SpriteRenderer>();
+
+        // The floor's grid: a line that scrolls down and loops, and a line that swings in from the right.
+        private static void GridLines(Transform background)
+        {
+            var across = Build.Image("GridLineAcross", background, "grid_line").gameObject.AddComponent<BattleGridHorizontalLine>();
+            (across.DistanceToTravel, across.Duration) = (-40, 1);
+            var down = Build.Add<LineRenderer>("GridLineDown", background);
+            down.positionCount = 2;
+            down.SetPosition(1, new Vector3(40, -360, 0));
+            down.gameObject.AddComponent<BattleGridVerticalLine>();
+        }
 
         private static Slider Bar(string name, Transform parent, bool text = true)
         {
@@ -267,6 +292,9 @@ namespace Host
             var results = Build.Add<BattleResultsManager>("BattleResults");
             var canvas = Build.Canvas("ResultsCanvas", results.transform);
             results.ResultsCanvas = canvas.gameObject;
+            var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+            profile.AddSettings<Blur>().BlurIterations.value = 2;
+            Build.Add<PostProcessVolume>("ResultsBlur", canvas.transform).sharedProfile = profile;
             Build.Text("Title", canvas.transform, "Intrusion repelled");
             results.PlayerPanel = BattlePrefabs.XPPanel<GenericXPPanel>("PlayerPanel", canvas.transform, true);
             results.SoftwarePanel = Build.Ui("SoftwarePanel", canvas.transform);

@@ -1,9 +1,12 @@
-// Scene 3, the main menu: MenuBehaviour with its splash, titles, new-game confirmation, instructions and
-// loading icon, the fade overlay, and an EventSystem driven by InControl's module and the game's adapter.
+// Scene 3, the main menu: MenuBehaviour with its splash, titles (the logo glitching), new-game confirmation,
+// instructions and loading icon, the fade overlay, and an EventSystem driven by InControl's module and the
+// game's adapter; behind the titles the tilted camera looks at a small docks, stretched for its tilt.
 using Code.Game.Behaviours;
 using Code.Game.CameraUtils;
 using Code.Game.Input;
+using Code.Game.World;
 using InControl;
+using StandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -18,6 +21,8 @@ namespace Host
             var camera = Build.Add<Camera>("Main Camera");
             camera.tag = "MainCamera";
             camera.orthographic = true;
+            camera.gameObject.AddComponent<CameraSetAngle>();
+            Diorama();
 
             var events = Build.Add<EventSystem>("EventSystem");
             events.gameObject.AddComponent<InControlInputModule>();
@@ -34,7 +39,12 @@ namespace Host
 
             var titles = Build.Image("Titles", canvas, "title_background");
             menu.Titles = titles.gameObject;
-            Build.Image("Logo", titles.transform, "title_logo");
+            var logo = Build.Image("Logo", titles.transform, "title_logo");
+            logo.material = Engine.Art<Material>("TitleGlitch");
+            var glitch = logo.gameObject.AddComponent<TitleGlitchBehaviour>();
+            (glitch.Image, glitch.DisplaceInterval, glitch.BlockInterval, glitch.ScanInterval) = (logo, 1, 2, 1.5f);
+            (glitch.DisplaceXThreshold, glitch.DisplaceYThreshold, glitch.BlockThresholdMin, glitch.BlockThreshold) = (0.3f, 0.1f, 4, 32);
+            (glitch.ScanXThreshold, glitch.ScanYThreshold) = (0.5f, 0.3f);
             menu.NewGameSelectable = Build.Button("NewGame", titles.transform, "", menu, nameof(MenuBehaviour.ShowNewGameConfirm));
             Localised(menu.NewGameSelectable.GetComponentInChildren<Text>(), "NewGame");
             menu.ContinueSelectable = Build.Button("Continue", titles.transform, "", menu, nameof(MenuBehaviour.ContinueGame));
@@ -61,6 +71,18 @@ namespace Host
             menu.CameraFade = Build.Add<CameraFade>("CameraFade", canvas);
             menu.CameraFade.OverlayImage = Build.Image("Overlay", menu.CameraFade.transform, null, Color.black);
             menu.CameraFade.CurrentColor = Color.black;
+        }
+
+        /// <summary>The docks' tiles, scenery and a figure, which EmbiggenWorld stretches for the camera's tilt.</summary>
+        private static void Diorama()
+        {
+            var diorama = Build.Add<EmbiggenWorld>("Diorama");
+            var tiles = Build.Add<SpriteRenderer>("Tilemap", diorama.transform);
+            tiles.sprite = Build.Sprite("tiles_docks");
+            var figure = Build.Add<SpriteRenderer>("Figure", diorama.transform);
+            figure.sprite = Build.Sprite("player");
+            figure.transform.position = new Vector3(0, 0, 30);
+            (diorama.Tilemap, diorama.Scenery, diorama.Player) = (tiles.transform, Build.Go("Scenery", diorama.transform).transform, figure.transform);
         }
 
         /// <summary>A TextPic with inline icons for the key names, swapped for the current device's icons.</summary>

@@ -36,10 +36,10 @@ namespace Code.Game.PostProcessing
 			var command = context.command;
 			var sheet = context.propertySheets.Get( Shader.Find( "Hidden/PELTEFEN/PostProcessing/Blur" ) );
 
-			var downsample = Mathf.Max( 0, settings.Downsample.value );
+			var downsample = settings.Downsample.value;
 			var widthMod = 1.0f / ( 1 << downsample );
-			var width = Mathf.Max( 1, context.width >> downsample );
-			var height = Mathf.Max( 1, context.height >> downsample );
+			var width = context.width >> downsample;
+			var height = context.height >> downsample;
 			// Vertical and horizontal passes: 1 and 2 for the gaussian kernel, 3 and 4 for the box.
 			var verticalPass = settings.Mode.value == Mode.Gaussian ? 1 : 3;
 

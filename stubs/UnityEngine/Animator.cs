@@ -48,8 +48,8 @@ namespace UnityEngine
             public string name = "";
             /// <summary>Seconds; 0 where unknown.</summary>
             public float length;
-            /// <summary>Animation events: the function called at that time (seconds) into the state.</summary>
-            public List<(float time, string function)> events = new List<(float, string)>();
+            /// <summary>Animation events: the function called at that time (seconds) into the state, with its float parameter.</summary>
+            public List<(float time, string function, float floatParameter)> events = new List<(float, string, float)>();
             /// <summary>Constant curves of the state's clip: on entering the state, the property of that name on the
             /// first component having it, of the object at the path under the animator's ("" its own), takes the value.</summary>
             public List<(string path, string property, object value)> curves = new List<(string, string, object)>();
@@ -198,10 +198,10 @@ namespace UnityEngine
             if (!Playing()) return;
             stateTime += dt;
             var state = Controller.States.FirstOrDefault(s => StringToHash(s.name) == stateHash);
-            foreach (var e in state?.events ?? new List<(float, string)>())
+            foreach (var e in state?.events ?? new List<(float, string, float)>())
             {
                 if (e.time <= stateTime - dt || e.time > stateTime) continue;
-                foreach (var script in GetComponents<MonoBehaviour>()) LifeCycle.Invoke(script, e.function, new AnimationEvent());
+                foreach (var script in GetComponents<MonoBehaviour>()) LifeCycle.Invoke(script, e.function, new AnimationEvent { floatParameter = e.floatParameter });
             }
             if (playHash.HasValue)
             {

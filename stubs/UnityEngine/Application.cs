@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Application, Screen and Cursor: a player build (not the editor) in a fixed
-// 1280x720 window; Quit asks the host to stop; saves go to GAME_DATA_PATH, else save/ under the working folder.
+// Stand-in for UnityEngine.Application, Screen and Cursor: a player build (not the editor) in a 1280x720
+// window that the host can resize as a player does; Quit asks the host to stop; saves go to GAME_DATA_PATH,
+// else save/ under the working folder.
 using System;
 using System.IO;
 using StandIn;
@@ -26,8 +27,11 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width => 1280;
-        public static int height => 720;
+        public static int width { get; internal set; } = 1280;
+        public static int height { get; internal set; } = 720;
+
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Init() => Engine.ResetHooks.Add(() => (width, height) = (1280, 720));
         public static bool fullScreen => false;
     }
 

@@ -121,6 +121,7 @@ namespace Game.Tests
         {
             var game = Fight("LeftArrow");
             FirstTurn(game);
+            Enemy(0).CharacterSheet.Health = 500;
             Attack(game);
             var waiting = Until(game, "bar: TimeSlider 0/65535");
             Assert.Equal(8, Regex.Matches(waiting, "image: turn_order_icon").Count);
@@ -282,6 +283,7 @@ namespace Game.Tests
             var game = Fight("LeftArrow");
             FirstTurn(game);
             var drone = Enemy(0);
+            drone.CharacterSheet.Health = 500;
             Assert.Contains("image: status_decreaseelectroniwaredefense", game.Do("Return", "wait 0.3", "screen"));
             game.Do("Return");
             var zap = Taken(game, Battle.PlayerActor);

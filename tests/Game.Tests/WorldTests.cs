@@ -159,10 +159,10 @@ namespace Game.Tests
             for (int i = 0; i < 6 && spy.Event == null; i++) game.Do(i % 2 == 0 ? "hold LeftArrow 60" : "hold RightArrow 60");
             Assert.Same(Resources.Load<EnemyNames>("Data/Encounters/DocksThugs").Enemies, spy.Event.EnemyNames);
             Assert.Equal((WorldState.Battle, 0), (World.WorldState, World.DangerCounter));
-            var transition = game.Do("wait 1", "screen");
+            var transition = game.Run("screen");
             Assert.Contains("effect: AnalogGlitch", transition);
             Assert.Contains("audio: sfx_battle_start", transition);
-            Assert.Contains("scene: Battle (2)", game.Do("wait 2", "screen"));
+            Assert.Contains("scene: Battle (2)", game.Do("wait 3", "screen"));
         }
 
         [Fact]

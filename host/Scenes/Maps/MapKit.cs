@@ -62,7 +62,8 @@ namespace Host
             return animator;
         }
 
-        private static RuntimeAnimatorController Controller(string name, IEnumerable<(string state, float length)> states)
+        /// <summary>The named animator controller, given these states (name, seconds) when first made.</summary>
+        public static RuntimeAnimatorController Controller(string name, IEnumerable<(string state, float length)> states)
         {
             var c = Engine.Art<RuntimeAnimatorController>(name);
             if (c.States.Count == 0) c.States.AddRange(states.Select(s => new RuntimeAnimatorController.State { name = s.state, length = s.length }));
@@ -70,7 +71,8 @@ namespace Host
         }
 
         /// <summary>The camera rig: CameraFollow on the player, CameraShake over the tilted camera, and
-        /// BattleGlitch with a volume of the four battle-transition effects; a rainy rig adds rain and its sound.</summary>
+        /// BattleGlitch with a volume of the four battle-transition effects; a rainy rig adds rain (an animated sheet)
+        /// and its sound.</summary>
         public static CameraFollow CameraRig(PlayerEntity player, bool rainy)
         {
             var rig = Build.Add<CameraFollow>(rainy ? "CameraContainerRainy" : "CameraContainer");
@@ -98,7 +100,9 @@ namespace Host
 
             if (rainy)
             {
-                Build.Add<ParticleSystem>("Rain", rig.transform);
+                var rain = Build.Add<ParticleSystem>("Rain", rig.transform).gameObject;
+                rain.AddComponent<Animator>().runtimeAnimatorController = Controller("Rain", new[] { ("Fall", 1f) });
+                rain.AddComponent<RainBehaviour>();
                 var sound = Build.Add<AudioSource>("RainSound", rig.transform);
                 sound.clip = Build.Clip("rain_loop");
                 sound.clip.length = 12;

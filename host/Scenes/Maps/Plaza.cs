@@ -1,9 +1,12 @@
 // The map "plaza", east of the alley: the gate back to the alley, the fixer by his back-room door, a chest,
 // a fountain under a street lamp, a drone that fights, a taxi to the docks, and the last train, whose way a
-// guard holds until the fixer has been seen; their cutscenes are in PlazaCutscenes.cs.
+// guard holds until the fixer has been seen; their cutscenes are in PlazaCutscenes.cs. The lamp pulses and a
+// neon sign flickers.
+using System.Collections.Generic;
 using System.Linq;
 using Code.Game.Behaviours;
 using Code.Game.Entities;
+using Code.Game.World.Environment;
 using StandIn;
 using UnityEngine;
 
@@ -31,6 +34,9 @@ namespace Host
             };
             map.Door.AutomaticDoorState = AutomaticDoorState.Closed;
             map.Lamp.transform.localPosition = new Vector3(-32, 0, 96);
+            var pulse = map.Lamp.gameObject.AddComponent<LightPulse>();
+            (pulse.MinIntensity, pulse.MaxIntensity, pulse.MinTimeSeconds, pulse.MaxTimeSeconds, pulse.Materials) = (0.6f, 1.2f, 0.5f, 1.5f, new List<Material>());
+            Neon(scenery);
             map.Fountain.transform.localPosition = new Vector3(-32, 0, 64);
             Engine.RegisterPrefab("Pigeon", () =>
             {
@@ -41,6 +47,19 @@ namespace Host
             PlazaCutscenes.Create(map);
 
             MapKit.Initializer(player, scenery, "Plaza");
+        }
+
+        /// <summary>A neon sign whose light and sprites flicker.</summary>
+        private static void Neon(Transform scenery)
+        {
+            var flicker = Build.Add<LightFlicker>("Neon", scenery);
+            flicker.transform.localPosition = new Vector3(96, 0, 112);
+            (flicker.light, flicker.Lights) = (Build.Add<Light>("NeonLight", flicker.transform), new List<Light>());
+            (flicker.TimeMin, flicker.TimeMax, flicker.OffTimeMin, flicker.OffTimeMax, flicker.FlickerAmount) = (1, 3, 0.2f, 0.5f, 6);
+            flicker.OnSprite = Build.Add<SpriteRenderer>("NeonOn", flicker.transform).gameObject;
+            flicker.OnSprite.GetComponent<SpriteRenderer>().sprite = Build.Sprite("neon_on");
+            flicker.OffSprite = Build.Add<SpriteRenderer>("NeonOff", flicker.transform).gameObject;
+            flicker.OffSprite.GetComponent<SpriteRenderer>().sprite = Build.Sprite("neon_off");
         }
 
         /// <summary>A standing actor whose Animator has the idle and talk states by facing (as triggers too), and more.</summary>
