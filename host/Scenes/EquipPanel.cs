@@ -1,7 +1,9 @@
 // The software install panel (EquipTabContent) as the battle holds it, with no game menu: the player's
 // stats, three preset selectables with Done and Cancel below them, the installed and available software
 // lists, the RAM bar of 16 icons, the selected software's costs, description and XP, and the save and
-// discard prompts, wired as in the inspector.
+// discard prompts, wired as in the inspector. The pause menu's equip tab is the same panel with the menu's
+// player panel and prompts, a tutorial, and presets whose cancel leaves the tab, without Done, Cancel or prompts.
+using Code.Game.Gui;
 using Code.Game.Gui.Widgets;
 using Code.Game.Gui.Widgets.GameMenu;
 using Code.Utils;
@@ -15,14 +17,18 @@ namespace Host
 {
     internal static class EquipPanel
     {
-        public static EquipTabContent Create(Transform parent, EventSystem events)
+        public static EquipTabContent Create(Transform parent, EventSystem events, GameMenuGuiManager menu = null, MenuPlayerPanel player = null, HelpTextContainer help = null)
         {
             var equip = Build.Image("EquipPanel", parent, "equip_panel").gameObject.AddComponent<EquipTabContent>();
             var t = equip.transform;
-            equip.EventSystem = events;
-            var player = equip.MenuPlayerPanel = Build.Ui("PlayerPanel", t).AddComponent<MenuPlayerPanel>();
-            (player.PlayerName, player.Level, player.Money) = (Build.Text("Name", player.transform), Build.Text("Level", player.transform), Build.Text("Money", player.transform));
-            (player.HealthText, player.MagicText) = (Build.Text("HP", player.transform), Build.Text("MP", player.transform));
+            (equip.EventSystem, equip.GameMenuGuiManager) = (events, menu);
+            if (player == null)
+            {
+                player = Build.Ui("PlayerPanel", t).AddComponent<MenuPlayerPanel>();
+                (player.PlayerName, player.Level, player.Money) = (Build.Text("Name", player.transform), Build.Text("Level", player.transform), Build.Text("Money", player.transform));
+                (player.HealthText, player.MagicText) = (Build.Text("HP", player.transform), Build.Text("MP", player.transform));
+            }
+            equip.MenuPlayerPanel = player;
 
             var presets = Build.Ui("Presets", t);
             for (int i = 0; i < 3; i++)
@@ -34,15 +40,18 @@ namespace Host
                 preset.DeckPresetSelectedController = BattlePrefabs.Controller("PresetActive");
                 Build.Trigger(b.gameObject, EventTriggerType.Select, equip, nameof(EquipTabContent.OnSelectPreset));
                 Build.Trigger(b.gameObject, EventTriggerType.Submit, equip, nameof(EquipTabContent.OnSubmitPreset));
-                Build.Trigger(b.gameObject, EventTriggerType.Cancel, equip, nameof(EquipTabContent.OnCancelInstallingSoftware));
+                Build.Trigger(b.gameObject, EventTriggerType.Cancel, equip, menu != null ? nameof(EquipTabContent.OnCancelPressed) : nameof(EquipTabContent.OnCancelInstallingSoftware));
                 equip.DeckPresetSelectables.Add(preset);
             }
-            var buttons = Build.Ui("Buttons", t);
-            equip.DoneButton = Choice("Done", buttons.transform, equip, nameof(EquipTabContent.OnShowSaveExitMenu));
-            equip.CancelButton = Choice("Cancel", buttons.transform, equip, nameof(EquipTabContent.OnCancelInstallingSoftware));
             var first = equip.DeckPresetSelectables[0].GetComponent<Selectable>();
-            equip.DoneButton.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = first, selectOnRight = equip.CancelButton };
-            equip.CancelButton.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = first, selectOnLeft = equip.DoneButton };
+            if (menu == null)
+            {
+                var buttons = Build.Ui("Buttons", t);
+                equip.DoneButton = Choice("Done", buttons.transform, equip, nameof(EquipTabContent.OnShowSaveExitMenu));
+                equip.CancelButton = Choice("Cancel", buttons.transform, equip, nameof(EquipTabContent.OnCancelInstallingSoftware));
+                equip.DoneButton.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = first, selectOnRight = equip.CancelButton };
+                equip.CancelButton.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = first, selectOnLeft = equip.DoneButton };
+            }
 
             equip.CurrentSoftwareListContent = Build.Ui("Installed", t);
             equip.AvailableSoftwareListContent = Build.Ui("Available", t);
@@ -65,7 +74,13 @@ namespace Host
             equip.SoftwareDescription = Build.Text("Description", t);
             var xp = equip.EquipSoftwareXp = Build.Ui("SoftwareXp", t).AddComponent<EquipSoftwareXp>();
             (xp.LevelText, xp.XpText, xp.XpSlider) = (Build.Text("Level", xp.transform), Build.Text("XP", xp.transform), Build.Ui("XPSlider", xp.transform).AddComponent<Slider>());
-            equip.HelpTextContainer = Build.Ui("Help", t).AddComponent<HelpTextContainer>();
+            equip.HelpTextContainer = help ?? Build.Ui("Help", t).AddComponent<HelpTextContainer>();
+            if (menu != null)
+            {
+                equip.GuiTutorial = PauseMenu.Tutorial(t, "Software presets are the sets of software you take into a battle. Pick one to edit it.",
+                    "Each software takes RAM: install what fits in the RAM left. E makes a preset the active one.");
+                return equip;
+            }
 
             equip.SaveExitMenu = Build.Text("SaveExitMenu", t, "Install the changes? It takes your turn.", false).gameObject;
             equip.SaveExitInitialSelected = Choice("Yes", equip.SaveExitMenu.transform, equip, nameof(EquipTabContent.FinishedInstallingSoftware));

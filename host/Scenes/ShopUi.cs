@@ -51,7 +51,7 @@ namespace Host
         }
 
         // A value with its label before it.
-        private static Text Labelled(string name, Transform parent, string label)
+        internal static Text Labelled(string name, Transform parent, string label)
         {
             Build.Text(name + "Label", parent, label);
             return Build.Text(name, parent);
@@ -72,7 +72,7 @@ namespace Host
             return help;
         }
 
-        private static UpdatableStat Stat(string name, Transform parent, string label)
+        internal static UpdatableStat Stat(string name, Transform parent, string label)
         {
             var s = Build.Ui(name, parent).AddComponent<UpdatableStat>();
             s.OriginalValueText = Labelled("Value", s.transform, label);
@@ -93,14 +93,21 @@ namespace Host
             (h.DefensePercentStat, h.MagicAttackStat, h.MagicDefenseStat, h.MagicDefensePercentStat) =
                 (Stat("DefensePercent", s, "DEF %"), Stat("MagicAttack", s, "M.ATK"), Stat("MagicDefense", s, "M.DEF"), Stat("MagicDefensePercent", s, "M.DEF %"));
             h.AbilityList = Build.Ui("Abilities", h.transform);
-            h.StatusEffectList = Build.Ui("StatusEffects", h.transform);
+            h.StatusEffectList = StatusIcons(h.transform);
+            return h;
+        }
+
+        // One hidden icon a status effect type, which the hardware's effects turn on.
+        internal static GameObject StatusIcons(Transform parent)
+        {
+            var list = Build.Ui("StatusEffects", parent);
             foreach (var type in System.Enum.GetValues(typeof(StatusEffectType)).Cast<StatusEffectType>().Where(e => e != StatusEffectType.None))
             {
-                var icon = Build.Image(type.ToString(), h.StatusEffectList.transform, "status_" + type.ToString().ToLowerInvariant(), null, false);
+                var icon = Build.Image(type.ToString(), list.transform, "status_" + type.ToString().ToLowerInvariant(), null, false);
                 icon.gameObject.AddComponent<StatusEffectIcon>().StatusEffectType = type;
                 icon.gameObject.AddComponent<Animator>().runtimeAnimatorController = Engine.Art<RuntimeAnimatorController>("StatusIcon");
             }
-            return h;
+            return list;
         }
 
         // The quantity between its arrows (submit asks to confirm, cancel drops the purchase), the cost, the money

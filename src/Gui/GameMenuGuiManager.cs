@@ -31,7 +31,7 @@ namespace Code.Game.Gui {
 		/// <summary>
 		/// The tab that receives UpdateInput; PlayerContent whenever no option tab is open.
 		/// </summary>
-		private TabContent currentContent;
+		private ITabContent currentContent;
 
 		/// <summary>
 		/// The option the player last entered, so focus goes back to it after leaving its tab;
@@ -86,7 +86,7 @@ namespace Code.Game.Gui {
 			var gameMenuContentButton = baseEventData.selectedObject.GetComponent<GameMenuOptionButton>();
 
 			if (gameMenuContentButton != null) {
-				currentContent = gameMenuContentButton.Content.GetComponent<TabContent>();
+				currentContent = gameMenuContentButton.Content.GetComponent<ITabContent>();
 				PlayerContent.OnTabDisable();
 				currentContent.OnTabEnable();
 			}

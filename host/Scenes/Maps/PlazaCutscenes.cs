@@ -95,7 +95,7 @@ namespace Host
             var back = Do<ActorMove>(Frame(guard));
             (back.GameObjectToMove, back.Speed, back.transform.position) = (map.Player.gameObject, 60, new Vector3(112, 0, 0));
 
-            // The chest: it opens (and stays open), then a patch and a keycard; no black bars.
+            // The chest: it opens (and stays open), then a patch and a keycard, whose door becomes a side objective; no black bars.
             var chest = Data("PlazaChest", map, new Vector3(-144, 0, -64));
             Trigger<CutsceneBehaviour>(chest, new Vector3(48, 16, 48));
             (chest.IsReplayable, chest.UseBlackBars) = (false, false);
@@ -106,6 +106,7 @@ namespace Host
             frame = Frame(chest);
             Do<ItemGiveItem>(frame).Item = Build.Asset<BaseItem>("Data/Items/HealthPatch");
             Do<ItemGiveQuestItem>(frame).Item = Build.Asset<BaseItem>("Data/Items/Keycard");
+            Do<NewObjectiveAction>(frame).Objective = Build.Asset<Objective>("Data/Objectives/PlazaKeycard");
             Say(frame, null, "PlazaChest", false);
 
             // The fountain, skippable: it rumbles, sprays and startles a pigeon, then restores health and magic.

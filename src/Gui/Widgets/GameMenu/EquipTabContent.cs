@@ -738,7 +738,7 @@ namespace Code.Game.Gui.Widgets.GameMenu
 			}
 
 			// Set up new ram icons
-			for (var i = currentPresetRamCost; i < currentPresetRamCost + newRam; i++)
+			for (var i = currentPresetRamCost; i < currentPresetRamCost + newRam && i < ramUsageIcons.Length; i++)
 			{
 				ramUsageIcons[i].gameObject.SetActive(true);
 				ramUsageIcons[i].SetNew();
@@ -895,6 +895,9 @@ namespace Code.Game.Gui.Widgets.GameMenu
 			{
 				case SoftwareOrder.Alphabetical:
 					softwareSelectableList = softwareSelectableList.OrderBy(i => i.Software.SoftwareName).ThenByDescending(i => i.Software.ManaCost).ToList();
+					break;
+				case SoftwareOrder.ManaCostAscending:
+					softwareSelectableList = softwareSelectableList.OrderBy(i => i.Software.ManaCost).ThenBy(i => i.Software.SoftwareName).ToList();
 					break;
 				case SoftwareOrder.ManaCostDescending:
 					softwareSelectableList = softwareSelectableList.OrderByDescending(i => i.Software.ManaCost).ThenBy(i => i.Software.SoftwareName).ToList();

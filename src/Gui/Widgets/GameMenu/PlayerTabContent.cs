@@ -45,9 +45,7 @@ namespace Code.Game.Gui.Widgets.GameMenu {
             ExitMenu.SetActive(false);
             ControlsMenu.SetActive(false);
 
-            if (SingletonMonoBehaviour<SessionManager>.Instance.SessionData.PlayerCharacterSheet.Objectives.Count == 0) {
-                ObjectivesMenuItem.interactable = false;
-            }
+            ObjectivesMenuItem.interactable = SingletonMonoBehaviour<SessionManager>.Instance.SessionData.PlayerCharacterSheet.Objectives.Count > 0;
 
             bool playerKnowsJackUnlockables =SingletonMonoBehaviour<SessionManager>.Instance.SessionData.PlayerCharacterSheet.BonusSoftware.Count > 0;
             JackMovesMenuItem.gameObject.SetActive(playerKnowsJackUnlockables);
