@@ -84,7 +84,7 @@ namespace Game.Tests
             Assert.Contains("Boost", Preset(0));
 
             Assert.Contains("selected: Preset1 (Preset 1)", game.Do("F", "wait 0.3", "screen"));
-            var edited = new[] { "Firewall", "PortScan", "Static", "Sweep", "Underclock", "Cybolt", "Hardwire", "Repair", "Shockwave" };
+            var edited = new[] { "Firewall", "Port Scan", "Static", "Sweep", "Underclock", "Cybolt", "Hardwire", "Repair", "Shockwave" };
             Assert.Equal(edited, Preset(0));
             game.Do("RightArrow", "wait 0.3", "E", "F", "wait 0.3");
             Assert.Equal(1, Deck.CurrentActivePresetIndex);
@@ -115,10 +115,11 @@ namespace Game.Tests
             Assert.DoesNotContain("Overclock", Preset(0));
 
             game.Do("F", "wait 0.3");
+            (Deck.SoftwarePresets[1].SoftwareGuids, Deck.SoftwarePresets[0].SoftwareGuids) = (Deck.SoftwarePresets[0].SoftwareGuids, new System.Collections.Generic.List<string>());
             Enter(game, 1);
             game.Do("Return", "wait 0.5"); // past the tutorial, on the first slot: the Reflex Chip's 2 RAM
             var warning = game.Do("Return", "wait 0.3", "DownArrow", "wait 0.3", "Return", "wait 0.3", "screen");
-            Assert.Contains("Preset 1 requires more RAM to be installed.", warning);
+            Assert.Contains("Preset 2 requires more RAM to be installed.", warning);
             Assert.Contains("selected: Ok (OK)", warning);
             Assert.Equal("Reflex Chip", Deck.ExpansionSlots[0].BaseHardware.HardwareName);
         }

@@ -16,10 +16,10 @@ namespace Code.Game.Gui.Widgets.GameMenu {
             const string multiFormat = "Cannot remove Hardware Expansion.\n\r\n\rPresets {0} require more RAM to be installed.";
 
             string numbers = "";
-            // Writes the numbers 1 to Count, with a comma after each but the last two, which are
+            // Writes the presets' numbers from one, with a comma after each but the last two, which are
             // joined by an ampersand, so three entries give "1, 2 & 3".
             for (int i = 0; i < presets.Count; i++) {
-                numbers += (i + 1).ToString();
+                numbers += (presets[i] + 1).ToString();
                 if (i + 1 < presets.Count - 1) {
                     numbers += ", ";
                 }
