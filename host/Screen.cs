@@ -49,7 +49,7 @@ namespace Host
             if (Camera.main != null) sb.AppendLine($"camera: {Camera.main.transform.position}");
             var selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
             var label = selected != null ? selected.GetComponentInChildren<Text>()?.text : null;
-            if (selected != null) sb.AppendLine($"selected: {selected.name}{(string.IsNullOrEmpty(label) || label == selected.name ? "" : $" ({Rich(label)})")}");
+            if (selected != null && selected.activeInHierarchy) sb.AppendLine($"selected: {selected.name}{(string.IsNullOrEmpty(label) || label == selected.name ? "" : $" ({Rich(label)})")}");
             foreach (var effect in UnityEngine.Rendering.PostProcessing.PostProcessFrame.Last)
             {
                 sb.AppendLine($"effect: {effect}");

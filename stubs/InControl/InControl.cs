@@ -112,7 +112,6 @@ namespace InControl
         public float Value { get; private set; }
         public bool IsPressed { get; private set; }
         public bool WasPressed => IsPressed && !lastState;
-        public bool WasReleased => !IsPressed && lastState;
         public bool WasRepeated { get; private set; }
 
         internal void UpdateWithValue(float value)

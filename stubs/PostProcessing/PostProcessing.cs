@@ -201,7 +201,6 @@ namespace UnityEngine.Rendering.PostProcessing
     {
         public PostProcessProfile sharedProfile;
         public bool isGlobal;
-        public float blendDistance;
         public float weight = 1f;
         public float priority;
 

@@ -187,8 +187,6 @@ namespace StandIn
             roots.Add(go);
         }
 
-        internal static bool Deferring => deferDepth > 0;
-
         /// <summary>The root objects of the loaded scenes, in order.</summary>
         public static IReadOnlyList<GameObject> Roots => roots;
 
@@ -429,7 +427,6 @@ namespace StandIn
             int handle = nextSceneHandle++;
             loadedScenes[handle] = scene;
             ActiveSceneHandle = handle;
-            Time.LevelLoaded();
             buildingScene = handle;
             try { Deferred(scene.Build); }
             finally { buildingScene = 0; }

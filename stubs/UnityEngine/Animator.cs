@@ -251,12 +251,8 @@ namespace UnityEngine
             if (Playing()) triggers.Remove(id);
         }
 
-        public void SetBool(string name, bool value) => Set(name, value ? 1 : 0);
-        public bool GetBool(string name) => Get(name) != 0;
         public void SetFloat(string name, float value) => Set(name, value);
         public float GetFloat(string name) => Get(name);
-        public void SetInteger(string name, int value) => Set(name, value);
-        public int GetInteger(string name) => (int)Get(name);
 
         private void Set(string name, float value)
         {

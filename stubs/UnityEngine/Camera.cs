@@ -58,13 +58,6 @@ namespace UnityEngine
             var half = HalfView(p.z);
             return new Vector3((p.x / half.x + 1) * 0.5f * pixelWidth, (p.y / half.y + 1) * 0.5f * pixelHeight, p.z);
         }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            var half = HalfView(position.z);
-            var local = new Vector3((position.x / pixelWidth * 2 - 1) * half.x, (position.y / pixelHeight * 2 - 1) * half.y, position.z);
-            return transform.position + transform.rotation * local;
-        }
     }
 
     public sealed class Light : Behaviour

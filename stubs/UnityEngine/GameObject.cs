@@ -65,8 +65,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isStatic { get; set; }
-
         public UnityEngine.SceneManagement.Scene scene => new UnityEngine.SceneManagement.Scene(sceneHandle);
 
         public void SetActive(bool value)
@@ -193,8 +191,6 @@ namespace UnityEngine
             }
             return Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 
         public static GameObject FindGameObjectWithTag(string tag) =>
             Engine.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public static class Time
     {
-        private static float levelLoadTime;
 
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
@@ -13,11 +12,9 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime => deltaTime;
         public static float fixedDeltaTime { get; set; } = Engine.FrameTime;
-        public static float fixedTime => time;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
 
         internal static void Advance()
         {
@@ -28,11 +25,9 @@ namespace UnityEngine
             time += deltaTime;
         }
 
-        internal static void LevelLoaded() => levelLoadTime = time;
-
         internal static void Reset()
         {
-            time = unscaledTime = deltaTime = unscaledDeltaTime = levelLoadTime = 0;
+            time = unscaledTime = deltaTime = unscaledDeltaTime = 0;
             timeScale = 1;
             frameCount = 0;
         }

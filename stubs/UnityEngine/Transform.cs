@@ -117,8 +117,6 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
         private static Vector3 Divide(Vector3 v, Vector3 s) =>
             new Vector3(s.x != 0 ? v.x / s.x : 0, s.y != 0 ? v.y / s.y : 0, s.z != 0 ? v.z / s.z : 0);
 
@@ -182,12 +180,6 @@ namespace UnityEngine
             Engine.HierarchyChanged(gameObject, wasActive);
         }
 
-        public void SetPositionAndRotation(Vector3 p, Quaternion r)
-        {
-            position = p;
-            rotation = r;
-        }
-
         public Transform root => parentValue == null ? this : parentValue.root;
 
         public int childCount => children.Count;
@@ -204,15 +196,7 @@ namespace UnityEngine
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public bool IsChildOf(Transform p)
-        {
-            for (var t = this; t != null; t = t.parentValue) if (t == p) return true;
-            return false;
-        }
 
         public Transform Find(string n)
         {
@@ -228,13 +212,6 @@ namespace UnityEngine
                 current = next;
             }
             return current;
-        }
-
-        public Transform FindChild(string n) => Find(n);
-
-        public void DetachChildren()
-        {
-            foreach (var c in children.ToArray()) c.SetParent(null, true);
         }
 
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
@@ -302,15 +279,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            var s = sizeDelta;
-            var p = ParentSize;
-            if (axis == Axis.Horizontal) s.x = size - p.x * (anchorMax.x - anchorMin.x);
-            else s.y = size - p.y * (anchorMax.y - anchorMin.y);
-            sizeDelta = s;
-        }
-
         public void GetLocalCorners(Vector3[] corners)
         {
             var r = rect;
@@ -328,6 +296,5 @@ namespace UnityEngine
 
         public enum Axis { Horizontal, Vertical }
 
-        public enum Edge { Left, Right, Top, Bottom }
     }
 }

@@ -108,8 +108,6 @@ namespace UnityEngine.Events
 
         protected void RemoveDelegate(Delegate call) => listeners?.RemoveAll(d => d.Equals(call));
 
-        public void RemoveAllListeners() => listeners?.Clear();
-
         protected void InvokeAll(object[] args, Action<Delegate> callListener)
         {
             foreach (var call in persistentCalls.ToArray()) call.Invoke(args);
