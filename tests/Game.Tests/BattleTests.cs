@@ -30,7 +30,7 @@ namespace Game.Tests
             game.Do("Return", "wait 2.5", "Return", "wait 1", "Return", "wait 2", "9", "wait 4");
             if (walk != null) game.Do($"hold {walk} 90", "wait 0.3", "Return", "wait 0.3", "Return");
             game.Do("8");
-            Until(game, "text: Your turn timer fills");
+            game.Until("text: Your turn timer fills");
             return game;
         }
 
@@ -39,27 +39,14 @@ namespace Game.Tests
         {
             game.Do("wait 0.3", "Return", "wait 0.3", "Return");
             if (Battle.BattleHasBoss()) game.Do("wait 2", "Return");
-            return Until(game, "selected: Attack");
-        }
-
-        /// <summary>Runs the game until the screen shows one of the texts, as a player waits for it.</summary>
-        private static string Until(GameHost game, params string[] texts)
-        {
-            for (int i = 0; i < 600; i++)
-            {
-                var screen = game.Run("screen");
-                if (texts.Any(screen.Contains)) return screen;
-                game.Run("wait 0.1");
-            }
-            Assert.Fail($"never saw {texts[0]}: {game.Run("screen")}");
-            return null;
+            return game.Until("selected: Attack");
         }
 
         /// <summary>On the player's turn: Execute, the software at that place in the list, then the target at that
         /// place (the player comes first for software that may target its user); the screen as it starts.</summary>
         private static string Execute(GameHost game, int software, int target = 0)
         {
-            Until(game, "selected: Attack");
+            game.Until("selected: Attack");
             game.Do("DownArrow", "Return", "wait 0.2");
             for (int i = 0; i < software; i++) game.Run("DownArrow");
             game.Do("Return", "wait 0.3");
@@ -69,7 +56,7 @@ namespace Game.Tests
 
         private static void Attack(GameHost game)
         {
-            Until(game, "selected: Attack");
+            game.Until("selected: Attack");
             game.Do("Return", "wait 0.2", "Return");
         }
 
@@ -112,7 +99,7 @@ namespace Game.Tests
             Assert.Contains("audio: battle", screen);
             Assert.Contains("text: Execute runs software", game.Do("wait 0.3", "Return", "wait 0.1", "screen"));
             game.Do("wait 0.3", "Return");
-            Assert.DoesNotContain("tutorial_panel", Until(game, "selected: Attack"));
+            Assert.DoesNotContain("tutorial_panel", game.Until("selected: Attack"));
             Assert.False(Player.ShowBattleTutorial);
         }
 
@@ -123,12 +110,12 @@ namespace Game.Tests
             FirstTurn(game);
             Enemy(0).CharacterSheet.Health = 500;
             Attack(game);
-            var waiting = Until(game, "bar: TimeSlider 0/65535");
+            var waiting = game.Until("bar: TimeSlider 0/65535");
             Assert.Equal(8, Regex.Matches(waiting, "image: turn_order_icon").Count);
             Assert.Contains("text: Drone", waiting);
             var (t1, t2) = (Bar(game.Do("wait 1.5", "screen"), "TimeSlider"), Bar(game.Do("wait 0.5", "screen"), "TimeSlider"));
             Assert.True(0 < t1 && t1 < t2, $"{t1} {t2}");
-            var menu = Until(game, "selected: Attack");
+            var menu = game.Until("selected: Attack");
             Assert.Contains("bar: TimeSlider 65535/65535", menu);
             Assert.Contains($"text: {Player.Health}", menu);
             Assert.True(Player.Health < Player.HealthMax && Bar(menu, "BonusMoveSlider") > 0);
@@ -148,9 +135,9 @@ namespace Game.Tests
             Assert.Contains("selected: EnemySelectButton(Clone) (Drone)", game.Do("Return", "wait 0.2", "Return", "wait 0.3", "screen"));
             Assert.Contains("selected: SoftwareButton(Clone) (Static)", game.Do("F", "wait 0.3", "screen"));
             game.Do("Return", "wait 0.3", "Return");
-            Until(game, "Executing: Static");
+            game.Until("Executing: Static");
             Assert.Equal(2, Player.Magic);
-            Assert.Contains("text: 2", Until(game, "bar: MagicSlider 2/55"));
+            Assert.Contains("text: 2", game.Until("bar: MagicSlider 2/55"));
         }
     
         [Fact]
@@ -171,30 +158,30 @@ namespace Game.Tests
                 Assert.True(Taken(game, actor).taken > 0);
             }
             Execute(game, 6);
-            Assert.Contains("image: status_increasecyberwaredefense", Until(game, "image: status_increasecyberwaredefense"));
+            Assert.Contains("image: status_increasecyberwaredefense", game.Until("image: status_increasecyberwaredefense"));
             Assert.True(brain.Scanned);
             Execute(game, 7);
-            Until(game, "text: Att+");
+            game.Until("text: Att+");
             Assert.True(Icon(player, StatusEffectType.IncreaseAttack));
             Execute(game, 8);
             Await(game, () => Icon(player, StatusEffectType.Defend));
-            Until(game, "selected: Attack");
+            game.Until("selected: Attack");
             Assert.False(Icon(player, StatusEffectType.Defend));
             Execute(game, 1);
             Assert.True(Taken(game, player).taken < 0);
-            Until(game, "selected: Attack");
+            game.Until("selected: Attack");
             game.Do("DownArrow", "DownArrow", "DownArrow", "Return");
-            Assert.Contains("text: Cache (disabled)", Until(game, "selected: Attack"));
+            Assert.Contains("text: Cache (disabled)", game.Until("selected: Attack"));
             Assert.True(player.TurnTimer.NextTurnIsCached);
             Attack(game);
             var start = Time.time;
-            Until(game, "selected: Attack");
+            game.Until("selected: Attack");
             Assert.True(Time.time - start < 4 && !player.TurnTimer.NextTurnIsCached);
 
             game.Do("DownArrow", "DownArrow", "DownArrow", "DownArrow", "Return", "wait 0.3", "RightArrow", "E", "DownArrow", "Return", "wait 0.3", "Return");
             Execute(game, 0);
             Assert.True(Taken(game, player).taken < 0);
-            Until(game, "selected: Attack");
+            game.Until("selected: Attack");
             game.Do("DownArrow", "Return", "wait 0.2", "DownArrow", "Return", "wait 0.3");
             Assert.Equal(2, player.VTimer.IncrementMultiplier);
             game.Do("Return", "wait 3");
@@ -214,7 +201,7 @@ namespace Game.Tests
             game.Do("Return", "wait 0.3", "Return");
             foreach (var key in new[] { "D", "LeftArrow", "RightArrow" })
             {
-                Until(game, "image: key_" + (key == "D" ? "d" : key.Replace("Arrow", "").ToLowerInvariant()));
+                game.Until("image: key_" + (key == "D" ? "d" : key.Replace("Arrow", "").ToLowerInvariant()));
                 game.Do("wait 0.4", key);
             }
             var (hit, _) = Taken(game, Enemy(0));
@@ -253,7 +240,7 @@ namespace Game.Tests
             Assert.Contains("text: Install the changes? It takes your turn.", game.Run("screen"));
             Assert.Contains("bar: TimeSlider 0/65535", game.Do("Return", "wait 0.5", "screen"));
             Assert.Equal(1, Player.Deck.CurrentActivePresetIndex);
-            Until(game, "selected: Attack");
+            game.Until("selected: Attack");
             Assert.Contains("selected: SoftwareButton(Clone) (Intravene)", game.Do("DownArrow", "Return", "wait 0.2", "screen"));
         }
 
@@ -270,7 +257,7 @@ namespace Game.Tests
             {
                 var (health, magic) = (Player.Health, arms.CharacterSheet.Magic);
                 Attack(game);
-                Until(game, "selected: Attack");
+                game.Until("selected: Attack");
                 attacked |= Player.Health < health;
                 doubled |= arms.CharacterSheet.Magic < magic && Player.Health < health;
             }
@@ -289,11 +276,11 @@ namespace Game.Tests
             var zap = Taken(game, Battle.PlayerActor);
             Assert.True(zap.taken > 0, zap.screen);
             var health = drone.CharacterSheet.Health;
-            Until(game, "text: Counter attack!");
+            game.Until("text: Counter attack!");
             Await(game, () => drone.CharacterSheet.Health < health || game.Run("screen").Contains("text: Miss"));
             Execute(game, 8);
             Await(game, () => Icon(Battle.PlayerActor, StatusEffectType.Defend));
-            Until(game, "selected: Attack");
+            game.Until("selected: Attack");
             Assert.False(Icon(Battle.PlayerActor, StatusEffectType.Defend));
         }
 
@@ -307,7 +294,7 @@ namespace Game.Tests
             while (!results.Contains("Intrusion repelled"))
             {
                 Attack(game);
-                results = Until(game, "selected: Attack", "text: Intrusion repelled");
+                results = game.Until("selected: Attack", "text: Intrusion repelled");
             }
             Assert.Contains("text: Kai Rowan", results);
             Assert.Contains("text: [D] Skip", results);
@@ -328,12 +315,12 @@ namespace Game.Tests
             var game = Fight("RightArrow");
             FirstTurn(game);
             Attack(game);
-            Until(game, "bar: TimeSlider 0/65535");
+            game.Until("bar: TimeSlider 0/65535");
             game.Run("7");
             Assert.Equal(Battle.PlayerActor.TurnTimer.UnitSize, Battle.PlayerActor.TurnTimer.TimerValue);
-            Until(game, "selected: Attack");
+            game.Until("selected: Attack");
             game.Run("5");
-            Until(game, "text: Intrusion repelled");
+            game.Until("text: Intrusion repelled");
             Assert.True(Battle.EnemyActors.Count > 1 && Battle.EnemyActors.All(e => e.IsDead()));
         }
 
@@ -342,7 +329,7 @@ namespace Game.Tests
             var game = Fight();
             FirstTurn(game);
             Player.BaseStats.Experience = 300;
-            while (!Until(game, "selected: Attack", "text: Game Over").Contains("Game Over")) Attack(game);
+            while (!game.Until("selected: Attack", "text: Game Over").Contains("Game Over")) Attack(game);
             Assert.Contains("selected: Continue (Try again)", game.Run("screen"));
             return game;
         }
@@ -369,14 +356,14 @@ namespace Game.Tests
         {
             var game = Fight();
             game.Do("wait 0.3", "Return", "wait 0.3", "Return");
-            var dialog = Until(game, "text: INTRUDER. YOUR ACCESS ENDS HERE.");
+            var dialog = game.Until("text: INTRUDER. YOUR ACCESS ENDS HERE.");
             Assert.Contains("text: Arcology Brain", dialog);
             Assert.DoesNotContain("turn_order_icon", dialog);
             game.Do("wait 0.5", "Return");
-            Assert.Contains("image: turn_order_icon", Until(game, "selected: Attack"));
+            Assert.Contains("image: turn_order_icon", game.Until("selected: Attack"));
             Enemy(0).CharacterSheet.Health = 150;
             Attack(game);
-            Until(game, "text: DAMAGE CRITICAL. REROUTING POWER TO THE ARMS.");
+            game.Until("text: DAMAGE CRITICAL. REROUTING POWER TO THE ARMS.");
         }
     
         [Fact]
@@ -413,7 +400,7 @@ namespace Game.Tests
             Assert.Equal(80, drone.Actions[0].GetAttackPercent(player));
             ((EnemyCharacter)drone.CharacterSheet).DefensePercent = 300;
             Attack(game);
-            Until(game, "text: Miss");
+            game.Until("text: Miss");
             Assert.Equal(40, drone.CharacterSheet.Health);
         }
 

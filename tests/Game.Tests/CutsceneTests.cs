@@ -52,18 +52,6 @@ namespace Game.Tests
         /// <summary>To the alley and back: the plaza is built again.</summary>
         private static void Reload(GameHost game) => game.Do("hold LeftArrow 15", "Return", "wait 3", "hold RightArrow 15", "Return", "wait 3");
 
-        private static string Until(GameHost game, params string[] texts)
-        {
-            for (int i = 0; i < 600; i++)
-            {
-                var screen = game.Run("screen");
-                if (texts.Any(screen.Contains)) return screen;
-                game.Run("wait 0.1");
-            }
-            Assert.Fail($"never saw {texts[0]}: {game.Run("screen")}");
-            return null;
-        }
-
         [Fact]
         public void TheFirstArrivalFadesInOnItsOwnCutsceneWithBarsAThoughtAndAnObjectiveThenAutosaves()
         {
@@ -200,9 +188,9 @@ namespace Game.Tests
             Assert.Contains("sprite: backdrop_docks_sky", battle);
             Assert.DoesNotContain(Meta("PlazaDrone"), Session.CompletedCutscenes);
 
-            Until(game, "text: Your turn timer fills");
+            game.Until("text: Your turn timer fills");
             game.Do("wait 0.3", "Return", "wait 0.3", "Return");
-            while (!Until(game, "selected: Attack", "text: Intrusion repelled").Contains("Intrusion repelled")) game.Do("Return", "wait 0.2", "Return");
+            while (!game.Until("selected: Attack", "text: Intrusion repelled").Contains("Intrusion repelled")) game.Do("Return", "wait 0.2", "Return");
             var back = game.Do("Return", "wait 0.1", "Return", "wait 5", "screen");
             Assert.Contains("scene: plaza (7)", back);
             Assert.DoesNotContain("npc_drone", back);

@@ -1,6 +1,7 @@
 // Starts the game through the host's own builders, on a fresh save folder, and drives it as a player would.
 using System;
 using System.IO;
+using System.Linq;
 using Host;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -22,6 +23,19 @@ namespace Game.Tests
             string output = "";
             foreach (var c in commands) output = game.Run(c);
             return output;
+        }
+
+        /// <summary>Runs the game until the screen shows one of the texts, as a player waits for it.</summary>
+        public static string Until(this GameHost game, params string[] texts)
+        {
+            for (int i = 0; i < 600; i++)
+            {
+                var screen = game.Run("screen");
+                if (texts.Any(screen.Contains)) return screen;
+                game.Run("wait 0.1");
+            }
+            Xunit.Assert.Fail($"never saw {texts[0]}: {game.Run("screen")}");
+            return null;
         }
     }
 }
