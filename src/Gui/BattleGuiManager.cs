@@ -541,8 +541,8 @@ namespace Code.Game.Gui {
                     button.gameObject.AddComponent<GuiSounds>();
 
                     var upperButton = selectables[index].navigation;
-                    upperButton.selectOnUp = findPreviousInteractableButton(interactableButtons, index);
-                    upperButton.selectOnDown = findNextInteractableButton(interactableButtons, index);
+                    upperButton.selectOnUp = findPreviousInteractableButton(selectables, index);
+                    upperButton.selectOnDown = findNextInteractableButton(selectables, index);
                     selectables[index].navigation = upperButton;
 
                     var eventTrigger = button.GetComponent<EventTrigger>();
@@ -678,7 +678,7 @@ namespace Code.Game.Gui {
 
         private Selectable findNextInteractableButton(Selectable[] selectables, int buttonIndex) {
             if (buttonIndex < selectables.Length - 1) {
-                for (int i = buttonIndex; i < selectables.Length; ++i) {
+                for (int i = buttonIndex; i < selectables.Length - 1; ++i) {
                     if (selectables[i + 1].interactable) {
                         return selectables[i + 1];
                     }

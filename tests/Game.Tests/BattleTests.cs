@@ -132,12 +132,14 @@ namespace Game.Tests
             Assert.Contains("text: Static", list.Replace("text: Static (disabled)", ""));
             Assert.Contains("selected: SoftwareButton(Clone) (Static)", list);
             Assert.Contains("selected: Execute", game.Do("F", "wait 0.2", "screen"));
-            Assert.Contains("selected: EnemySelectButton(Clone) (Drone)", game.Do("Return", "wait 0.2", "Return", "wait 0.3", "screen"));
-            Assert.Contains("selected: SoftwareButton(Clone) (Static)", game.Do("F", "wait 0.3", "screen"));
+            // Port Scan lies past the unaffordable Hardwire and Shockwave.
+            Assert.Contains("selected: SoftwareButton(Clone) (Port Scan)", game.Do("Return", "wait 0.2", "DownArrow", "DownArrow", "screen"));
+            Assert.Contains("selected: EnemySelectButton(Clone) (Drone)", game.Do("Return", "wait 0.3", "screen"));
+            Assert.Contains("selected: SoftwareButton(Clone) (Port Scan)", game.Do("F", "wait 0.3", "screen"));
             game.Do("Return", "wait 0.3", "Return");
-            game.Until("Executing: Static");
-            Assert.Equal(2, Player.Magic);
-            Assert.Contains("text: 2", game.Until("bar: MagicSlider 2/55"));
+            game.Until("Executing: Port Scan");
+            Assert.Equal(4, Player.Magic);
+            Assert.Contains("text: 4", game.Until("bar: MagicSlider 4/55"));
         }
     
         [Fact]
@@ -373,7 +375,8 @@ namespace Game.Tests
             FirstTurn(game);
             var (player, drone) = (Battle.PlayerActor, Enemy(0));
             int Formula(int attack, int defence, float power) => (int)((attack + 1 * attack) * (100f - defence) / 100f * power);
-            var physical = Formula(11, 4, 1);
+            int Physical(int attack, int defence, float power) => (int)((attack + 1 * attack * (100f - defence)) / 100f * power);
+            var physical = Physical(11, 4, 1);
             Assert.Contains(player.GetComponent<AttackAction>().GetDamage(drone), new[] { physical, (int)(physical * 1.5f) });
             // Static is Electroniware, which the drone's DecreaseElectroniwareDefense raises by a third (rarely a half).
             var electro = new[] { Formula(9, 4, 1.2f), 2 * Formula(9, 4, 1.2f) }.SelectMany(d => new[] { d + (int)System.Math.Round(d / 3.0), d + (int)System.Math.Round(d / 2.0) });
@@ -381,11 +384,11 @@ namespace Game.Tests
             Assert.Contains(staticAction.GetMagicDamage(drone), electro);
             var bonus = Code.Game.Battle.Actions.ActionFactory.CreateAction(player, Player.BonusSoftware[0]);
             Battle.BattleGuiManager.BonusMoveInputManager.BonusMoveSuccess = true;
-            Assert.Equal((int)(Formula(11, 4, 2.5f) * 1.7f), bonus.GetDamage(drone));
+            Assert.Equal((int)(Physical(11, 4, 2.5f) * 1.7f), bonus.GetDamage(drone));
             StatusEffectFactory.AddStatusEffectToActor(player, StatusEffectType.IncreaseAttack);
             game.Run("wait 0.1");
             Battle.BattleGuiManager.BonusMoveInputManager.BonusMoveSuccess = false;
-            var boosted = Formula(11, 4, 2.5f);
+            var boosted = Physical(11, 4, 2.5f);
             Assert.Equal(boosted + (int)System.Math.Round(boosted / 6f), bonus.GetDamage(drone));
         }
 
@@ -432,6 +435,9 @@ namespace Game.Tests
             game.Run("wait 0.1");
             Assert.Null(player.GetComponent<DefendStatusEffect>());
             Assert.False(Icon(player, StatusEffectType.Defend));
+            // The player's row stays shown after an action, while no target is chosen.
+            Attack(game);
+            Assert.Contains("image: status_counterattack", game.Until("bar: TimeSlider 0/65535"));
         }
 
         [Fact]

@@ -131,7 +131,7 @@ namespace Code.Game.Battle.Actions
             var receivingActorLevel = targetActor.CharacterSheet.BaseStats.Level;
             var physicalDamageDefensiveFactor = GameController.Instance.GlobalValues.MaximumVitality * 2f;
             var physicalPowerLevelScaler = GameController.Instance.GlobalValues.PhysicalPowerLevelScaler;
-            var damage = (int)Math.Truncate((attack + attackingActorLevel * attack) * (physicalDamageDefensiveFactor - defense) / physicalDamageDefensiveFactor *
+            var damage = (int)Math.Truncate((attack + (attackingActorLevel * attack) * (physicalDamageDefensiveFactor - defense)) / physicalDamageDefensiveFactor *
                          (Software.Power + attackingActorLevel * physicalPowerLevelScaler - physicalPowerLevelScaler));
 
             IsCrit = false;

@@ -1,8 +1,9 @@
 /*
  * The row of status effect icons of one battle actor. Each child StatusEffectIcon is switched on
  * while its effect is on the actor (Haste and Slow exclude each other). Show and Hide switch the
- * whole row (the Icons object) while this object itself stays active. An enemy's row follows the
- * actor's StatusEffects centre point; the player's row is placed once by BattleGuiManager.
+ * whole row (the Icons object) while this object itself stays active; the player's row stays shown
+ * through the battle. An enemy's row follows the actor's StatusEffects centre point; the player's row
+ * is placed once by BattleGuiManager.
  */
 using Code.Game.Battle;
 using Code.Game.Battle.Behaviours;
@@ -33,7 +34,7 @@ namespace Code.Game.Gui.Widgets.Battle
 
         public void Hide()
         {
-            Icons.SetActive(false);
+            Icons.SetActive(Actor != null && Actor.IsPlayer);
         }
 
         public void SetStatusEffectIconState(StatusEffectType statusEffectType, bool isEnabled)
