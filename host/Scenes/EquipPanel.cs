@@ -55,6 +55,9 @@ namespace Host
 
             equip.CurrentSoftwareListContent = Build.Ui("Installed", t);
             equip.AvailableSoftwareListContent = Build.Ui("Available", t);
+            // Side by side right of the menu's options, installed on the left, so arrows move between them.
+            ((RectTransform)equip.CurrentSoftwareListContent.transform).anchoredPosition = new Vector2(100, 0);
+            ((RectTransform)equip.AvailableSoftwareListContent.transform).anchoredPosition = new Vector2(400, 0);
             equip.CurrentSoftwareListItemPrefab = equip.AvailableSoftwareListItemPrefab = Engine.GetPrefab("SoftwareListItem");
             var joiner = equip.PresetLineUiJoiner = Build.Ui("PresetLine", t).AddComponent<LineUiJoiner>();
             joiner.Canvas = parent.GetComponentInParent<Canvas>();

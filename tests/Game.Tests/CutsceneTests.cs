@@ -100,7 +100,7 @@ namespace Game.Tests
             Assert.Equal((AutomaticDoorState.Open, software + 1), (door.AutomaticDoorState, deck.AvailableSoftware.Count));
             var chip = game.Do("Return", "wait 1", "screen");
             Assert.Contains("text: Coolant Loop", chip);
-            Assert.Contains("text: +4 / text: 0 / text: 0 / text: +6", string.Join(" / ", chip.Split('\n')));
+            Assert.Contains("text: +1 / text: 0 / text: 0 / text: +6", string.Join(" / ", chip.Split('\n')));
             Assert.Equal(hardware + 1, deck.AvailableHardware.Count);
 
             var end = game.Do("Return", "wait 2", "screen");

@@ -92,13 +92,23 @@ namespace Game.Tests
             var again = Enter(game, 0);
             Assert.Contains("selected: Preset2 (Preset 2)", again);
             Assert.DoesNotContain("tutorial_panel", again);
+
+            game.Do("RightArrow", "wait 0.3", "Return", "wait 0.3", "Return", "wait 0.3"); // the empty preset: Boost in
+            Assert.Contains("selected: SoftwareListItem(Clone) (Cybolt)", game.Do("RightArrow", "wait 0.3", "screen")); // back to the available list
+            game.Do("Return", "wait 0.3", "F", "wait 0.3");
+            Assert.Equal(new[] { "Boost", "Cybolt" }, Preset(2));
         }
 
         [Fact]
         public void SoftwareInstallsOnlyIntoTheRamLeftAndHardwareCannotLeaveAPresetOverItsRam()
         {
             var game = OpenMenu();
-            Equip(game);
+            Deck.AvailableHardware.Add(UnityEngine.Resources.Load<BaseHardware>("Data/Equipment/Hardware/CoolantLoop")); // the fixer's gift
+            Enter(game, 1);
+            game.Do("Return", "wait 0.5", "DownArrow", "wait 0.1", "Return", "wait 0.3", "UpArrow", "wait 0.1", "Return", "wait 0.3", "F", "wait 0.3", "UpArrow");
+            Assert.Equal(("Reflex Chip", "Coolant Loop"), (Deck.ExpansionSlots[0].BaseHardware.HardwareName, Deck.ExpansionSlots[1].BaseHardware.HardwareName));
+            var ram = Equip(game);
+            Assert.Equal((15, 1, 0), (Count(ram, "image: ram_used"), Count(ram, "image: ram_free"), Count(ram, "image: ram_unavailable"))); // the deck's 16
             game.Do("Return", "wait 0.3", "Return", "wait 0.3", "UpArrow", "wait 0.3", "Return", "wait 0.3"); // Boost out, Underclock (2 of 2 left) in
             game.Do("UpArrow", "UpArrow", "wait 0.3", "Return", "wait 0.3"); // Static out: 1 left
             var (log, sink) = ("", UnityEngine.Debug.Sink);
@@ -114,10 +124,11 @@ namespace Game.Tests
             Assert.Contains("Underclock", Preset(0));
             Assert.DoesNotContain("Overclock", Preset(0));
 
+            Assert.Contains("selected: Preset1 (Preset 1)", game.Do("F", "wait 0.3", "Return", "wait 0.5", "screen")); // the tab opens again
+
             game.Do("F", "wait 0.3");
             (Deck.SoftwarePresets[1].SoftwareGuids, Deck.SoftwarePresets[0].SoftwareGuids) = (Deck.SoftwarePresets[0].SoftwareGuids, new System.Collections.Generic.List<string>());
-            Enter(game, 1);
-            game.Do("Return", "wait 0.5"); // past the tutorial, on the first slot: the Reflex Chip's 2 RAM
+            Enter(game, 1); // on the first slot: the Reflex Chip's 2 RAM
             var warning = game.Do("Return", "wait 0.3", "DownArrow", "wait 0.3", "Return", "wait 0.3", "screen");
             Assert.Contains("Preset 2 requires more RAM to be installed.", warning);
             Assert.Contains("selected: Ok (OK)", warning);

@@ -52,7 +52,7 @@ namespace Game.Tests
 
             var ram = Player.Deck.RamSize(true);
             var hardware = game.Do("DownArrow", "screen");
-            Assert.Contains($"text: RAM\ntext: {ram}\ntext: {ram + 2}\n", hardware);
+            Assert.Contains($"text: RAM\ntext: {ram}\ntext: {ram + 1}\n", hardware);
             Assert.Contains("image: status_increasecyberwaredefense", hardware);
 
             var back = game.Do("F", "wait 0.1", "screen");

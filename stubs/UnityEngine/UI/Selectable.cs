@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.UI's selectables: Selectable with its navigation (explicit targets, else the
-// next or previous selectable among its parent's children) and its animator triggers, Button (submit
-// calls onClick), Slider (a value kept between its bounds, shown by its fill) and Scrollbar.
+// next or previous selectable among its parent's children, else the nearest one that way on screen) and its
+// animator triggers, Button (submit calls onClick), Slider (a value kept between its bounds, shown by its
+// fill) and Scrollbar.
 using System;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
@@ -81,17 +82,18 @@ namespace UnityEngine.UI
             es.SetSelectedGameObject(gameObject);
         }
 
-        public virtual Selectable FindSelectableOnLeft() => FindSelectable(Navigation.Mode.Horizontal, -1, navigationValue.selectOnLeft);
+        public virtual Selectable FindSelectableOnLeft() => FindSelectable(Navigation.Mode.Horizontal, -1, navigationValue.selectOnLeft, Vector3.left);
 
-        public virtual Selectable FindSelectableOnRight() => FindSelectable(Navigation.Mode.Horizontal, 1, navigationValue.selectOnRight);
+        public virtual Selectable FindSelectableOnRight() => FindSelectable(Navigation.Mode.Horizontal, 1, navigationValue.selectOnRight, Vector3.right);
 
-        public virtual Selectable FindSelectableOnUp() => FindSelectable(Navigation.Mode.Vertical, -1, navigationValue.selectOnUp);
+        public virtual Selectable FindSelectableOnUp() => FindSelectable(Navigation.Mode.Vertical, -1, navigationValue.selectOnUp, Vector3.up);
 
-        public virtual Selectable FindSelectableOnDown() => FindSelectable(Navigation.Mode.Vertical, 1, navigationValue.selectOnDown);
+        public virtual Selectable FindSelectableOnDown() => FindSelectable(Navigation.Mode.Vertical, 1, navigationValue.selectOnDown, Vector3.down);
 
         // Explicit navigation gives its target as set; otherwise, on an axis the mode allows, the nearest
-        // sibling in that direction that is an active, interactable, navigable selectable.
-        private Selectable FindSelectable(Navigation.Mode axis, int step, Selectable explicitTarget)
+        // sibling in that direction that is an active, interactable, navigable selectable, and with no such
+        // sibling the nearest such selectable on screen that lies in that direction from this one.
+        private Selectable FindSelectable(Navigation.Mode axis, int step, Selectable explicitTarget, Vector3 direction)
         {
             var mode = navigationValue.mode;
             if (mode == Navigation.Mode.Explicit) return explicitTarget;
@@ -100,10 +102,21 @@ namespace UnityEngine.UI
             for (int i = transform.GetSiblingIndex() + step; i >= 0 && i < parent.childCount; i += step)
             {
                 var s = parent.GetChild(i).GetComponent<Selectable>();
-                if (s != null && s.isActiveAndEnabled && s.IsInteractable() && s.navigationValue.mode != Navigation.Mode.None) return s;
+                if (Navigable(s)) return s;
             }
-            return null;
+            Selectable nearest = null;
+            float best = float.MaxValue;
+            foreach (var s in FindObjectsOfType<Selectable>())
+            {
+                var offset = s.transform.position - transform.position;
+                if (s == this || !Navigable(s) || Vector3.Dot(offset, transform.rotation * direction) <= 0 || offset.sqrMagnitude >= best) continue;
+                (nearest, best) = (s, offset.sqrMagnitude);
+            }
+            return nearest;
         }
+
+        private static bool Navigable(Selectable s) =>
+            s != null && s.isActiveAndEnabled && s.IsInteractable() && s.navigationValue.mode != Navigation.Mode.None;
 
         /// <summary>Moves the selection to the selectable found in that direction, if it is active.</summary>
         public virtual void OnMove(AxisEventData eventData)
