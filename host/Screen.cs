@@ -71,12 +71,18 @@ namespace Host
         private static string Rich(string s) => System.Text.RegularExpressions.Regex.Replace(
             System.Text.RegularExpressions.Regex.Replace(s, "<color=#[0-9A-Fa-f]{6}00>.*?</color>", ""), "</?(color|b|i|size)(=[^>]*)?>", "");
 
-        // Shown, and not wholly off the 1280x720 screen (as a bar parked beyond an edge is).
+        // Shown, and not wholly off the screen (as a bar parked beyond an edge is); a camera-space or world-space
+        // canvas is placed on the screen through its camera.
         private static bool Visible(Graphic g)
         {
             if (!g.IsShown) return false;
             var corners = new Vector3[4];
             ((RectTransform)g.transform).GetWorldCorners(corners);
+            var canvas = g.GetComponentInParent<Canvas>();
+            if (canvas.renderMode != RenderMode.ScreenSpaceOverlay && canvas.worldCamera != null)
+            {
+                for (int i = 0; i < 4; i++) corners[i] = canvas.worldCamera.WorldToScreenPoint(corners[i]);
+            }
             return corners[2].x > 0 && corners[0].x < UnityEngine.Screen.width && corners[2].y > 0 && corners[0].y < UnityEngine.Screen.height;
         }
 

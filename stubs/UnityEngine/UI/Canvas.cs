@@ -1,13 +1,25 @@
-// Stand-in for the rest of Unity's UI that the scripts touch: Canvas, CanvasScaler, ScrollRect, the layout
-// groups and LayoutRebuilder, RectTransformUtility, DrivenRectTransformTracker and TextAnchor. No layout is
-// worked out and nothing is drawn; a canvas decides whether the graphics under it are shown.
+// Stand-in for the rest of Unity's UI that the scripts touch: Canvas (with its render mode and camera),
+// CanvasScaler, ScrollRect, the layout groups and LayoutRebuilder, RectTransformUtility,
+// DrivenRectTransformTracker and TextAnchor. No layout is worked out and nothing is drawn; a canvas decides
+// whether the graphics under it are shown, and a camera-space or world-space one is seen through its camera.
 using System;
 
 namespace UnityEngine
 {
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay,
+        ScreenSpaceCamera,
+        WorldSpace
+    }
+
     public sealed class Canvas : Behaviour
     {
         internal override bool UsesRectTransform => true;
+
+        public RenderMode renderMode { get; set; }
+
+        public Camera worldCamera { get; set; }
 
         /// <summary>Brings layouts up to date before drawing; there is no layout pass here.</summary>
         public static void ForceUpdateCanvases() { }
