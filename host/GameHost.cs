@@ -15,6 +15,8 @@ namespace Host
     {
         public bool Quit => Engine.QuitRequested;
 
+        private KeyCode[] held = new KeyCode[0];
+
         private GameHost() { }
 
         /// <summary>Starts the game from scene 0, as the player does, on a fresh engine.</summary>
@@ -51,6 +53,7 @@ namespace Host
         {
             var parts = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) return "";
+            if (parts[0] != "screen") LetGo();
             switch (parts[0])
             {
                 case "quit":
@@ -61,8 +64,10 @@ namespace Host
                 case "wait":
                     Wait(float.Parse(parts[1], CultureInfo.InvariantCulture));
                     return "";
-                case "hold":
-                    Hold(parts[1].Split('+').Select(Key).ToArray(), int.Parse(parts[2], CultureInfo.InvariantCulture));
+                case "hold": // the keys stay held through a following `screen`, and are let go at the next other command
+                    held = parts[1].Split('+').Select(Key).ToArray();
+                    Engine.HeldKeys.UnionWith(held);
+                    Frames(int.Parse(parts[2], CultureInfo.InvariantCulture));
                     return "";
                 case "button":
                     return Button(parts[1], parts[2]);
@@ -92,6 +97,15 @@ namespace Host
             Engine.HeldKeys.UnionWith(keys);
             Frames(frames);
             Engine.HeldKeys.ExceptWith(keys);
+            Frames(1);
+        }
+
+        // Lets go of the keys that `hold` left held, for one frame.
+        private void LetGo()
+        {
+            if (held.Length == 0) return;
+            Engine.HeldKeys.ExceptWith(held);
+            held = new KeyCode[0];
             Frames(1);
         }
 

@@ -1,7 +1,8 @@
-// The host's `screen`: what a player would see and hear now — the active scene, visible texts, images and
-// sprites (colour where not white, material values the code set), bars (value/maximum), the lights on, the
-// camera's position, the selected UI element, the post-processing effects in force (with the shader passes
-// their renderers drew) and the audio clips playing.
+// The host's `screen`: what a player would see and hear now — the active scene, visible texts, images,
+// sprites and meshes (colour where not white, material and property-block values the code set, position,
+// scale where not 1, animator state, box collider), bars (value/maximum), particle systems playing, the lights
+// on and the ambient light, the camera's position, the selected UI element, the post-processing effects in
+// force (with the shader passes their renderers drew), the audio clips playing and the mixer's parameters.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -37,15 +38,23 @@ namespace Host
             {
                 if (bar.isActiveAndEnabled && bar.GetComponentInParent<Canvas>() is Canvas c && c.enabled) sb.AppendLine($"bar: {bar.name} {Value(bar.value)}/{Value(bar.maxValue)}");
             }
-            foreach (var sprite in objects.SelectMany(g => g.GetComponents<SpriteRenderer>()))
+            foreach (var r in objects.SelectMany(g => g.GetComponents<Renderer>()))
             {
-                if (!sprite.enabled || sprite.sprite == null || sprite.color.a <= 0) continue;
-                sb.AppendLine($"sprite: {sprite.sprite.name}{Colour(sprite.color)}{Values(sprite.sharedMaterial?.values, sprite.block)}");
+                var sprite = r as SpriteRenderer;
+                if (!r.enabled || !(r is MeshRenderer) && (sprite?.sprite == null || sprite.color.a <= 0)) continue;
+                var what = sprite != null ? $"sprite: {sprite.sprite.name}{Colour(sprite.color)}" : $"mesh: {r.name}";
+                sb.AppendLine($"{what}{Values(r.sharedMaterial?.values, r.block)}{Place(r)}");
+                if (r.GetComponent<BoxCollider>() is BoxCollider box && box.enabled) sb.AppendLine($"collider: {r.name} {Vec(box.size)} {LayerMask.LayerToName(r.gameObject.layer)}");
+            }
+            foreach (var particles in objects.SelectMany(g => g.GetComponents<ParticleSystem>()))
+            {
+                if (particles.isPlaying) sb.AppendLine($"particles: {particles.name}");
             }
             foreach (var light in objects.SelectMany(g => g.GetComponents<Light>()))
             {
                 if (light.enabled) sb.AppendLine($"light: {light.name} {Value(light.intensity)}{Colour(light.color)}");
             }
+            sb.AppendLine($"light: ambient {Value(RenderSettings.ambientIntensity)}{Colour(RenderSettings.ambientLight)}");
             if (Camera.main != null) sb.AppendLine($"camera: {Camera.main.transform.position}");
             var selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
             var label = selected != null ? selected.GetComponentInChildren<Text>()?.text : null;
@@ -59,6 +68,10 @@ namespace Host
             {
                 if (source.isActiveAndEnabled && source.PlayingClip) sb.AppendLine($"audio: {source.clip.name}");
                 foreach (var (clip, _) in source.OneShots) sb.AppendLine($"audio: {clip.name}");
+            }
+            foreach (var mixer in Engine.AllArt().OfType<UnityEngine.Audio.AudioMixer>().Where(m => m.parameters.Count > 0))
+            {
+                sb.AppendLine($"mixer: {mixer.name} [{string.Join(", ", mixer.parameters.OrderBy(p => p.Key, System.StringComparer.Ordinal).Select(p => $"{p.Key}={Value(p.Value)}"))}]");
             }
             return sb.ToString().TrimEnd();
         }
@@ -86,7 +99,20 @@ namespace Host
             return corners[2].x > 0 && corners[0].x < UnityEngine.Screen.width && corners[2].y > 0 && corners[0].y < UnityEngine.Screen.height;
         }
 
-        private static string Value(object v) => v is float f ? f.ToString("0.###", CultureInfo.InvariantCulture) : v?.ToString() ?? "null";
+        private static string Value(object v) => v is float f ? f.ToString("0.###", CultureInfo.InvariantCulture) : v is Object o ? o.name : v?.ToString() ?? "null";
+
+        private static string Vec(Vector3 v) => $"({Value(v.x)}, {Value(v.y)}, {Value(v.z)})";
+
+        // Where a renderer's object is, its scale where not 1, and the state its animator plays with how far into it.
+        private static string Place(Component c)
+        {
+            var place = $" at {Vec(c.transform.position)}{(c.transform.lossyScale != Vector3.one ? " scale " + Vec(c.transform.lossyScale) : "")}";
+            var animator = c.GetComponent<Animator>();
+            if (animator == null || !animator.isActiveAndEnabled) return place;
+            var info = animator.GetCurrentAnimatorStateInfo(0);
+            var state = animator.runtimeAnimatorController?.States.Select(s => s.name).FirstOrDefault(info.IsName);
+            return state == null ? place : $"{place} {state} {Value(info.normalizedTime)}";
+        }
 
         private static string Colour(Color c) =>
             c == Color.white ? "" : string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##}, {2:0.##}, {3:0.##})", c.r, c.g, c.b, c.a);

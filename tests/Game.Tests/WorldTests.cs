@@ -93,16 +93,14 @@ namespace Game.Tests
             game.Do("wait 1");
             Assert.Equal("IdleDownRight", State(animator));
             Assert.Equal(new Vector3(20, 500, -866), GameObject.Find("CameraContainer").transform.position);
-            game.Do("hold UpArrow 10");
+            game.Do("hold UpArrow 10", "wait 0"); // let go
             Assert.Equal((new Vector3(20, 0, 30), "IdleUpRight"), (PlayerAt, State(animator)));
 
             game.Do("hold UpArrow 48", "wait 0.3", "Return", "wait 0.3", "Return"); // into the encounter zone, past its tutorial
             var z = PlayerAt.z;
-            Engine.HeldKeys.UnionWith(new[] { KeyCode.E, KeyCode.UpArrow });
-            game.Frames(20);
+            var sneaking = game.Do("hold E+UpArrow 20", "screen"); // the keys stay held through the screen
             Assert.Equal("WalkUp", State(animator));
-            Assert.Contains("image: sign_stealth", game.Run("screen"));
-            Engine.HeldKeys.Clear();
+            Assert.Contains("image: sign_stealth", sneaking);
             Assert.Equal(41, PlayerAt.z - z); // 60 without stealth
         }
 
@@ -125,7 +123,7 @@ namespace Game.Tests
             Assert.Equal((new Color(0.2f, 0.2f, 0.4f), 0.6f), (RenderSettings.ambientLight, RenderSettings.ambientIntensity));
             Assert.Equal(-80f, Mixer(AudioController.EnvironmentFX));
 
-            game.Do("hold UpArrow 30");
+            game.Do("hold UpArrow 30", "wait 0");
             Assert.Equal(-15.05f, Mixer(AudioController.EnvironmentFX), 2);
             Assert.Equal(0.92f, RenderSettings.ambientIntensity, 2);
             game.Do("hold LeftArrow 20", "Return", "wait 1.5");
@@ -143,7 +141,7 @@ namespace Game.Tests
             var game = NewGame();
             var spy = new GameObject("Spy").AddComponent<BattleSpy>();
             spy.AddListener<BattleStartEvent>(e => spy.Event = e);
-            Assert.Contains("text: Danger! Enemies lurk here, and any step may start a fight.", game.Do("hold UpArrow 48", "screen"));
+            Assert.Contains("text: Danger! Enemies lurk here, and any step may start a fight.", game.Do("hold UpArrow 48", "wait 0", "screen"));
             Assert.Equal(WorldState.EncounterTutorial, World.WorldState);
             Assert.Contains("text: Hold <key_e> to sneak: you walk slower", game.Do("wait 0.3", "Return", "screen"));
             game.Do("wait 0.3", "Return");
@@ -151,7 +149,7 @@ namespace Game.Tests
 
             game.Do("hold E+LeftArrow 60");
             Assert.Equal(0, World.DangerCounter);
-            var danger = game.Do("hold RightArrow 60", "screen");
+            var danger = game.Do("hold RightArrow 60", "wait 0", "screen");
             Assert.Contains("image: icon_danger", danger);
             Assert.Contains("text: Hold <key_e> to sneak", danger);
             Assert.Equal(240, World.DangerCounter);

@@ -100,7 +100,9 @@ namespace Host
 
             if (rainy)
             {
-                var rain = Build.Add<ParticleSystem>("Rain", rig.transform).gameObject;
+                var particles = Build.Add<ParticleSystem>("Rain", rig.transform);
+                particles.Play(); // Play On Awake
+                var rain = particles.gameObject;
                 rain.AddComponent<Animator>().runtimeAnimatorController = Controller("Rain", new[] { ("Fall", 1f) });
                 rain.AddComponent<RainBehaviour>();
                 var sound = Build.Add<AudioSource>("RainSound", rig.transform);
