@@ -102,12 +102,13 @@ namespace Host
             for (int i = 0; i < count && !Quit; i++) Engine.Frame();
         }
 
-        /// <summary>Presses an inspector button (an Odin [Button] method) on the named object of the open scene.</summary>
+        /// <summary>Presses an inspector button (an Odin [Button] method) on the named object of the open scenes; of
+        /// objects of one name (the pause menu's bars and the battle's), the first that has the button.</summary>
         public string Button(string objectName, string method)
         {
-            var go = Engine.SceneObjects().FirstOrDefault(g => g.name == objectName);
-            if (go == null) return $"no object {objectName}";
-            foreach (var c in go.GetComponents<Component>())
+            var named = Engine.SceneObjects().Where(g => g.name == objectName).ToList();
+            if (named.Count == 0) return $"no object {objectName}";
+            foreach (var c in named.SelectMany(g => g.GetComponents<Component>()))
             {
                 var m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
                 if (m == null || !m.IsDefined(typeof(ButtonAttribute), true)) continue;

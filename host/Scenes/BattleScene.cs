@@ -3,7 +3,8 @@
 // the world canvas (positions, status icon rows, select icons, stat texts), the battle canvas (player panel,
 // ticker, turn order, battle menu, software/target/item lists, dialog, tutorial, install panel, bonus move
 // input, flash), the results screen (the battle blurred behind it) and an EventSystem, wired as in the editor.
-// The camera shakes on hits; BattleResolution lays the battle out again when the render size changes.
+// The camera shakes on hits; BattleResolution lays the battle out again when the render size changes. The world,
+// its canvas and the background are in render units (GameController.GetRenderSize), as the battle camera sees them.
 using System.Collections.Generic;
 using Code.Game;
 using Code.Game.Battle;
@@ -36,6 +37,8 @@ namespace Host
             camera.tag = "MainCamera";
             camera.orthographic = true;
             camera.gameObject.AddComponent<CameraShake>().Camera = camera;
+            var size = GameController.Instance.GetRenderSize();
+            camera.orthographicSize = size.y / 2;
 
             var events = Build.Add<EventSystem>("EventSystem");
             events.gameObject.AddComponent<InControlInputModule>();
@@ -53,7 +56,7 @@ namespace Host
             battle.BattleMusic = Clip("battle", 90);
             battle.BossMusic = Clip("boss", 100);
 
-            // The battle world, in the canvas' units: (0, 0) is the screen's bottom left.
+            // The battle world, in the canvas' units: (0, 0) is the centre of the camera's view.
             var world = Build.Go("BattleWorld");
             battle.BattleWorldAnimator = BattlePrefabs.Anim(world, "Intro");
             var backdrop = battle.BattleBackdrop = Build.Go("Backdrop", world.transform).AddComponent<BattleBackdrop>();
@@ -66,21 +69,23 @@ namespace Host
             player.IsPlayer = true;
             enemies.EnemiesGameObject = Build.Go("Enemies", world.transform).transform;
 
-            var worldCanvas = Build.Canvas("WorldCanvas").transform;
+            // The world canvas, centred on the world's origin, as BattleResolution lays it out.
+            var worldCanvas = CameraCanvas("WorldCanvas", camera, RenderMode.WorldSpace, size, new Vector2(0.5f, 0.5f), Vector2.zero).transform;
             battle.WorldCanvasAnimator = BattlePrefabs.Anim(worldCanvas.gameObject, "Intro");
-            battle.PlayerPosition = Rect("PlayerPosition", worldCanvas, new Vector2(-320, -60), new Vector2(64, 64));
-            enemies.EnemyPositionPanel = Rect("EnemyPositionPanel", worldCanvas, new Vector2(301, -61), new Vector2(480, 64));
+            battle.PlayerPosition = Rect("PlayerPosition", worldCanvas, new Vector2(-106, -20), new Vector2(22, 22));
+            enemies.EnemyPositionPanel = Rect("EnemyPositionPanel", worldCanvas, new Vector2(101, -21), new Vector2(160, 22));
             enemies.EnemyPositionPanel.gameObject.AddComponent<PixelPerfecter>();
-            // The containers of what follows the actors fill the canvas: a position in them is a world position.
-            gui.StatusEffectIcons = gui.StatusEffectIconsContainer = Rect("StatusEffectIcons", worldCanvas, Vector2.zero, new Vector2(1280, 720)).gameObject;
+            // The containers of what follows the actors have their corner at the canvas' centre: a position in them is a world position.
+            gui.StatusEffectIcons = gui.StatusEffectIconsContainer = Rect("StatusEffectIcons", worldCanvas, Vector2.zero, Vector2.zero).gameObject;
             player.StatusEffectIcons = BattlePrefabs.StatusEffectIcons("PlayerStatusEffects", gui.StatusEffectIconsContainer.transform);
             player.StatusEffectIcons.Actor = player;
             var row = (RectTransform)player.StatusEffectIcons.transform;
-            (row.anchorMin, row.anchorMax, row.anchoredPosition) = (Vector2.zero, Vector2.zero, new Vector2(320, 350));
-            gui.SelectIconContainer = Rect("SelectIcons", worldCanvas, Vector2.zero, new Vector2(1280, 720)).gameObject;
-            gui.StatTextsContainer = Rect("StatTexts", worldCanvas, Vector2.zero, new Vector2(1280, 720)).gameObject;
+            (row.anchorMin, row.anchorMax, row.anchoredPosition) = (Vector2.zero, Vector2.zero, new Vector2(-106, 12));
+            gui.SelectIconContainer = Rect("SelectIcons", worldCanvas, Vector2.zero, Vector2.zero).gameObject;
+            gui.StatTextsContainer = Rect("StatTexts", worldCanvas, Vector2.zero, Vector2.zero).gameObject;
 
-            var background = gui.BackgroundCanvas = Build.Canvas("BackgroundCanvas");
+            // The background: a camera-space canvas whose left edge BattleGuiManager puts on the view's left edge.
+            var background = gui.BackgroundCanvas = CameraCanvas("BackgroundCanvas", camera, RenderMode.ScreenSpaceCamera, size, new Vector2(0, 0.5f), new Vector2(-size.x / 2, 0));
             gui.BackgroundCanvasPosition = (RectTransform)background.transform;
             gui.BackgroundImage = Build.Image("BackgroundImage", background.transform, null, null, false);
             gui.BackgroundScroll = Build.Image("BackgroundScroll", background.transform, "battle_scroll");
@@ -88,7 +93,7 @@ namespace Host
             var grid = gui.TopGridScroll.AddComponent<UIColorFlash>();
             grid.Image = gui.TopGridScroll.GetComponent<Image>();
             (grid.ImageColor, grid.ImageColorFlash) = (new Color(1, 1, 1, 0.5f), new Color(1, 0.3f, 0.3f, 0.8f));
-            GridLines(background.transform);
+            GridLines(background.transform, size);
 
             var canvas = Build.Canvas("BattleCanvas").transform;
             gui.MainCamera = camera;
@@ -125,6 +130,16 @@ namespace Host
             return clip;
         }
 
+        // A canvas that the battle camera sees (world or camera space), laid out in render units.
+        private static Canvas CameraCanvas(string name, Camera camera, RenderMode mode, Vector2 size, Vector2 pivot, Vector2 position)
+        {
+            var canvas = Build.Canvas(name);
+            (canvas.renderMode, canvas.worldCamera) = (mode, camera);
+            var rect = (RectTransform)canvas.transform;
+            (rect.pivot, rect.sizeDelta, rect.anchoredPosition) = (pivot, size, position);
+            return canvas;
+        }
+
         private static RectTransform Rect(string name, Transform parent, Vector2 position, Vector2 size)
         {
             var rect = (RectTransform)Build.Ui(name, parent).transform;
@@ -136,14 +151,14 @@ namespace Host
         private static SpriteRenderer Layer(string name, BattleBackdrop backdrop) =>
             Build.Ui(name, Build.Go(name + "Layer", backdrop.transform).transform).AddComponent<SpriteRenderer>();
 
-        // The floor's grid: a line that scrolls down and loops, and a line that swings in from the right.
-        private static void GridLines(Transform background)
+        // The floor's grid: a line that scrolls down and loops, and a line that swings in from the right to the view's bottom.
+        private static void GridLines(Transform background, Vector2 size)
         {
             var across = Build.Image("GridLineAcross", background, "grid_line").gameObject.AddComponent<BattleGridHorizontalLine>();
             (across.DistanceToTravel, across.Duration) = (-40, 1);
             var down = Build.Add<LineRenderer>("GridLineDown", background);
             down.positionCount = 2;
-            down.SetPosition(1, new Vector3(40, -360, 0));
+            down.SetPosition(1, new Vector3(40, -size.y / 2, 0));
             down.gameObject.AddComponent<BattleGridVerticalLine>();
         }
 
@@ -155,14 +170,26 @@ namespace Host
             return slider;
         }
 
+        // A bar whose fill, drawn with a bordered sprite, keeps at least the sprite's border (SliderMinValueSize).
+        private static Slider MinValueSize(Slider slider)
+        {
+            var area = (RectTransform)Build.Ui("Fill Area", slider.transform).transform;
+            (area.anchorMin, area.anchorMax, area.sizeDelta) = (Vector2.zero, Vector2.one, Vector2.zero);
+            var fill = Build.Image("Fill", area, "bar_fill");
+            fill.sprite.border = new Vector4(3, 0, 3, 0);
+            slider.fillRect = (RectTransform)fill.transform;
+            slider.gameObject.AddComponent<SliderMinValueSize>();
+            return slider;
+        }
+
         // The player's bars, and the user panel (ticker and turn order) that battle dialogs hide.
         private static void UserPanel(BattleGuiManager gui, Transform canvas)
         {
             var panel = Build.Image("PlayerPanel", canvas, "player_panel").transform;
             Build.Text("HP", panel, "HP");
-            gui.HealthSlider = Bar("HealthSlider", panel);
+            gui.HealthSlider = MinValueSize(Bar("HealthSlider", panel));
             Build.Text("MP", panel, "MP");
-            gui.MagicSlider = Bar("MagicSlider", panel);
+            gui.MagicSlider = MinValueSize(Bar("MagicSlider", panel));
             gui.TimeSlider = Bar("TimeSlider", panel, false);
             gui.BonusMoveSlider = Bar("BonusMoveSlider", panel, false);
             gui.UserPanel = Build.Ui("UserPanel", canvas);
@@ -294,7 +321,8 @@ namespace Host
             results.ResultsCanvas = canvas.gameObject;
             var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
             profile.AddSettings<Blur>().BlurIterations.value = 2;
-            Build.Add<PostProcessVolume>("ResultsBlur", canvas.transform).sharedProfile = profile;
+            var blur = Build.Add<PostProcessVolume>("ResultsBlur", canvas.transform);
+            (blur.sharedProfile, blur.isGlobal) = (profile, true);
             Build.Text("Title", canvas.transform, "Intrusion repelled");
             results.PlayerPanel = BattlePrefabs.XPPanel<GenericXPPanel>("PlayerPanel", canvas.transform, true);
             results.SoftwarePanel = Build.Ui("SoftwarePanel", canvas.transform);

@@ -268,7 +268,7 @@ namespace Game.Tests
             Await(game, () => BattleController.Instance?.BattleBackdrop.BattleBackdropSet != null);
             var battle = BattleController.Instance;
             var enemies = battle.BattleEnemyController;
-            Assert.Equal(new Vector2(300, -60), enemies.EnemyPositionPanel.anchoredPosition);
+            Assert.Equal(new Vector2(100, -20), enemies.EnemyPositionPanel.anchoredPosition);
             var set = battle.BattleBackdrop.BattleBackdropSet;
             var layers = battle.BattleBackdrop;
             Assert.Equal(new[] { set.Sky, set.Background, set.Far, set.Mid, set.Near }, new[] { layers.Sky, layers.Background, layers.Far, layers.Mid, layers.Near }.Select(l => l.sprite));
@@ -279,14 +279,17 @@ namespace Game.Tests
             var ys = new HashSet<float>();
             for (int i = 0; i < 60; i++, game.Frames(1)) ys.Add(across.anchoredPosition.y);
             Assert.Equal(Enumerable.Range(-40, 40).Select(y => (float)y), ys.OrderBy(y => y));
-            Assert.Equal(new Vector3(40, -360, 0), down.GetPosition(1));
+            Assert.Equal(new Vector3(40, -120, 0), down.GetPosition(1));
 
-            var player = battle.Player.transform.parent;
-            var before = player.localPosition;
+            var camera = battle.BattleGuiManager.MainCamera;
             game.Do("window 1920 1080", "wait 0.1");
-            Assert.Equal(135, battle.BattleGuiManager.MainCamera.orthographicSize);
+            Assert.Equal(135, camera.orthographicSize);
             Assert.Equal(new Vector2(480, 270), ((RectTransform)GameObject.Find("WorldCanvas").transform).sizeDelta);
-            Assert.NotEqual(before, player.localPosition);
+            foreach (var actor in battle.GetAliveEnemies().Append(battle.PlayerActor))
+            {
+                var seen = camera.WorldToScreenPoint(actor.transform.position);
+                Assert.True(seen.x is > 0 and < 1920 && seen.y is > 0 and < 1080, $"{actor.name} out of view at {seen}");
+            }
         }
     }
 }
