@@ -133,16 +133,17 @@ namespace Host
             return portal;
         }
 
-        /// <summary>A sliding door, open, whose animator has timed Open and Close states.</summary>
-        public static AutomaticDoorBehaviour Door(string name, Transform scenery, Vector3 position)
+        /// <summary>A sliding door, open or closed, whose animator has timed Open and Close states and starts in the one it shows.</summary>
+        public static AutomaticDoorBehaviour Door(string name, Transform scenery, Vector3 position, AutomaticDoorState state = AutomaticDoorState.Open)
         {
             var door = Build.Add<SpriteRenderer>(name, scenery);
             door.sprite = Build.Sprite("door");
             door.transform.localPosition = position;
             var animator = door.gameObject.AddComponent<Animator>();
-            animator.runtimeAnimatorController = Controller("Door", new[] { ("Open", 0.5f), ("Close", 0.5f) });
+            var (open, close) = (("Open", 0.5f), ("Close", 0.5f));
+            animator.runtimeAnimatorController = state == AutomaticDoorState.Open ? Controller("Door", new[] { open, close }) : Controller("DoorClosed", new[] { close, open });
             var doors = door.gameObject.AddComponent<AutomaticDoorBehaviour>();
-            doors.AutomaticDoorState = AutomaticDoorState.Open;
+            doors.AutomaticDoorState = state;
             doors.AudioSource = door.gameObject.AddComponent<AudioSource>();
             doors.OpenSfx = Clip("sfx_door_open");
             doors.CloseSfx = Clip("sfx_door_close");

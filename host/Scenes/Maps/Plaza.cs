@@ -1,7 +1,7 @@
 // The map "plaza", east of the alley: the gate back to the alley (open once the arrival has played), the fixer by his back-room door, a chest,
 // a fountain under a street lamp, a drone that fights, a taxi to the docks, and the last train, whose way a
-// guard holds until the fixer has been seen; their cutscenes are in PlazaCutscenes.cs. The lamp pulses and a
-// neon sign flickers.
+// guard holds until the fixer has been seen; their cutscenes are in PlazaCutscenes.cs. The lamp pulses, its glow
+// drawn over everything (OverlayBehaviour), and a neon sign flickers.
 using System.Collections.Generic;
 using System.Linq;
 using Code.Game.Behaviours;
@@ -30,14 +30,16 @@ namespace Host
                 Fixer = Actor("Fixer", scenery, new Vector3(-144, 0, 64), ("Wave", 0.5f)),
                 Guard = Actor("Guard", scenery, new Vector3(144, 0, 48)),
                 Drone = Actor("Drone", scenery, new Vector3(32, 0, -64)),
-                Door = MapKit.Door("FixerDoor", scenery, new Vector3(-176, 0, 96)),
+                Door = MapKit.Door("FixerDoor", scenery, new Vector3(-176, 0, 96), AutomaticDoorState.Closed),
                 Lamp = Build.Add<Light>("Lamp", scenery),
                 Fountain = Build.Add<ParticleSystem>("Fountain", scenery),
             };
-            map.Door.AutomaticDoorState = AutomaticDoorState.Closed;
             map.Lamp.transform.localPosition = new Vector3(-32, 0, 96);
             var pulse = map.Lamp.gameObject.AddComponent<LightPulse>();
             (pulse.MinIntensity, pulse.MaxIntensity, pulse.MinTimeSeconds, pulse.MaxTimeSeconds, pulse.Materials) = (0.6f, 1.2f, 0.5f, 1.5f, new List<Material>());
+            var glow = Build.Add<SpriteRenderer>("LampGlow", map.Lamp.transform);
+            glow.sprite = Build.Sprite("lamp_glow");
+            glow.gameObject.AddComponent<OverlayBehaviour>().Renderer = glow;
             Neon(scenery);
             map.Fountain.transform.localPosition = new Vector3(-32, 0, 64);
             Engine.RegisterPrefab("Pigeon", () =>

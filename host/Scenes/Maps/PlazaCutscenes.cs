@@ -55,7 +55,8 @@ namespace Host
             Say(Frame(arrival), "PlazaPlayer", "PlazaArrival", true).IsPlayerThinking = true;
             Do<NewObjectiveAction>(Frame(arrival)).Objective = meetFixer;
 
-            // Return at the fixer: the camera goes to him, he turns, talks, opens his door, waves and hands over software and hardware.
+            // Return at the fixer: the camera goes to him, he turns, talks, opens his door, waves, hands over software and hardware and shuts
+            // the door; then the item sound.
             var fixer = Data("PlazaFixer", map, map.Fixer.transform.localPosition);
             Trigger<CutsceneBehaviour>(fixer, new Vector3(48, 16, 48));
             (fixer.IsReplayable, fixer.FollowPlayerPostCutscene) = (false, true);
@@ -77,7 +78,7 @@ namespace Host
             (close.AutomaticDoorBehaviour, close.AutomaticDoorDirection) = (map.Door, AutomaticDoorDirection.Close);
             Do<CompleteObjectiveAction>(frame).Objective = meetFixer;
             Do<NewObjectiveAction>(frame).Objective = stopDrone;
-            Do<AudioPlayGuiSfx>(frame).GuiSfx = GuiSFX.ReceiveItem;
+            Do<AudioPlayGuiSfx>(Frame(fixer)).GuiSfx = GuiSFX.ReceiveItem; // once the door is shut, when the dialog's confirm sound has ended
 
             // The fixer again, as often as the player likes, once the first talk has been had.
             var again = Data("PlazaFixerAgain", map, map.Fixer.transform.localPosition);
