@@ -188,7 +188,7 @@ namespace Game.Tests
             Assert.Equal(2, player.VTimer.IncrementMultiplier);
             game.Do("Return", "wait 3");
             Assert.True(Icon(player, StatusEffectType.Overclock));
-            Execute(game, 2, 1);
+            Execute(game, 2);
             Await(game, () => Icon(brain, StatusEffectType.Underclock));
             Assert.Equal(0.5f, brain.VTimer.IncrementMultiplier);
         }
