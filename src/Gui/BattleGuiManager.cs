@@ -521,9 +521,6 @@ namespace Code.Game.Gui {
         private void initializeSoftwareNavigation() {
             var selectables = ButtonScrollPanel.GetComponentsInChildren<Selectable>();
 
-            var interactableButtons =
-                selectables.Where(selectable => selectable.interactable).ToArray();
-
             var buttons = ButtonScrollPanel.GetComponentsInChildren<Button>();
 
             for (var index = 0; index < buttons.Length; index++) {
