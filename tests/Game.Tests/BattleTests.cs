@@ -68,13 +68,6 @@ namespace Game.Tests
             return (before - actor.CharacterSheet.Health, game.Run("screen"));
         }
 
-        /// <summary>Runs the game until the condition holds (at most 30 seconds).</summary>
-        private static void Await(GameHost game, System.Func<bool> done)
-        {
-            for (int i = 0; i < 300 && !done(); i++) game.Run("wait 0.1");
-            Assert.True(done(), game.Run("screen"));
-        }
-
         private static bool Icon(Actor actor, StatusEffectType type) =>
             actor.StatusEffectIcons.GetComponentsInChildren<Code.Game.Gui.Widgets.Battle.StatusEffectIcon>(true).First(i => i.StatusEffectType == type).gameObject.activeSelf;
 
@@ -166,7 +159,7 @@ namespace Game.Tests
             game.Until("text: Att+");
             Assert.True(Icon(player, StatusEffectType.IncreaseAttack));
             Execute(game, 8);
-            Await(game, () => Icon(player, StatusEffectType.Defend));
+            game.Await(() => Icon(player, StatusEffectType.Defend));
             game.Until("selected: Attack");
             Assert.False(Icon(player, StatusEffectType.Defend));
             Execute(game, 1);
@@ -189,7 +182,7 @@ namespace Game.Tests
             game.Do("Return", "wait 3");
             Assert.True(Icon(player, StatusEffectType.Overclock));
             Execute(game, 2);
-            Await(game, () => Icon(brain, StatusEffectType.Underclock));
+            game.Await(() => Icon(brain, StatusEffectType.Underclock));
             Assert.Equal(0.5f, brain.VTimer.IncrementMultiplier);
         }
     
@@ -279,9 +272,9 @@ namespace Game.Tests
             Assert.True(zap.taken > 0, zap.screen);
             var health = drone.CharacterSheet.Health;
             game.Until("text: Counter attack!");
-            Await(game, () => drone.CharacterSheet.Health < health || game.Run("screen").Contains("text: Miss"));
+            game.Await(() => drone.CharacterSheet.Health < health || game.Run("screen").Contains("text: Miss"));
             Execute(game, 8);
-            Await(game, () => Icon(Battle.PlayerActor, StatusEffectType.Defend));
+            game.Await(() => Icon(Battle.PlayerActor, StatusEffectType.Defend));
             game.Until("selected: Attack");
             Assert.False(Icon(Battle.PlayerActor, StatusEffectType.Defend));
         }

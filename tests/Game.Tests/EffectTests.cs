@@ -29,7 +29,7 @@ namespace Game.Tests
         private static GameHost FromTitles(GameHost game)
         {
             game.Do("Return", "wait 1", "Return");
-            Await(game, () => World != null && World.WorldState == WorldState.Fade);
+            game.Await(() => World != null && World.WorldState == WorldState.Fade);
             return game;
         }
 
@@ -46,15 +46,9 @@ namespace Game.Tests
         /// <summary>Through the battle's tutorial to the player's first turn, the menu on Attack.</summary>
         private static void FirstTurn(GameHost game)
         {
-            Await(game, () => game.Run("screen").Contains("text: Your turn timer fills"));
+            game.Await(() => game.Run("screen").Contains("text: Your turn timer fills"));
             game.Do("wait 0.3", "Return", "wait 0.3", "Return");
-            Await(game, () => game.Run("screen").Contains("selected: Attack"));
-        }
-
-        private static void Await(GameHost game, System.Func<bool> done)
-        {
-            for (int i = 0; i < 1200 && !done(); i++) game.Frames(1);
-            Assert.True(done(), game.Run("screen") + string.Join("\n", StandIn.Engine.Errors));
+            game.Await(() => game.Run("screen").Contains("selected: Attack"));
         }
 
         /// <summary>From the docks through the alley to the plaza, past its opening cutscene's dialog.</summary>
@@ -100,7 +94,7 @@ namespace Game.Tests
             FirstTurn(game);
             foreach (var enemy in BattleController.Instance.EnemyActors) enemy.CharacterSheet.Health = 1;
             Assert.DoesNotContain("effect: Blur", game.Run("screen"));
-            Await(game, () =>
+            game.Await(() =>
             {
                 if (game.Run("screen").Contains("selected: Attack")) game.Do("Return", "wait 0.2", "Return");
                 return game.Run("screen").Contains("text: Intrusion repelled");
@@ -148,14 +142,14 @@ namespace Game.Tests
             FirstTurn(game);
             var points = BattleController.Instance.EnemyActors.ToDictionary(a => a, a => a.GetComponentsInChildren<ActorCenterPoint>().First(p => p.CenterPointType == CenterPointType.Damage).transform.position);
             game.Do("Return", "wait 0.2", "Return");
-            Await(game, () => Object.FindObjectOfType<BattleDamage>() != null);
+            game.Await(() => Object.FindObjectOfType<BattleDamage>() != null);
             var hit = Object.FindObjectOfType<BattleDamage>();
             Assert.Equal(points[hit.Actor] - new Vector3(hit.PositionOffset.x, hit.PositionOffset.y, 1), hit.transform.parent.position);
 
             var gui = BattleController.Instance.BattleGuiManager;
             var grid = gui.TopGridScroll.GetComponent<UIColorFlash>();
             var camera = Camera.main.transform;
-            Await(game, () => gui.BattleFlash.Image.color.a > 0);
+            game.Await(() => gui.BattleFlash.Image.color.a > 0);
             game.Frames(1);
             Assert.NotEqual(grid.ImageColor, grid.Image.color);
             game.Do("wait 0.4");
@@ -211,7 +205,7 @@ namespace Game.Tests
         {
             var game = NewGame();
             game.Do("wait 2", "hold RightArrow 90", "Return");
-            Await(game, () => GameObject.Find("Rain") != null);
+            game.Await(() => GameObject.Find("Rain") != null);
             game.Frames(1);
             var rain = GameObject.Find("Rain").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime;
             Assert.InRange(rain, 0.05f, 0.72f);
@@ -265,7 +259,7 @@ namespace Game.Tests
         public void TheBattleIsLaidOutAgainForANewRenderSizeOnEvenPixelsOverAnimatedGridLinesAndTheFiveBackdropLayers()
         {
             var game = ToBattle();
-            Await(game, () => BattleController.Instance?.BattleBackdrop.BattleBackdropSet != null);
+            game.Await(() => BattleController.Instance?.BattleBackdrop.BattleBackdropSet != null);
             var battle = BattleController.Instance;
             var enemies = battle.BattleEnemyController;
             Assert.Equal(new Vector2(100, -20), enemies.EnemyPositionPanel.anchoredPosition);

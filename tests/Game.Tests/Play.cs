@@ -37,5 +37,12 @@ namespace Game.Tests
             Xunit.Assert.Fail($"never saw {texts[0]}: {game.Run("screen")}");
             return null;
         }
+
+        /// <summary>Runs the game a frame at a time until the condition holds (at most 20 seconds).</summary>
+        public static void Await(this GameHost game, Func<bool> done)
+        {
+            for (int i = 0; i < 1200 && !done(); i++) game.Frames(1);
+            Xunit.Assert.True(done(), game.Run("screen") + string.Join("\n", StandIn.Engine.Errors));
+        }
     }
 }
