@@ -83,7 +83,10 @@ namespace Code.Game.Battle
 
             selectSequence = DOTween.Sequence();
             damageSequence = DOTween.Sequence();
-            setOverlayBlend(0);
+            if (SpriteRenderer != null)
+            {
+                setOverlayBlend(0);
+            }
 
             selectSequence.Append(DOTween.To(setOverlayBlend, 0f, 1f, .4f).SetEase(Ease.InQuad)).SetLoops(-1, LoopType.Restart).Pause();
             damageSequence.Append(DOTween.To(setOverlayBlend, 0f, 1f, 0.2f)

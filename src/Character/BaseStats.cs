@@ -128,7 +128,7 @@ namespace Code.Game.Character {
                 Luck = Luck + extraStats.Luck,
                 Experience = Experience + extraStats.Experience,
                 Level = Level + extraStats.Level,
-                MaxLevel = MaxLevel + extraStats.MaxLevel
+                MaxLevel = maxLevel + extraStats.maxLevel
             };
         }
     }

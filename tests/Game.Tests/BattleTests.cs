@@ -90,6 +90,8 @@ namespace Game.Tests
             Assert.Contains("image: status_counterattack", screen);
             Assert.Contains("image: status_increasephysicaldefense", screen);
             Assert.Contains("audio: battle", screen);
+            // An actor part with no sprite still wakes, with its status manager.
+            Assert.NotNull(new GameObject("Part").AddComponent<Actor>().StatusManager);
             Assert.Contains("text: Execute runs software", game.Do("wait 0.3", "Return", "wait 0.1", "screen"));
             game.Do("wait 0.3", "Return");
             Assert.DoesNotContain("tutorial_panel", game.Until("selected: Attack"));
@@ -219,6 +221,29 @@ namespace Game.Tests
             var (healed, screen) = Taken(game, Battle.PlayerActor);
             Assert.Equal(-100, healed);
             Assert.Contains("text: 100", screen);
+            Assert.Equal(1, Player.Inventory.GetItemCounts().First(i => i.Item.Name == "Health Patch").Quantity);
+        }
+
+        [Fact]
+        public void ABuffOrAnItemOnTwoTargetsActsOnceAndSoftwareWithNoActionClassPassesTheTurn()
+        {
+            var game = Fight("LeftArrow");
+            FirstTurn(game);
+            var (player, drone) = (Battle.PlayerActor, Enemy(0));
+            var both = new System.Collections.Generic.List<Actor> { player, drone };
+            var blank = ActionFactory.CreateAction(drone, ScriptableObject.CreateInstance<Code.Game.Character.Equipment.Software.BaseSoftware>());
+            blank.PerformAction(new System.Collections.Generic.List<Actor> { player });
+            Assert.True(blank.Complete);
+            var boost = player.GetComponents<BaseAction>().First(a => a.Software.SoftwareName == "Boost");
+            boost.PerformAction(both);
+            game.Await(() => boost.Complete);
+            Assert.Equal(2, Regex.Matches(game.Run("screen"), @"text: Att\+").Count);
+            Player.Health = 10;
+            var patch = player.gameObject.AddComponent<UseItemAction>();
+            (patch.Item, patch.Actor) = (Player.Inventory.GetItemCounts().First(i => i.Item.Name == "Health Patch").Item, player);
+            patch.PerformAction(both);
+            game.Await(() => patch == null);
+            Assert.Equal(110, Player.Health);
             Assert.Equal(1, Player.Inventory.GetItemCounts().First(i => i.Item.Name == "Health Patch").Quantity);
         }
 
@@ -368,8 +393,7 @@ namespace Game.Tests
             FirstTurn(game);
             var (player, drone) = (Battle.PlayerActor, Enemy(0));
             int Formula(int attack, int defence, float power) => (int)((attack + 1 * attack) * (100f - defence) / 100f * power);
-            int Physical(int attack, int defence, float power) => (int)((attack + 1 * attack * (100f - defence)) / 100f * power);
-            var physical = Physical(11, 4, 1);
+            var physical = Formula(11, 4, 1);
             Assert.Contains(player.GetComponent<AttackAction>().GetDamage(drone), new[] { physical, (int)(physical * 1.5f) });
             // Static is Electroniware, which the drone's DecreaseElectroniwareDefense raises by a third (rarely a half).
             var electro = new[] { Formula(9, 4, 1.2f), 2 * Formula(9, 4, 1.2f) }.SelectMany(d => new[] { d + (int)System.Math.Round(d / 3.0), d + (int)System.Math.Round(d / 2.0) });
@@ -377,12 +401,14 @@ namespace Game.Tests
             Assert.Contains(staticAction.GetMagicDamage(drone), electro);
             var bonus = Code.Game.Battle.Actions.ActionFactory.CreateAction(player, Player.BonusSoftware[0]);
             Battle.BattleGuiManager.BonusMoveInputManager.BonusMoveSuccess = true;
-            Assert.Equal((int)(Physical(11, 4, 2.5f) * 1.7f), bonus.GetDamage(drone));
+            Assert.Equal((int)(Formula(11, 4, 2.5f) * 1.7f), bonus.GetDamage(drone));
             StatusEffectFactory.AddStatusEffectToActor(player, StatusEffectType.IncreaseAttack);
             game.Run("wait 0.1");
             Battle.BattleGuiManager.BonusMoveInputManager.BonusMoveSuccess = false;
-            var boosted = Physical(11, 4, 2.5f);
+            var boosted = Formula(11, 4, 2.5f);
             Assert.Equal(boosted + (int)System.Math.Round(boosted / 6f), bonus.GetDamage(drone));
+            // Att+ raises physical damage alone: Static on the player (no Electroniware defence) is as without it.
+            Assert.Contains(staticAction.GetMagicDamage(player), new[] { Formula(9, 5, 1.2f), 2 * Formula(9, 5, 1.2f) });
         }
 
         [Fact]
@@ -409,6 +435,7 @@ namespace Game.Tests
             foreach (var type in new[] { StatusEffectType.Defend, StatusEffectType.Overclock, StatusEffectType.IncreaseElectroniwareDefense })
                 StatusEffectFactory.AddStatusEffectToActor(player, type);
             StatusEffectFactory.AddStatusEffectToActor(drone, StatusEffectType.Underclock);
+            StatusEffectFactory.AddStatusEffectToActor(drone, StatusEffectType.DecreasePhysicalDefense);
             game.Run("wait 0.1");
             var effects = player.GetComponents<BaseStatusEffect>();
             int Modifier(StatusEffectType type, StatusEffectApplicationType use, Code.Game.Character.Equipment.Software.SoftwareType kind) =>
@@ -418,6 +445,7 @@ namespace Game.Tests
             Assert.Contains(Modifier(StatusEffectType.IncreaseElectroniwareDefense, StatusEffectApplicationType.Defending, Code.Game.Character.Equipment.Software.SoftwareType.Electroniware), new[] { -10, -15 });
             Assert.Equal(0, Modifier(StatusEffectType.IncreaseElectroniwareDefense, StatusEffectApplicationType.Defending, 0));
             Assert.Contains(drone.GetComponent<SoftwareTypeDecreaseDefenseStatusEffect>().GetDamageModifier(30, StatusEffectApplicationType.Defending, Code.Game.Character.Equipment.Software.SoftwareType.Electroniware), new[] { 10, 15 });
+            Assert.Contains(drone.GetComponents<BaseStatusEffect>().First(e => e.StatusEffectType == StatusEffectType.DecreasePhysicalDefense).GetDamageModifier(30, StatusEffectApplicationType.Defending, 0), new[] { 10, 15 });
             Assert.Equal((2f, 2f, 0.5f), (player.VTimer.IncrementMultiplier, player.CTimer.IncrementMultiplier, drone.VTimer.IncrementMultiplier));
             Assert.True(Icon(player, StatusEffectType.Overclock) && Icon(drone, StatusEffectType.Underclock));
 
@@ -438,6 +466,7 @@ namespace Game.Tests
         {
             Assert.Equal((0, 1, 1, 2), (Leveller.GetPlayerLevelForTotalXP(80), Leveller.GetPlayerLevelForTotalXP(81), Leveller.GetPlayerLevelForTotalXP(400), Leveller.GetPlayerLevelForTotalXP(401)));
             Assert.Equal((375, 60, 12, 8), (StatLeveller.GetHPForLevel(2), StatLeveller.GetMPForLevel(2), StatLeveller.GetStatForLevel(StatNames.Strength, 2), StatLeveller.GetStatForLevel(StatNames.Luck, 2)));
+            Assert.Equal((2, 3), (Leveller.GetSoftwareLevelForXP(1000), Leveller.GetSoftwareLevelForXP(5000)));
             var player = ScriptableObject.CreateInstance<PlayerCharacter>();
             player.BaseStats.Experience = 300;
             Leveller.ApplyGameOverPenalty(player);

@@ -158,6 +158,13 @@ namespace Game.Tests
             Assert.Equal(new Color(0, 0, 0, 0), gui.BattleFlash.Image.color);
             game.Do("wait 2.6");
             Assert.Equal((Vector3.zero, grid.ImageColor), (camera.localPosition, grid.Image.color));
+
+            // Without a damage point the effect plays over the middle of the actor's sprite.
+            var drone = points.Keys.First();
+            Object.Destroy(drone.GetComponentsInChildren<ActorCenterPoint>().First(p => p.CenterPointType == CenterPointType.Damage).gameObject);
+            game.Frames(1);
+            var fx = BattleController.Instance.PlayerActor.GetComponent<Code.Game.Battle.Actions.Software.AttackAction>().CreateActionFx(drone).GetComponentInChildren<BattleDamage>();
+            Assert.Equal(drone.transform.position + drone.SpriteRenderer.sprite.bounds.center - new Vector3(fx.PositionOffset.x, fx.PositionOffset.y, 1), fx.transform.parent.position);
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace Code.Game.Battle.Actions
             else
             {
                 Debug.LogWarning($"{software.name} has no SoftwareClassType set!");
-                action = (BaseAction) actor.gameObject.AddComponent(software.SoftwareClassType.Type);
+                action = actor.gameObject.AddComponent<NullAction>();
             }
 
             action.Software = software;

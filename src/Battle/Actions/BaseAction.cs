@@ -120,7 +120,7 @@ namespace Code.Game.Battle.Actions
         {
             var magicDefensePercent = GetMagicDefensePercent(targets);
             
-            return GetRandomChance() < magicDefensePercent;
+            return GetRandomChance() >= magicDefensePercent;
         }
 
         public int GetDamage(Actor targetActor)
@@ -131,7 +131,7 @@ namespace Code.Game.Battle.Actions
             var receivingActorLevel = targetActor.CharacterSheet.BaseStats.Level;
             var physicalDamageDefensiveFactor = GameController.Instance.GlobalValues.MaximumVitality * 2f;
             var physicalPowerLevelScaler = GameController.Instance.GlobalValues.PhysicalPowerLevelScaler;
-            var damage = (int)Math.Truncate((attack + (attackingActorLevel * attack) * (physicalDamageDefensiveFactor - defense)) / physicalDamageDefensiveFactor *
+            var damage = (int)Math.Truncate((attack + attackingActorLevel * attack) * (physicalDamageDefensiveFactor - defense) / physicalDamageDefensiveFactor *
                          (Software.Power + attackingActorLevel * physicalPowerLevelScaler - physicalPowerLevelScaler));
 
             IsCrit = false;
@@ -180,6 +180,8 @@ namespace Code.Game.Battle.Actions
             var damage = (int)Math.Truncate((attack + attackingActorLevel * attack) * (magicDamageDefensiveFactor - defense) / magicDamageDefensiveFactor * 
                          Software.Power);
 
+            IsCrit = false;
+
             if (IsBonusMove)
             {
                 IsCrit = BattleController.Instance.BattleGuiManager.BonusMoveInputManager.BonusMoveSuccess;
@@ -199,7 +201,7 @@ namespace Code.Game.Battle.Actions
             var attackerDamageModification = 0;
             foreach (var attackingStatusEffect in attackingStatusEffects)
             {
-                attackerDamageModification += attackingStatusEffect.GetDamageModifier(damage, StatusEffectApplicationType.Attacking, SoftwareType.Physical);
+                attackerDamageModification += attackingStatusEffect.GetDamageModifier(damage, StatusEffectApplicationType.Attacking, Software.SoftwareType);
             }
             
             var defendingStatusEffects = targetActor.gameObject.GetComponents<BaseStatusEffect>();
@@ -248,6 +250,7 @@ namespace Code.Game.Battle.Actions
         public virtual IEnumerator DoDamage(string actorAnimationId = null, string idleAnimationId = null)
         {
             var damages = new List<int>();
+            var crits = new List<bool>();
             if (!string.IsNullOrEmpty(actorAnimationId))
             {
                 Actor.SetAnimation(actorAnimationId);
@@ -280,6 +283,7 @@ namespace Code.Game.Battle.Actions
                 damage = (int) Math.Truncate((float)damage / targets.Count);
                 
                 damages.Add(damage);
+                crits.Add(IsCrit);
                 targetActor.TakeDamage(damage, IsCrit);
                 CreateActionFx(targetActor);
 
@@ -315,7 +319,7 @@ namespace Code.Game.Battle.Actions
             {
                 targetActor.CharacterSheet.DecrementHealth(damages[takeDamageCount]);
                 var damage = damages[takeDamageCount];
-                targetActor.CreateDamageText(damage.ToString(), IsCrit);
+                targetActor.CreateDamageText(damage.ToString(), crits[takeDamageCount]);
                 takeDamageCount++;
             }
         }

@@ -44,7 +44,7 @@ namespace Code.Game.Battle.Behaviours
                 var actorRenderer = Actor.GetComponent<SpriteRenderer>();
                 var actorCenterPoints = Actor.GetComponentsInChildren<ActorCenterPoint>();
 
-                Vector3 pos = actorRenderer.sprite.bounds.center;
+                Vector3 pos = Actor.transform.position + actorRenderer.sprite.bounds.center;
 
                 if (SpriteAlignment == SpriteAlignment.BottomCenter)
                 {

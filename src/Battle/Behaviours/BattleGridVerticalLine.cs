@@ -29,6 +29,8 @@ namespace Code.Game.Battle.Behaviours
                 elapsedTime += Time.deltaTime;
                 yield return null;
             }
+
+            lineRenderer.SetPosition(1, bottomPosition);
         }
         
     }

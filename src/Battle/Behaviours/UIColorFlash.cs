@@ -45,7 +45,7 @@ namespace Code.Game.Battle.Behaviours
 
         public void OnDoingDamage(BattleDamageEvent battleDamageEvent)
         {
-            flashSequence.Pause();
+            flashSequence.Kill();
             flashSequence = DOTween.Sequence();
             
             float duration = battleDamageEvent.Duration;

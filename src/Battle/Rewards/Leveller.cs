@@ -68,7 +68,7 @@ namespace Code.Game.Battle.Rewards
 
 		public static int GetSoftwareLevelForXP(double xp)
 		{
-			return (int)Math.Ceiling(Math.Sqrt(xp / multiplier * softwareDivider));
+			return (int)Math.Ceiling(Math.Pow(xp / softwareMultiplier * softwareDivider, 0.25));
 		}
 
 		public static int GetSoftwareLevelForTotalXP(BaseSoftware software, double xp)

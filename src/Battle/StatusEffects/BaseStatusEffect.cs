@@ -37,6 +37,7 @@ namespace Code.Game.Battle.StatusEffects
 
         public override void OnDestroy()
         {
+            base.OnDestroy();
             Actor.StatusManager.RemoveStatusEffect(StatusEffectType);
             EndStatusEffect();
         }

@@ -34,7 +34,7 @@ namespace Code.Game.Battle.StatusEffects
 			SoftwareType[] elementalSoftwareTypes = new[] { SoftwareType.Cyberware, SoftwareType.Electroniware, SoftwareType.Wetware };
 
 			// If the softwareType is blank we match when the elementType is also blank
-			// This effectively counts as an attack increase or a defence decrease
+			// This effectively counts as an attack increase
 			if (SoftwareType == SoftwareType.Physical && elementalDamageType == SoftwareType.Physical)
 			{
 				isElementalMatch = true;

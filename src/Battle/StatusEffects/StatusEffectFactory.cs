@@ -27,7 +27,7 @@ namespace Code.Game.Battle.StatusEffects
 						break;
 					case StatusEffectType.DecreasePhysicalDefense:
 						actor.StatusManager.RemoveStatusEffect(StatusEffectType.IncreasePhysicalDefense);
-						statusEffect = actor.gameObject.AddComponent<SoftwareTypeIncreaseDamageStatusEffect>();
+						statusEffect = actor.gameObject.AddComponent<SoftwareTypeDecreaseDefenseStatusEffect>();
 						(statusEffect as ISoftwareTypeStatusEffect).InitialiseStatusEffect(SoftwareType.Physical, StatusEffectType.DecreasePhysicalDefense);
 						break;
 					case StatusEffectType.IncreasePhysicalDefense:

@@ -13,10 +13,7 @@ namespace Code.Game.Battle.Actions.Software
             base.PerformAction(targetActors);
             Debug.Log("Doing a buff!");
 
-            foreach (Actor target in targetActors)
-            {
-                StartCoroutine(DoTheBuff());
-            }
+            StartCoroutine(DoTheBuff());
         }
 
         IEnumerator DoTheBuff()

@@ -15,10 +15,7 @@ namespace Code.Game.Battle.Actions.Software
         {
             base.PerformAction(targetActors);
 
-            foreach (Actor target in targetActors)
-            {
-                StartCoroutine(DoTheItem());
-            }
+            StartCoroutine(DoTheItem());
         }
 
         IEnumerator DoTheItem()
