@@ -16,6 +16,12 @@ namespace Code.Game
         public InputDeviceClass InputDeviceClass;
         public InputDeviceStyle InputDeviceStyle;
 
+        // Made on waking, so that the icons that wake in the same scene find them
+        protected override void OnAwake()
+        {
+            PlayerActions = new PlayerActions();
+        }
+
         // Don't instanciate
         void Start()
         {
@@ -26,8 +32,6 @@ namespace Code.Game
 
             InputDeviceClass = InputManager.ActiveDevice.DeviceClass;
             InputDeviceStyle = InputManager.ActiveDevice.DeviceStyle;
-
-            PlayerActions = new PlayerActions();
         }
 
         public void Update()

@@ -9,6 +9,8 @@ namespace Code.Game.CameraUtils
 		
 		public Image OverlayImage;
 		public Color CurrentColor;
+
+		private Tween fadeTween;
 		
 		private void Awake()
 		{
@@ -35,10 +37,14 @@ namespace Code.Game.CameraUtils
 		
 		public void Fade(Color fromColor, Color toColor, float duration, TweenCallback callback = null, Ease ease = Ease.InQuad)
 		{
+			// A fade still running stops here, and this one goes on from the colour it reached.
+			if (fadeTween.IsPlaying()) fromColor = OverlayImage.color;
+			fadeTween.Kill();
+
 			OverlayImage.enabled = true;
 			OverlayImage.color = fromColor;
 			
-			OverlayImage.DOColor(toColor, duration).SetEase(ease).OnComplete(() =>
+			fadeTween = OverlayImage.DOColor(toColor, duration).SetEase(ease).OnComplete(() =>
 			{
 				callback?.Invoke();
 				

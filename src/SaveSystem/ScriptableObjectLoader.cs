@@ -14,8 +14,9 @@ namespace Code.Game.SaveSystem
         public static ScriptableObject GetScriptableObjectByTypeAndGuid<T>(string guid) where T : JMScriptableObject
         {
             // Resources.FindObjectsOfTypeAll also finds loaded assets that are not in the current
-            // scene; Instantiate then returns a separate copy.
-            return Object.Instantiate(Resources.FindObjectsOfTypeAll<T>().FirstOrDefault(i => ((JMScriptableObject)i).JmGuid == guid));
+            // scene; Instantiate then returns a separate copy, and a GUID with no asset gives null.
+            var asset = Resources.FindObjectsOfTypeAll<T>().FirstOrDefault(i => ((JMScriptableObject)i).JmGuid == guid);
+            return asset == null ? null : Object.Instantiate(asset);
         }
 
         public static List<T> PopulateList<T>(List<string> guids) where T : JMScriptableObject

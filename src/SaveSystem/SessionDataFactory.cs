@@ -57,10 +57,11 @@ namespace Code.Game.SaveSystem
             foreach (var serializableObjective in serializablePlayerCharacter.Objectives)
             {
                 var objective = (Objective)ScriptableObjectLoader.GetScriptableObjectByTypeAndGuid<Objective>(serializableObjective.JmGuid);
+                if (objective == null) continue;
                 objective.Complete = serializableObjective.Complete;
                 playerCharacter.Objectives.Add(objective);
             }
-            playerCharacter.BonusSoftware = serializablePlayerCharacter.SerializableBonusSoftware.Select(CreateSoftware).ToList();
+            playerCharacter.BonusSoftware = serializablePlayerCharacter.SerializableBonusSoftware.Select(CreateSoftware).Where(s => s != null).ToList();
 
             // The deck and inventory are rebuilt from their own saved forms and replace whatever
             // the copied asset held.
@@ -90,7 +91,7 @@ namespace Code.Game.SaveSystem
             foreach (var serializableSoftware in serializableDeck.AvailableSoftware)
             {
                 var software = CreateSoftware(serializableSoftware);
-                deck.AvailableSoftware.Add(software);
+                if (software != null) deck.AvailableSoftware.Add(software);
             }
             // Hardware has no per-item values, so GUIDs alone rebuild it. This step must run
             // before the slot loop below, which looks hardware up in this list.
@@ -99,13 +100,13 @@ namespace Code.Game.SaveSystem
             deck.ExpansionSlots = serializableDeck.ExpansionSlots;
             
             // Saved slots hold only a HardwareId, and this loop links each one back to its
-            // hardware object. A slot whose HardwareId is null stays empty, and an id with no
-            // match in AvailableHardware makes First throw.
+            // hardware object. A slot whose HardwareId is null, or has no match in
+            // AvailableHardware, stays empty.
             foreach (var expansionSlot in deck.ExpansionSlots)
             {
                 if (!string.IsNullOrEmpty(expansionSlot.HardwareId))
                 {
-                    expansionSlot.BaseHardware = deck.AvailableHardware.First(h => h.JmGuid == expansionSlot.HardwareId);
+                    expansionSlot.BaseHardware = deck.AvailableHardware.FirstOrDefault(h => h.JmGuid == expansionSlot.HardwareId);
                 }
             }
 
@@ -116,6 +117,7 @@ namespace Code.Game.SaveSystem
         {
             // A copy of the software asset, with the saved power and stats written back.
             var software = (BaseSoftware)ScriptableObjectLoader.GetScriptableObjectByTypeAndGuid<BaseSoftware>(serializableBaseSoftware.JmGuid);
+            if (software == null) return null;
             software.Power = serializableBaseSoftware.Power;
             software.SoftwareStats = serializableBaseSoftware.SoftwareStats;
 

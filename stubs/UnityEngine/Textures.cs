@@ -65,6 +65,9 @@ namespace UnityEngine
         public bool Create() => created = true;
 
         public void Release() => created = false;
+
+        /// <summary>Gives a temporary texture back: here it is released, as nothing pools them.</summary>
+        public static void ReleaseTemporary(RenderTexture temp) => temp.Release();
     }
 
     public sealed class Sprite : Object

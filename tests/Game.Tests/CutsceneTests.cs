@@ -5,6 +5,7 @@ using Code.Game.Character.Equipment.Hardware;
 using Code.Game.Character.Equipment.Software;
 using Code.Game.Character.Items;
 using Code.Game.Cutscene;
+using Code.Game.Cutscene.CutsceneActions.Actor;
 using Code.Game.Cutscene.CutsceneActions.Item;
 using Code.Game.Session;
 using Host;
@@ -206,6 +207,32 @@ namespace Game.Tests
             var docks = game.Do("Return", "wait 3", "screen");
             Assert.Contains("scene: docks (4)", docks);
             Assert.Equal((WorldState.Gameplay, Vector3.zero), (World.WorldState, PlayerAt));
+        }
+
+        [Fact]
+        public void MovesAndSpawnsUnderAParentAwayFromTheOriginPutTheirObjectAtTheirTarget()
+        {
+            NewGame();
+            var parent = new GameObject("Parent").transform;
+            parent.position = new Vector3(100, 0, 50);
+            var (actor, target) = (new GameObject("Actor").transform, new GameObject("Target").transform);
+            actor.SetParent(parent, false);
+            target.SetParent(parent, false);
+            target.localPosition = new Vector3(16, 0, 32);
+            var move = new GameObject("Move").AddComponent<ActorMove>();
+            (move.GameObjectToMove, move.TargetTransform, move.SetInstantly) = (actor.gameObject, target, true);
+            move.PerformAction();
+            Assert.Equal(target.position, actor.position);
+            // A move to a local target, cut short as a skip does: the object stands where the move ends.
+            (actor.localPosition, move.SetInstantly, move.TargetIsLocalToObject) = (Vector3.zero, false, true);
+            move.PerformAction();
+            move.CancelAction();
+            Assert.Equal(target.localPosition, actor.localPosition);
+
+            var spawn = new GameObject("Spawn").AddComponent<ActorSpawn>();
+            (spawn.Prefab, spawn.Parent, spawn.Name, spawn.transform.position) = (new GameObject("Crate"), parent.gameObject, "Spawned", new Vector3(-16, 0, 48));
+            spawn.PerformAction();
+            Assert.Equal(spawn.transform.position, parent.Find("Spawned").position);
         }
 
         [Fact]

@@ -88,10 +88,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheResultsScreenBlursTheBattleThroughBlurEffect()
+        public void TheResultsScreenBlursTheBattleThroughBlurEffectAndTheBackdropsNoiseGoesWithTheBattle()
         {
             var game = ToBattle(drones: true);
             FirstTurn(game);
+            var noise = (Texture2D)Block(BattleController.Instance.BattleBackdrop.Background, "_NoiseTexture");
             foreach (var enemy in BattleController.Instance.EnemyActors) enemy.CharacterSheet.Health = 1;
             Assert.DoesNotContain("effect: Blur", game.Run("screen"));
             game.Await(() =>
@@ -112,6 +113,8 @@ namespace Game.Tests
                 "ReleaseTemporaryRT _BlurDownsampledTextureId",
                 "ReleaseTemporaryRT _BlurBlurredTextureId",
             }, PostProcessFrame.Last.Single(e => e.Name == "Blur").Commands.Select(c => c.ToString()));
+            Assert.Contains("scene: test_all_enemies (6)", game.Do("Return", "wait 0.1", "Return", "wait 5", "screen"));
+            Assert.True(noise == null);
         }
 
         [Fact]

@@ -105,9 +105,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SkippingTheSplashPlaysTheConfirmSound()
+        public void SkippingTheSplashWhileItFadesInPlaysTheConfirmSoundAndFadesToBlack()
         {
-            Assert.Contains("audio: sfx_confirm", Play.Start().Do("Return", "screen"));
+            var game = Play.Start();
+            Assert.Contains("audio: sfx_confirm", game.Do("wait 0.5", "Return", "screen"));
+            Assert.Contains("image: [Overlay] (0, 0, 0, 0.", game.Do("wait 0.7", "screen"));
         }
 
         [Fact]

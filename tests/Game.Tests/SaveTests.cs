@@ -112,6 +112,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASaveNamingAssetsThatAreGoneLoadsWithoutThem()
+        {
+            Play.Start(saveFolder: folder);
+            var saved = SaveFileFactory.CreateSaveFile(PlayedSession()).SerializableSessionData;
+            var (pc, gone) = (saved.SerializablePlayerCharacter, "no-such-asset");
+            pc.SerializableDeck.ExpansionSlots.Add(new ExpansionSlot { HardwareId = gone }); // kept, and empty
+            var expected = Json(saved);
+            saved.CompletedCutscenes.Add(gone);
+            saved.OpenedChests.Add(gone);
+            pc.Objectives.Add(new SerializableObjective { JmGuid = gone });
+            pc.SerializableBonusSoftware.Add(new SerializableBaseSoftware { JmGuid = gone });
+            pc.SerializableDeck.AvailableSoftware.Add(new SerializableBaseSoftware { JmGuid = gone });
+            pc.SerializableDeck.AvailableHardware.Add(gone);
+            pc.SerializableInventory.Items.Add(gone);
+            var loaded = SessionDataFactory.CreateSessionData(saved);
+            Assert.Null(loaded.PlayerCharacterSheet.Deck.ExpansionSlots[^1].BaseHardware);
+            Assert.Equal(expected, Json(SaveFileFactory.CreateSaveFile(loaded).SerializableSessionData));
+        }
+
+        [Fact]
         public void TheMapAutosavesAfterItsFadeInAndOnF8()
         {
             var game = NewGame();

@@ -5,6 +5,7 @@ using System.Linq;
 using Code.Events.EventTypes.Battle;
 using Code.Game;
 using Code.Game.Behaviours;
+using Code.Game.Behaviours.Pathing;
 using Code.Game.Character;
 using Code.Game.Entities;
 using Code.Game.SaveSystem;
@@ -179,6 +180,18 @@ namespace Game.Tests
             Assert.Equal(states, seen.Select(s => s.state));
             Assert.Equal(new Vector3(-228, 0, 160), seen[1].at);
             Assert.InRange(seen[2].time - seen[1].time, 0.9f, 1.15f);
+        }
+
+        [Fact]
+        public void APathWalksAnObjectThatIsNoActorAroundItsCornerToo()
+        {
+            var game = NewGame("wait 1");
+            var copy = UnityEngine.Object.Instantiate(GameObject.Find("WorkerPath"));
+            UnityEngine.Object.DestroyImmediate(copy.GetComponentInChildren<BasicActor>());
+            var walker = copy.GetComponentInChildren<PathingObject>().transform;
+            game.Do("wait 4");
+            Assert.Empty(Engine.Errors);
+            Assert.InRange(walker.position.z, 170, 200);
         }
 
         [Fact]

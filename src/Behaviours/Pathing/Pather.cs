@@ -142,6 +142,8 @@ namespace Code.Game.Behaviours.Pathing
 
 		private void updateBasicActor(bool isMoving = false)
 		{
+			if (basicActor == null) return;
+
 			basicActor.MovementDirection = new Vector2(currentDirection.x, currentDirection.z);
 			basicActor.UpdateFacingDirection();
 			basicActor.IsMoving = isMoving;

@@ -75,6 +75,12 @@ namespace Code.Game.Behaviours.Sprites
             }
         }
 
+        // DontSave keeps the texture from being unloaded with the scene, so it goes with its component.
+        private void OnDestroy()
+        {
+            DestroyImmediate(noiseTexture);
+        }
+
         private static Color RandomColor()
         {
             return new Color(Random.value, Random.value, Random.value, Random.value);

@@ -1,7 +1,7 @@
 /*
  * Draws the fisheye distortion. Render has lazyInit keep a texture that persists across frames and
  * matches the screen size, copies the frame into it, then blits it to the destination through the
- * fisheye shader with an aspect-scaled intensity.
+ * fisheye shader with an aspect-scaled intensity. Release gives the texture back to the pool.
  */
 using UnityEngine;
 using UnityEngine.Rendering;
@@ -21,15 +21,16 @@ namespace Code.Game.PostProcessing.Fisheye
 		}
 
 		/// <summary>
-		/// Creates the texture on first use or after it was lost. When the screen size changes it
-		/// releases the texture, sets the new size and recreates it; otherwise it leaves the
-		/// texture as is.
+		/// Takes the texture on first use or after it was lost, giving the lost one back. When the
+		/// screen size changes it releases the texture, sets the new size and recreates it;
+		/// otherwise it leaves the texture as is.
 		/// </summary>
 		private void lazyInit(PostProcessRenderContext context)
 		{
 			bool widthChanged = false;
 			if (tempRenderTexture == null || !tempRenderTexture.IsCreated())
 			{
+				if (tempRenderTexture != null) RenderTexture.ReleaseTemporary(tempRenderTexture);
 				tempRenderTexture = context.GetScreenSpaceTemporaryRT(0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Linear);
 				tempRenderTexture.hideFlags = HideFlags.DontSave;
 				tempRenderTexture.filterMode = FilterMode.Point;
@@ -45,6 +46,12 @@ namespace Code.Game.PostProcessing.Fisheye
 			if (widthChanged) {
 				tempRenderTexture.Create();
 			}
+		}
+
+		public override void Release()
+		{
+			if (tempRenderTexture != null) RenderTexture.ReleaseTemporary(tempRenderTexture);
+			tempRenderTexture = null;
 		}
 
 		public override void Render( PostProcessRenderContext context )

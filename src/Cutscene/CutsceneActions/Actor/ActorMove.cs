@@ -27,9 +27,9 @@ namespace Code.Game.Cutscene.CutsceneActions.Actor {
             if (TargetTransform == null) TargetTransform = transform;
 
             if (SetInstantly) {
-                GameObjectToMove.transform.localPosition =
+                GameObjectToMove.transform.localPosition = TargetIsLocalToObject ? TargetTransform.localPosition :
                     GameObjectToMove.transform.localPosition +
-                    GameObjectToMove.transform.InverseTransformPoint(transform.position);
+                    GameObjectToMove.transform.InverseTransformPoint(TargetTransform.position);
 
                 Complete = true;
                 return;
@@ -73,7 +73,7 @@ namespace Code.Game.Cutscene.CutsceneActions.Actor {
                 GameObjectToMove.transform.position = TargetTransform.position;
             }
             else if (TargetIsLocalToObject) {
-                GameObjectToMove.transform.position = TargetTransform.localPosition;
+                GameObjectToMove.transform.localPosition = TargetTransform.localPosition;
             }
             else {
                 GameObjectToMove.transform.position = TargetTransform.position;

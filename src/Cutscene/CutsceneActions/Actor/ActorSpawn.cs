@@ -13,6 +13,7 @@ namespace Code.Game.Cutscene.CutsceneActions.Actor {
                 spawnedItemContainer.transform.localPosition = transform.position;
                 if (Parent != null) {
                     spawnedItemContainer.transform.SetParent(Parent.transform, false);
+                    spawnedItemContainer.transform.position = transform.position;
                 }
             }
             
