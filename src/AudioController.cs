@@ -248,6 +248,7 @@ namespace Code.Game {
                             break;
                         }
                     }
+                    if (musicToPlay != null) break;
                 }
             }
 

@@ -95,7 +95,7 @@ namespace Code.Game
                     }
 
 
-                    if (UnityEngine.Input.GetKeyDown(KeyCode.M) && UnityEngine.Input.GetKeyDown(KeyCode.P))
+                    if ((UnityEngine.Input.GetKeyDown(KeyCode.M) || UnityEngine.Input.GetKeyDown(KeyCode.P)) && UnityEngine.Input.GetKey(KeyCode.M) && UnityEngine.Input.GetKey(KeyCode.P))
                     {
                         if (SceneManager.GetActiveScene().buildIndex != (int)JMGameScene.MainMenu)
                         {

@@ -414,7 +414,7 @@ namespace Code.Game
 
                     if (InputController.Instance != null && InputController.Instance.PlayerActions.Inventory.WasPressed)
                     {
-                        PlayerEntity.SetIdle();
+                        if (PlayerEntity != null) PlayerEntity.SetIdle();
                         WorldGuiManager.HideAllPlayerUI();
                         WorldGuiManager.HidePortalUI();
                         WorldGuiManager.WorldInputHelper.Hide();

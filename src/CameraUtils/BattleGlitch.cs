@@ -96,6 +96,7 @@ namespace Code.Game.CameraUtils
             var roundFisheyeDuration = 0.75f;
             var roundFisheyeInDuration = 0.25f;
 
+            postProcessSequence.Kill(); // the paused one from Awake, or the last glitch's
             postProcessSequence = DOTween.Sequence();
 
             postProcessSequence.Append(DOTween.To(() => analogGlitch.ScanLineJitter.value, x => analogGlitch.ScanLineJitter.value = x, AnalogGlitchJitterAmount, Duration).SetEase(Ease.OutQuad));

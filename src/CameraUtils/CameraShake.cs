@@ -47,6 +47,7 @@ namespace Code.Game.CameraUtils
 
             isShaking = true;
 
+            shakeSequence.Kill(); // a shake still running would fight this one over the position
             shakeSequence = DG.Tweening.DOTween.Sequence();
             // Offsets x and y by up to amount and leaves z alone; the snapping flag keeps the
             // shaken values whole.

@@ -58,12 +58,12 @@ namespace Code.Game.Behaviours.Pathing
 			{
 				cachedPathingObjectTransform.position = PathNodes.First().transform.position;
 				currentTargetNode = PathNodes.First();
-				currentDirection = currentTargetNode.transform.localPosition - cachedPathingObjectTransform.position;
+				currentDirection = currentTargetNode.transform.localPosition - cachedPathingObjectTransform.localPosition;
 			}
 			else
 			{
 				currentTargetNode = PathNodes.First();
-				currentDirection = currentTargetNode.transform.localPosition - cachedPathingObjectTransform.position;
+				currentDirection = currentTargetNode.transform.localPosition - cachedPathingObjectTransform.localPosition;
 			}
 
 			currentSpeed = Speed;

@@ -46,7 +46,8 @@ namespace Code.Game.World.Environment
                 }
 
                 //mini flickers
-                for (int i = 0; i < Random.Range(FlickerAmountMin, FlickerAmount); i++)
+                var flickerAmount = Random.Range(FlickerAmountMin, FlickerAmount);
+                for (int i = 0; i < flickerAmount; i++)
                 {
                     setLight(false);
                     setSprites(false);

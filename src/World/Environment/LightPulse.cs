@@ -110,8 +110,9 @@ namespace Code.Game.World.Environment
             lightSequence.SetLoops(-1).Play();
         }
 
-        public void Destroy()
+        public void OnDestroy()
         {
+            lightSequence.Kill();
         }
     }
 }
