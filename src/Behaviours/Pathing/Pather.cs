@@ -58,12 +58,12 @@ namespace Code.Game.Behaviours.Pathing
 			{
 				cachedPathingObjectTransform.position = PathNodes.First().transform.position;
 				currentTargetNode = PathNodes.First();
-				currentDirection = currentTargetNode.transform.localPosition - cachedPathingObjectTransform.position;
+				currentDirection = currentTargetNode.transform.localPosition - cachedPathingObjectTransform.localPosition;
 			}
 			else
 			{
 				currentTargetNode = PathNodes.First();
-				currentDirection = currentTargetNode.transform.localPosition - cachedPathingObjectTransform.position;
+				currentDirection = currentTargetNode.transform.localPosition - cachedPathingObjectTransform.localPosition;
 			}
 
 			currentSpeed = Speed;
@@ -142,6 +142,8 @@ namespace Code.Game.Behaviours.Pathing
 
 		private void updateBasicActor(bool isMoving = false)
 		{
+			if (basicActor == null) return;
+
 			basicActor.MovementDirection = new Vector2(currentDirection.x, currentDirection.z);
 			basicActor.UpdateFacingDirection();
 			basicActor.IsMoving = isMoving;
