@@ -53,6 +53,7 @@ namespace Code.Game.Gui
 		private bool                           areCutsceneBlackBarsShowing;
 		private UnityEngine.Camera                          cameraMain;
 		private Sequence                       locationTitleSequence;
+		private Tween                          popupTween;
 
 		protected override void Awake()
 		{
@@ -235,10 +236,11 @@ namespace Code.Game.Gui
 
 		public void OnTextPopup( TextPopupEvent textPopupEvent )
 		{
+			popupTween.Kill(); // an earlier popup's fade would hide this one when it ends
 			PopupText.gameObject.SetActive( true );
 			PopupText.text = textPopupEvent.Text;
 			PopupText.color = new Color( PopupText.color.r, PopupText.color.g, PopupText.color.b, 1f );
-			PopupText.DOFade( 0f, 2f ).OnComplete( () =>
+			popupTween = PopupText.DOFade( 0f, 2f ).OnComplete( () =>
 			{
 				PopupText.gameObject.SetActive( false );
 			} );

@@ -223,7 +223,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void InstallWithAChangedPresetSpendsTheTurnAndReloadsTheSoftwareWithoutOneReturnsToTheMenu()
+        public void InstallWithAChangedPresetSpendsTheTurnAndReloadsTheSoftwareWithoutOneReturnsToTheMenuAndDiscardingRestoresIt()
         {
             var game = Fight("LeftArrow");
             FirstTurn(game);
@@ -231,6 +231,11 @@ namespace Game.Tests
             Assert.Contains("selected: Preset1 (Preset 1)", panel);
             Assert.Contains("text: Cybolt", panel);
             Assert.Contains("selected: Install", game.Do("F", "wait 0.3", "screen"));
+            var order = Player.Deck.SoftwarePresets[0].SoftwareOrder;
+            game.Do("Return", "wait 0.3", "Return", "wait 0.3", "R", "wait 0.1", "F", "wait 0.3", "RightArrow", "E", "F", "wait 0.3"); // sort preset 1, make preset 2 the active one, cancel
+            Assert.Contains("text: Discard the changes?", game.Run("screen"));
+            Assert.Contains("selected: Install", game.Do("Return", "wait 0.3", "screen"));
+            Assert.Equal((0, order), (Player.Deck.CurrentActivePresetIndex, Player.Deck.SoftwarePresets[0].SoftwareOrder));
             game.Do("Return", "wait 0.3", "RightArrow", "E", "DownArrow", "Return", "wait 0.3");
             Assert.Contains("text: Install the changes? It takes your turn.", game.Run("screen"));
             Assert.Contains("bar: TimeSlider 0/65535", game.Do("Return", "wait 0.5", "screen"));
@@ -305,7 +310,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void InADevelopmentBuildSevenFillsThePlayersTimerAndFiveKillsEveryEnemy()
+        public void InADevelopmentBuildSevenFillsThePlayersTimerAndFiveKillsEveryEnemyThenTheResultsCountStopsAtTheRewards()
         {
             var game = Fight("RightArrow");
             FirstTurn(game);
@@ -317,6 +322,9 @@ namespace Game.Tests
             game.Run("5");
             game.Until("text: Intrusion repelled");
             Assert.True(Battle.EnemyActors.Count > 1 && Battle.EnemyActors.All(e => e.IsDead()));
+            var counted = game.Do("wait 4", "screen"); // the results count, not skipped, stops at what was received
+            Assert.Equal(510, Player.BaseStats.Experience);
+            Assert.Contains($"text: 2\ntext: 110/720\ntext: c{Player.Money}\n", counted);
         }
 
         private static GameHost Lose()

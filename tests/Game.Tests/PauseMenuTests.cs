@@ -199,11 +199,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ObjectivesListPrimaryAndSecondaryInOrderAndShowTheSelectedOne()
+        public void ObjectivesListPrimaryAndSecondaryInOrderShowTheSelectedOneAndOpenSecondaryOnceASideQuestComes()
         {
             var game = OpenMenu();
             game.Do("F", "wait 0.3", "hold RightArrow 90", "Return", "wait 3", "hold RightArrow 160", "Return", "wait 7", "Return", "wait 1"); // to the plaza
             game.Do("hold UpArrow 15", "Return", "wait 3", "Return", "wait 1.5", "Return", "wait 1", "Return", "wait 2"); // the fixer
+            game.Do("R", "wait 0.3");
+            Assert.Contains("text: Secondary (disabled)", Enter(game, 5)); // no side quest yet
+            game.Do("F", "wait 0.3", "F", "wait 0.3");
             game.Do("hold DownArrow 30", "Return", "wait 3", "Return", "wait 6", "R", "wait 0.3"); // the chest
             var primary = Enter(game, 5);
             Assert.Contains("text: Stop the drone by the fountain\ntext: Find the fixer in the plaza\n", primary);

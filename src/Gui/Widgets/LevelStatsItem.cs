@@ -21,6 +21,7 @@ namespace Code.Game.Gui.Widgets
         public void SetStat(int stat)
         {
             FromText.text = stat.ToString();
+            startingStat = stat;
         }
 
         public void UpdateStat(int newStat)

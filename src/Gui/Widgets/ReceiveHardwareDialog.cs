@@ -44,6 +44,7 @@ namespace Code.Game.Gui.Widgets
             dialogState = DialogState.ShowAnimation;
             NameText.text = itemGiveHardwareAction.Hardware.GetLocalisedName();
             setHardwareStats(itemGiveHardwareAction.Hardware);
+            disableStatusEffectIcons();
             foreach (Game.Battle.StatusEffects.StatusEffectType statusEffectType in itemGiveHardwareAction.Hardware.StatusEffectTypes)
             {
                 setStatusEffectIconState(statusEffectType, true);
@@ -107,7 +108,7 @@ namespace Code.Game.Gui.Widgets
 
         private void disableStatusEffectIcons()
         {
-            foreach (StatusEffectIcon statusEffectIcon in StatusEffectList.GetComponentsInChildren<StatusEffectIcon>())
+            foreach (StatusEffectIcon statusEffectIcon in StatusEffectList.GetComponentsInChildren<StatusEffectIcon>(true))
             {
                 statusEffectIcon.gameObject.SetActive(false);
             }

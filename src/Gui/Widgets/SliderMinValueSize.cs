@@ -87,12 +87,12 @@ namespace Code.Game.Gui.Widgets
 
                 var containerSize = (int)axis == 0 ? fillContainerRect.rect.width : fillContainerRect.rect.height;
 
-                Vector4 border = fillImage.sprite.border;
+                Vector4 border = fillImage != null && fillImage.sprite != null ? fillImage.sprite.border : Vector4.zero;
                 float borderSize = ((int)axis == (int)Axis.Horizontal)
                     ? border.x + border.z
                     : border.w + border.y;
 
-                var fraction = (Slider.value / Slider.maxValue);
+                var fraction = Slider.normalizedValue;
                 float fillAmount = System.Math.Max((borderSize / containerSize), fraction);
                 if (fillImage != null && fillImage.type == Image.Type.Filled)
                 {

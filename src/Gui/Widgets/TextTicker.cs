@@ -28,7 +28,6 @@ namespace Code.Game.Gui.Widgets
 
         private void Awake()
         {
-            Color = text.material.color;
             updateCoroutine = updateTextAndWait();
             iconReplacements.Clear();
 
@@ -39,17 +38,18 @@ namespace Code.Game.Gui.Widgets
 
             if (text != null)
             {
+                Color = text.material.color;
                 text.supportRichText = true;
-            }
-
-            if (text != null && text.text != string.Empty)
-            {
-                UpdateTicker(text.text);
             }
 
             if (TextPic != null)
             {
                 iconKeys.AddRange(TextPic.inspectorIconList.Select(il => il.name).ToList());
+            }
+
+            if (text != null && text.text != string.Empty)
+            {
+                UpdateTicker(text.text);
             }
 
             if (this.UseEvents)

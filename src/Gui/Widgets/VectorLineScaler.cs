@@ -26,7 +26,7 @@ namespace Code.Game.Gui.Widgets
             for (var x = 0; x < RectTransforms.Count - 1; x++)
             {
                 Vector2 dif = RectTransforms[x + 1].anchoredPosition - RectTransforms[x].anchoredPosition;
-                var lineGO = Instantiate(new GameObject());
+                var lineGO = new GameObject();
                 var lineRect = lineGO.AddComponent<RectTransform>();
                 var lineImage = lineGO.AddComponent<Image>();
                 lineRect.SetParent(transform); //Set the line as a child of this transform

@@ -878,7 +878,9 @@ namespace Code.Game.Gui.Widgets.GameMenu
 			{
 				deck.SoftwarePresets[i].SoftwareGuids.Clear();
 				deck.SoftwarePresets[i].SoftwareGuids.AddRange(originalSoftwarePresets[i].SoftwareGuids);
+				deck.SoftwarePresets[i].SoftwareOrder = originalSoftwarePresets[i].SoftwareOrder;
 			}
+			deck.CurrentActivePresetIndex = originalActivePresetIndex;
 
 			Raise(new HideSoftwareInstallPanelEvent(false));
 			gameObject.SetActive(false);

@@ -79,7 +79,10 @@ namespace Code.Game.Gui.Widgets.GameMenu
         {
             yield return null;
             Selectable selectable = SoftwareScrollPanelContent.GetComponentInChildren<Selectable>();
-            selectable.Select();
+            if (selectable != null)
+            {
+                selectable.Select();
+            }
         }
 
         private void addSoftware(BaseSoftware baseSoftware, bool selectOnCreate = false, bool updateAvailable = false)

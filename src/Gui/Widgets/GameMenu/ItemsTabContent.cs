@@ -151,6 +151,7 @@ namespace Code.Game.Gui.Widgets.GameMenu
                         else
                         {
                             currentSoftwareSelectable.Quantity.text = itemQuantityCount.Quantity.ToString();
+                            currentSoftwareSelectable.QuantityValue = itemQuantityCount.Quantity;
                         }       
                     }
                     else

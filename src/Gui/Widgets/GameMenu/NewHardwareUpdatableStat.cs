@@ -33,10 +33,12 @@ namespace Code.Game.Gui.Widgets.GameMenu
             }
             else if (newValue < OriginalValue)
             {
+                ValueText.text = newValue.ToString();
                 ValueText.material = MinusMaterial;
             }
             else
             {
+                ValueText.text = newValue.ToString();
                 ValueText.material = NormalMaterial;
             }
         }

@@ -42,6 +42,11 @@ namespace Code.Game.Gui.Widgets.GameMenu {
 
         private ObjectivesView objectivesView;
 
+        /// <summary>
+        /// The primary button's navigation as it was before the tab first opened, put back once there are side quests.
+        /// </summary>
+        private Navigation? primaryNavigationWithSecondary;
+
         public override void OnTabEnable() {
             if (GameMenuGuiManager != null) {
                 GameMenuGuiManager.GameMenuState = GameMenuState.ObjectivesTab;
@@ -55,12 +60,18 @@ namespace Code.Game.Gui.Widgets.GameMenu {
 
             secondaryObjectives = playerCharacter.Objectives.Where(o => o.IsSideQuest).OrderByDescending(o => o.Order).ToList();
 
+            if (primaryNavigationWithSecondary == null) {
+                primaryNavigationWithSecondary = PrimaryObjectivesSelectable.navigation;
+            }
             if (secondaryObjectives.Count == 0) {
                 SecondaryObjectivesSelectable.interactable = false;
                 var primaryNavigation = new Navigation {
                     mode = Navigation.Mode.None
                 };
                 PrimaryObjectivesSelectable.navigation = primaryNavigation;
+            } else {
+                SecondaryObjectivesSelectable.interactable = true;
+                PrimaryObjectivesSelectable.navigation = primaryNavigationWithSecondary.Value;
             }
 
             PopulateObjectives( ObjectivesView.Primary );

@@ -44,6 +44,7 @@ namespace Code.Game.Gui.Widgets.GameMenu {
 
             ExitMenu.SetActive(false);
             ControlsMenu.SetActive(false);
+            playerTabStatus = PlayerTabStatus.None;
 
             ObjectivesMenuItem.interactable = SingletonMonoBehaviour<SessionManager>.Instance.SessionData.PlayerCharacterSheet.Objectives.Count > 0;
 
@@ -81,7 +82,7 @@ namespace Code.Game.Gui.Widgets.GameMenu {
         public override void UpdateInput() {
             var playTimer = SingletonMonoBehaviour<SessionManager>.Instance.SessionData.PlayTimer;
 
-            TimerText.text = string.Format("{0:00}:{1:00}:{2:00}", playTimer.ElapsedTime.Hours, playTimer.ElapsedTime.Minutes, playTimer.ElapsedTime.Seconds);
+            TimerText.text = string.Format("{0:00}:{1:00}:{2:00}", (int)playTimer.ElapsedTime.TotalHours, playTimer.ElapsedTime.Minutes, playTimer.ElapsedTime.Seconds);
             
             switch (playerTabStatus) {
                 case PlayerTabStatus.None:

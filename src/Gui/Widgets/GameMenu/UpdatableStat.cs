@@ -32,25 +32,23 @@ namespace Code.Game.Gui.Widgets.GameMenu {
         }
 
         public void UpdateStat(int newValue, string format = "") {
-            if (newValue != OriginalValue) {
-                NewValueText.text = newValue.ToString(format);
-                if (newValue > OriginalValue) {
-                    PlusImage.gameObject.SetActive(true);
-                    MinusImage.gameObject.SetActive(false);
-                    NewValueText.material = PlusMaterial;
-                    NewValueText.gameObject.SetActive(true);
+            NewValueText.text = newValue.ToString(format);
+            if (newValue > OriginalValue) {
+                PlusImage.gameObject.SetActive(true);
+                MinusImage.gameObject.SetActive(false);
+                NewValueText.material = PlusMaterial;
+                NewValueText.gameObject.SetActive(true);
 
-                } else if(newValue < OriginalValue) {
-                    PlusImage.gameObject.SetActive(false);
-                    MinusImage.gameObject.SetActive(true);
-                    NewValueText.material = MinusMaterial;
-                    NewValueText.gameObject.SetActive(true);
-                } else {
-                    OriginalValueText.material = NormalMaterial;
-                    PlusImage.gameObject.SetActive(false);
-                    MinusImage.gameObject.SetActive(false);
-                    NewValueText.gameObject.SetActive(false);
-                }
+            } else if(newValue < OriginalValue) {
+                PlusImage.gameObject.SetActive(false);
+                MinusImage.gameObject.SetActive(true);
+                NewValueText.material = MinusMaterial;
+                NewValueText.gameObject.SetActive(true);
+            } else {
+                OriginalValueText.material = NormalMaterial;
+                PlusImage.gameObject.SetActive(false);
+                MinusImage.gameObject.SetActive(false);
+                NewValueText.gameObject.SetActive(false);
             }
         }
 

@@ -46,8 +46,8 @@ namespace Code.Game.Gui.Widgets.World
                 if (wihs.InputDeviceClass == inputIconSet.InputDeviceClass)
                 {
                     CurrentWorldInputHelperSet = wihs;
-                    CurrentInputDeviceClass = wihs.InputDeviceClass;
-                    CurrentInputDeviceStyle = wihs.InputDeviceStyle;
+                    CurrentInputDeviceClass = SingletonMonoBehaviour<InputController>.Instance.PlayerActions.LastDeviceClass;
+                    CurrentInputDeviceStyle = SingletonMonoBehaviour<InputController>.Instance.PlayerActions.LastDeviceStyle;
 
                     wihs.Show();
                 }
@@ -63,6 +63,10 @@ namespace Code.Game.Gui.Widgets.World
             isShowing = true;
             Show();
             OnShowHideActionText(action);
+            if (CurrentWorldInputHelperSet != null)
+            {
+                CurrentWorldInputHelperSet.CancelText.SetActive(cancel);
+            }
             OnShowHideInventoryText(inventory);
             OnShowDangerIcon(stealth);
             OnShowHideSkipText(skip);
