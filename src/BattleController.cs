@@ -274,6 +274,7 @@ namespace Code.Game
 
                         killAllAction.Actor = PlayerActor;
                         QueueBattleTurn(new BattleTurn(PlayerActor, EnemyActors.FindAll(a => a.gameObject.activeSelf), killAllAction, false));
+                        BattleGuiManager.HideMenu();
                     }
 
                     if (BattleGuiManager.GuiState == GuiState.Installing && BattleGuiManager.EquipTabContent.EquipTabState != EquipTabState.Idle)

@@ -345,7 +345,7 @@ namespace Game.Tests
             Assert.Equal(Battle.PlayerActor.TurnTimer.UnitSize, Battle.PlayerActor.TurnTimer.TimerValue);
             game.Until("selected: Attack");
             game.Run("5");
-            game.Until("text: Intrusion repelled");
+            Assert.DoesNotContain("selected: Attack", game.Until("text: Intrusion repelled")); // the menu went with the kill, so Return can't open an empty target list
             Assert.True(Battle.EnemyActors.Count > 1 && Battle.EnemyActors.All(e => e.IsDead()));
             var counted = game.Do("wait 4", "screen"); // the results count, not skipped, stops at what was received
             Assert.Equal(510, Player.BaseStats.Experience);
