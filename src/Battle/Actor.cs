@@ -132,8 +132,8 @@ namespace Code.Game.Battle
             var vSpeed = 2 * battleSpeed;
             var cSpeed = 68;
 
-            VTimer.InitializeTimer(this, TimerType.VTimer, vSpeed, 8192);
-            CTimer.InitializeTimer(this, TimerType.CTimer, cSpeed, 4096);
+            VTimer.InitializeTimer(this, TimerType.VTimer, vSpeed, BattleTimer.V_TIME_UNIT);
+            CTimer.InitializeTimer(this, TimerType.CTimer, cSpeed, BattleTimer.C_TIME_UNIT);
             TurnTimer.InitializeTimer(this, VTimer, normalSpeed);
         }
 
