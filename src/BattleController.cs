@@ -128,7 +128,7 @@ namespace Code.Game
             Raise(new ProgressUpdateEvent(ProgressBarType.Timer, PlayerActor.TurnTimer.GetValueAsPercentage(), PlayerActor.TurnTimer.UnitSize, PlayerActor.TurnTimer.TimerValue, true));
             Raise(new ProgressUpdateEvent(ProgressBarType.Health, PlayerActor.CharacterSheet.HealthMax / 100.0f * PlayerActor.CharacterSheet.Health, PlayerActor.CharacterSheet.HealthMax, PlayerActor.CharacterSheet.Health, true));
             Raise(new ProgressUpdateEvent(ProgressBarType.Magic, PlayerActor.CharacterSheet.MagicMax / 100.0f * PlayerActor.CharacterSheet.Magic, PlayerActor.CharacterSheet.MagicMax, PlayerActor.CharacterSheet.Magic, true));
-            Raise(new ProgressUpdateEvent(ProgressBarType.BonusMove, 2.55f * PlayerActor.CharacterSheet.BonusMoveMeter, 255, (int)PlayerActor.CharacterSheet.BonusMoveMeter, true));
+            Raise(new ProgressUpdateEvent(ProgressBarType.BonusMove, 2.55f * PlayerActor.CharacterSheet.BonusMoveMeter, CharacterSheet.BonusMoveMeterMax, (int)PlayerActor.CharacterSheet.BonusMoveMeter, true));
             PlayerActor.StatusEffectIcons.Show();
             StartCoroutine(InitialPlayerAndEnemiesLayout());
         }
@@ -628,7 +628,7 @@ namespace Code.Game
             /* Magic */
             Raise(new ProgressUpdateEvent(ProgressBarType.Magic, PlayerActor.CharacterSheet.MagicMax / 100.0f * PlayerActor.CharacterSheet.Magic, PlayerActor.CharacterSheet.MagicMax, PlayerActor.CharacterSheet.Magic));
             /* Bonus Move Meter */
-            Raise(new ProgressUpdateEvent(ProgressBarType.BonusMove, 2.55f * PlayerActor.CharacterSheet.BonusMoveMeter, 255, (int)PlayerActor.CharacterSheet.BonusMoveMeter));
+            Raise(new ProgressUpdateEvent(ProgressBarType.BonusMove, 2.55f * PlayerActor.CharacterSheet.BonusMoveMeter, CharacterSheet.BonusMoveMeterMax, (int)PlayerActor.CharacterSheet.BonusMoveMeter));
         }
 
         public List<Actor> GetAliveEnemies()
