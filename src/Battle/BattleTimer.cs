@@ -59,7 +59,7 @@ namespace Code.Game.Battle
         {
             if (initialized) {
                 if (TimerValue < UnitSize) {
-                    TimerValue = Mathf.Min (TimerValue + (int)this.Increment, UnitSize);
+                    TimerValue = Mathf.Min (TimerValue + this.Increment, UnitSize);
                 } else {
                     UnitsPassed ++;
                     TimerValue = 0;

@@ -73,7 +73,7 @@ namespace Code.Game.Battle
 				this.updateIncrement();
 				if (TimerValue <= UnitSize)
 				{
-					TimerValue += (int)this.Increment;
+					TimerValue += this.Increment;
 				}
 				else
 				{
