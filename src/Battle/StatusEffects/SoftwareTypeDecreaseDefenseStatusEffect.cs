@@ -33,11 +33,11 @@ namespace Code.Game.Battle.StatusEffects
             {
                 if (Random.Range(0, 65535) < 1000)
                 {
-                    return (int)System.Math.Round((double)(inputValue / 2.0f));
+                    return (int)System.Math.Round(inputValue / 2.0f);
                 }
                 else
                 {
-                    return (int)System.Math.Round((double)(inputValue / 3.0f));
+                    return (int)System.Math.Round(inputValue / 3.0f);
                 }
             }
 
