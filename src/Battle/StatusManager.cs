@@ -112,51 +112,51 @@ namespace Code.Game.Battle
         
         public virtual int GetAttack()
         {
-            return CharacterSheet.GetAttack(CalcutlateBaseStats().Strength + CalcutlateBonusStats().AttackBonus);
+            return CharacterSheet.GetAttack(CalculateBaseStats().Strength + CalculateBonusStats().AttackBonus);
         }
 
         public virtual int GetAttackPercent()
         {
-            return CharacterSheet.GetAttackPercent(CalcutlateBonusStats().AttackPercentBonus);
+            return CharacterSheet.GetAttackPercent(CalculateBonusStats().AttackPercentBonus);
         }
 
         public virtual int GetDefense()
         {
-            return CharacterSheet.GetDefense(CalcutlateBaseStats().Vitality + CalcutlateBonusStats().DefenseBonus);
+            return CharacterSheet.GetDefense(CalculateBaseStats().Vitality + CalculateBonusStats().DefenseBonus);
         }
 
         public virtual int GetDefensePercent()
         {
-            return CharacterSheet.GetDefensePercent(CalcutlateBaseStats().Dexterity +
-                                                    CalcutlateBonusStats().DefenseBonusPercent);
+            return CharacterSheet.GetDefensePercent(CalculateBaseStats().Dexterity +
+                                                    CalculateBonusStats().DefenseBonusPercent);
         }
 
         public virtual int GetMagicAttack()
         {
-            return CharacterSheet.GetMagicAttack(CalcutlateBaseStats().Magic + CalcutlateBonusStats().MagicAttackBonus);
+            return CharacterSheet.GetMagicAttack(CalculateBaseStats().Magic + CalculateBonusStats().MagicAttackBonus);
         }
 
         public virtual int GetMagicDefense()
         {
-            return CharacterSheet.GetMagicDefense(CalcutlateBaseStats().Spirit + CalcutlateBonusStats().MagicDefenseBonus);
+            return CharacterSheet.GetMagicDefense(CalculateBaseStats().Spirit + CalculateBonusStats().MagicDefenseBonus);
         }
 
         public virtual int GetMagicDefensePercent()
         {
-            return CharacterSheet.GetMagicDefensePercent(CalcutlateBonusStats().MagicDefenseBonusPercent);
+            return CharacterSheet.GetMagicDefensePercent(CalculateBonusStats().MagicDefenseBonusPercent);
         }
 
         public int GetAttackPercent(int targetDefensePercent)
         {
-            return CharacterSheet.GetAttackPercent(targetDefensePercent, CalcutlateBonusStats().AttackPercentBonus);
+            return CharacterSheet.GetAttackPercent(targetDefensePercent, CalculateBonusStats().AttackPercentBonus);
         }
 
         public int GetDexterity()
         {
-            return CharacterSheet.BaseStats.Dexterity + CalcutlateBaseStats().Dexterity;
+            return CharacterSheet.BaseStats.Dexterity + CalculateBaseStats().Dexterity;
         }
 
-        private BaseStats CalcutlateBaseStats()
+        private BaseStats CalculateBaseStats()
         {
             var baseStatsTotal = new BaseStats(0, 0, 0, 0, 0, 0, 0, 0);
             foreach (var statusEffect in StatusEffects)
@@ -178,7 +178,7 @@ namespace Code.Game.Battle
             return baseStatsTotal;
         }
         
-        private BonusStats CalcutlateBonusStats()
+        private BonusStats CalculateBonusStats()
         {
             var bonusStatsTotal = new BonusStats(0, 0, 0, 0, 0, 0, 0);
             foreach (var statusEffect in StatusEffects)
