@@ -23,11 +23,11 @@ namespace Code.Game.Character.Equipment.Software.SoftwareMenuActions
         {
             var playerCharacter = SessionManager.Instance.SessionData.PlayerCharacterSheet;
             var spellDamage = playerCharacter.GetMagicAttack();
-            var spectrumLevel = playerCharacter.BaseStats.Level;
+            var playerLevel = playerCharacter.BaseStats.Level;
             var magicDefence = playerCharacter.GetMagicDefense();
-            var specterMaxReturn = GameController.Instance.GlobalValues.MaximumSpirit * 2;
-            var healthHealed = (int)System.Math.Truncate((spellDamage + (spectrumLevel * spellDamage)) *
-                (specterMaxReturn - magicDefence) / specterMaxReturn * Software.Power);
+            var magicDamageDefensiveFactor = GameController.Instance.GlobalValues.MaximumSpirit * 2;
+            var healthHealed = (int)System.Math.Truncate((spellDamage + (playerLevel * spellDamage)) *
+                (magicDamageDefensiveFactor - magicDefence) / magicDamageDefensiveFactor * Software.Power);
 
             playerCharacter.DecrementMagic(Software.ManaCost);
             playerCharacter.IncrementHealth(healthHealed);
