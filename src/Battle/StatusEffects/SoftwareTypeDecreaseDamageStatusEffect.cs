@@ -31,7 +31,7 @@ namespace Code.Game.Battle.StatusEffects
         public override int GetDamageModifier(int inputValue, StatusEffectApplicationType statusEffectApplicationType, SoftwareType elementalDamageType = SoftwareType.Physical)
         {
             var sameElementType = false;
-            var electivitySet = new[]
+            var elementalSoftwareTypes = new[]
             {
                 SoftwareType.Cyberware,
                 SoftwareType.Electroniware,
@@ -41,7 +41,7 @@ namespace Code.Game.Battle.StatusEffects
             {
                 sameElementType = true;
             }
-            else if(electivitySet.Contains(SoftwareType) && electivitySet.Contains(elementalDamageType)){
+            else if(elementalSoftwareTypes.Contains(SoftwareType) && elementalSoftwareTypes.Contains(elementalDamageType)){
                 sameElementType = true;
             }
             
