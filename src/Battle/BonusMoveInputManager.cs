@@ -108,9 +108,9 @@ namespace Code.Game.Battle
             foreach (var inputType in software.InputKeyTypes)
             {
                 var input = Instantiate(InputButtonPrefab);
-				var sprite = input.GetComponent<RectTransform>();
-				sprite.localScale = Vector3.one;
-				sprite.SetParent(BonusInputsContainer);
+				var rectTransform = input.GetComponent<RectTransform>();
+				rectTransform.localScale = Vector3.one;
+				rectTransform.SetParent(BonusInputsContainer);
 				var script = input.GetComponent<BonusInputItem>();
                 script.Initialize(inputType, NormalColor, SuccessColor, FailColor);
                 bonusInputItems.Add(script);
