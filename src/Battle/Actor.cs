@@ -394,20 +394,20 @@ namespace Code.Game.Battle
             }
 
             SpriteRenderer.color = Color.white;
-            var sequenceA = DOTween.Sequence();
+            var deathSequence = DOTween.Sequence();
                 
             SpriteRenderer.GetPropertyBlock(materialPropertyBlock);
             materialPropertyBlock.SetFloat("_UseCutoff", 0);
             SpriteRenderer.SetPropertyBlock(materialPropertyBlock);
-            sequenceA.Append(DOTween.To(setOverlayBlend, 0f, 1f, 0.2f).SetEase(Ease.InQuart).SetLoops(7));
+            deathSequence.Append(DOTween.To(setOverlayBlend, 0f, 1f, 0.2f).SetEase(Ease.InQuart).SetLoops(7));
             setOverlayColor(Color.white);
-            sequenceA.Insert(0f, SpriteRenderer.DOColor(new Color(1f, 1f, 1f, 0f), 4f)).SetEase(Ease.OutQuad);
+            deathSequence.Insert(0f, SpriteRenderer.DOColor(new Color(1f, 1f, 1f, 0f), 4f)).SetEase(Ease.OutQuad);
 
-            sequenceA.OnComplete(FinishDieing);
+            deathSequence.OnComplete(FinishDieing);
 
             SetAnimation(ActorAnimation.Common.TakeDamage);
             
-             yield return sequenceA.Play().WaitForCompletion();
+             yield return deathSequence.Play().WaitForCompletion();
         }
 
         private void FinishDieing()
