@@ -10,8 +10,6 @@ namespace Code.Game.Battle.Behaviours
 
         public void Start()
         {
-            var t = transform;
-        
             GetComponent<RectTransform>().DOAnchorPosY(DistanceToTravel, Duration, true).SetEase(Ease.Linear).SetLoops(-1);
         }
     }
