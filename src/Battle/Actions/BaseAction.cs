@@ -467,11 +467,11 @@ namespace Code.Game.Battle.Actions
                 
             if (Software.MoveSfx != null)
             {
-                SingletonMonoBehaviour<AudioController>.Instance.PlaySfx(Software.MoveSfx);
+                AudioController.Instance.PlaySfx(Software.MoveSfx);
             }
             else
             {
-                SingletonMonoBehaviour<AudioController>.Instance.PlaySfx(Actor.MoveSfx);
+                AudioController.Instance.PlaySfx(Actor.MoveSfx);
             }
 
             var sequence = DOTween.Sequence();
@@ -520,11 +520,11 @@ namespace Code.Game.Battle.Actions
                 
                 if (Software.MoveSfx != null)
                 {
-                    SingletonMonoBehaviour<AudioController>.Instance.PlaySfx(Software.MoveSfx);
+                    AudioController.Instance.PlaySfx(Software.MoveSfx);
                 }
                 else
                 {
-                    SingletonMonoBehaviour<AudioController>.Instance.PlaySfx(Actor.MoveSfx);
+                    AudioController.Instance.PlaySfx(Actor.MoveSfx);
                 }
 
                 var sequence = DOTween.Sequence();
