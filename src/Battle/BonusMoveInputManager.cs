@@ -83,7 +83,7 @@ namespace Code.Game.Battle
             EffectContainer.gameObject.SetActive(true);
             if (BonusMoveSuccess == true)
             {
-                SingletonMonoBehaviour<AudioController>.Instance.PlaySfx(PerfectAudioClip);
+                AudioController.Instance.PlaySfx(PerfectAudioClip);
                 BonusInputPanelActor.SetAnimation(BONUS_INPUT_SUCCESS);
                 yield return null;
                 yield return BonusInputPanelActor.WaitForAnimation(BONUS_INPUT_SUCCESS);
@@ -108,9 +108,9 @@ namespace Code.Game.Battle
             foreach (var inputType in software.InputKeyTypes)
             {
                 var input = Instantiate(InputButtonPrefab);
-				var sprite = input.GetComponent<RectTransform>();
-				sprite.localScale = Vector3.one;
-				sprite.SetParent(BonusInputsContainer);
+				var rectTransform = input.GetComponent<RectTransform>();
+				rectTransform.localScale = Vector3.one;
+				rectTransform.SetParent(BonusInputsContainer);
 				var script = input.GetComponent<BonusInputItem>();
                 script.Initialize(inputType, NormalColor, SuccessColor, FailColor);
                 bonusInputItems.Add(script);
