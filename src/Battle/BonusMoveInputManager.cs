@@ -83,7 +83,7 @@ namespace Code.Game.Battle
             EffectContainer.gameObject.SetActive(true);
             if (BonusMoveSuccess == true)
             {
-                AudioController.Instance.PlaySfx(PerfectAudioClip);
+                SingletonMonoBehaviour<AudioController>.Instance.PlaySfx(PerfectAudioClip);
                 BonusInputPanelActor.SetAnimation(BONUS_INPUT_SUCCESS);
                 yield return null;
                 yield return BonusInputPanelActor.WaitForAnimation(BONUS_INPUT_SUCCESS);

@@ -14,7 +14,7 @@ namespace Code.Game.Battle
 
         public void Start()
         {
-            BattleController.Instance.EnemyAttackables.Add(this);
+            SingletonMonoBehaviour<BattleController>.Instance.EnemyAttackables.Add(this);
         }
 
         public void ChooseAction(Actor playerTarget)
@@ -22,10 +22,10 @@ namespace Code.Game.Battle
             var actor = GetComponent<Actor>();
             if (EnemyAi != null)
             {
-                var allEnemyTargets = BattleController.Instance.GetAliveEnemies().Where(e => e != actor).ToList();
+                var allEnemyTargets = SingletonMonoBehaviour<BattleController>.Instance.GetAliveEnemies().Where(e => e != actor).ToList();
                 var turn = EnemyAi.DecideAction(actor, playerTarget, allEnemyTargets);
                 
-                BattleController.Instance.QueueBattleTurn(turn);
+                SingletonMonoBehaviour<BattleController>.Instance.QueueBattleTurn(turn);
             }
             else
             {
@@ -34,7 +34,7 @@ namespace Code.Game.Battle
                 var targetList = new System.Collections.Generic.List<Actor>();
                 targetList.Add(playerTarget);
                 var emptyTurn = new BattleTurn(actor, targetList, nullAction);
-                BattleController.Instance.QueueBattleTurn(emptyTurn);
+                SingletonMonoBehaviour<BattleController>.Instance.QueueBattleTurn(emptyTurn);
             }
 
         }

@@ -467,11 +467,11 @@ namespace Code.Game.Battle.Actions
                 
             if (Software.MoveSfx != null)
             {
-                AudioController.Instance.PlaySfx(Software.MoveSfx);
+                SingletonMonoBehaviour<AudioController>.Instance.PlaySfx(Software.MoveSfx);
             }
             else
             {
-                AudioController.Instance.PlaySfx(Actor.MoveSfx);
+                SingletonMonoBehaviour<AudioController>.Instance.PlaySfx(Actor.MoveSfx);
             }
 
             var sequence = DOTween.Sequence();
@@ -520,11 +520,11 @@ namespace Code.Game.Battle.Actions
                 
                 if (Software.MoveSfx != null)
                 {
-                    AudioController.Instance.PlaySfx(Software.MoveSfx);
+                    SingletonMonoBehaviour<AudioController>.Instance.PlaySfx(Software.MoveSfx);
                 }
                 else
                 {
-                    AudioController.Instance.PlaySfx(Actor.MoveSfx);
+                    SingletonMonoBehaviour<AudioController>.Instance.PlaySfx(Actor.MoveSfx);
                 }
 
                 var sequence = DOTween.Sequence();

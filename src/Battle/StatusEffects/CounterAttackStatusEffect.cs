@@ -29,7 +29,7 @@ namespace Code.Game.Battle.StatusEffects
                 var newTargetList = new List<Actor> {turnActor};
                 var attackAction = Actor.GetComponent<AttackAction>();
                 
-                BattleController.Instance.QueueBattleTurn(new BattleTurn(Actor, newTargetList, attackAction, true));
+                SingletonMonoBehaviour<BattleController>.Instance.QueueBattleTurn(new BattleTurn(Actor, newTargetList, attackAction, true));
                 this.Raise(new TextTickerChangeEvent("Counter attack!"));
             }
         }

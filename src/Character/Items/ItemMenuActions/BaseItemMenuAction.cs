@@ -11,7 +11,7 @@ namespace Code.Game.Character.Items.ItemMenuActions {
         public BaseItem Item;
 
         public virtual bool CanApplyAction() {
-            if (SessionManager.Instance.SessionData.PlayerCharacterSheet.Inventory.GetItemCounts(Item).Quantity > 0)
+            if (SingletonMonoBehaviour<SessionManager>.Instance.SessionData.PlayerCharacterSheet.Inventory.GetItemCounts(Item).Quantity > 0)
                 return true;
             return false;
         }
