@@ -176,11 +176,11 @@ namespace Code.Game.Gui
 			clearItemList();
 
 			PlayerCharacter character = SingletonMonoBehaviour<SessionManager>.Instance.SessionData.PlayerCharacterSheet;
-			List<ShopItem> avaiableItems = currentItemShop.ShopMeta.GetAvailableItems(character, shopItemCategory);
+			List<ShopItem> availableItems = currentItemShop.ShopMeta.GetAvailableItems(character, shopItemCategory);
 
 			List<Selectable> availableSelectables = new List<Selectable>();
 
-			foreach (ShopItem shopItem in avaiableItems)
+			foreach (ShopItem shopItem in availableItems)
 			{
                 ShopItem theShopItem = shopItem;
 

@@ -124,7 +124,7 @@ namespace Code.Game.Gui.Widgets.Shop
                 if (SingletonMonoBehaviour<InputController>.Instance.PlayerActions.Left.WasPressed ||
                 SingletonMonoBehaviour<InputController>.Instance.PlayerActions.Left.WasRepeated)
                 {
-                    deccrementQuantity();
+                    decrementQuantity();
                 }
 
                 if (SingletonMonoBehaviour<InputController>.Instance.PlayerActions.Right.WasPressed ||
@@ -142,7 +142,7 @@ namespace Code.Game.Gui.Widgets.Shop
                 if (SingletonMonoBehaviour<InputController>.Instance.PlayerActions.Down.WasPressed ||
                 SingletonMonoBehaviour<InputController>.Instance.PlayerActions.Down.WasRepeated)
                 {
-                    deccrementQuantity(10);
+                    decrementQuantity(10);
                 }
             }
         }
@@ -219,7 +219,7 @@ namespace Code.Game.Gui.Widgets.Shop
             }
         }
 
-        private void deccrementQuantity(int amount = 1)
+        private void decrementQuantity(int amount = 1)
         {
             int oldRequired = quantityRequired;
             int newRequired = Mathf.Max(1, quantityRequired - amount);
