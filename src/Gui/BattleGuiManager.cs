@@ -235,11 +235,11 @@ namespace Code.Game.Gui {
             selectIconRect.SetParent(SelectIconContainer.GetComponent<RectTransform>(), false);
             selectIconRect.localScale = Vector3.one;
 
-            var statusEffectIcons = selectIconGameObject.GetComponent<FollowActorCenterPoint>();
-            statusEffectIcons.Actor = actor;
-            statusEffectIcons.UpdatePosition();
-            statusEffectIcons.Hide();
-            actor.SelectIcon = statusEffectIcons;
+            var selectIcon = selectIconGameObject.GetComponent<FollowActorCenterPoint>();
+            selectIcon.Actor = actor;
+            selectIcon.UpdatePosition();
+            selectIcon.Hide();
+            actor.SelectIcon = selectIcon;
         }
 
         public void InitializeSelectIcons(List<Actor> enemies) {
@@ -476,7 +476,7 @@ namespace Code.Game.Gui {
             var currentSoftwareItemIndex = selectedObject.transform.GetSiblingIndex();
             
             var scrollRect = ButtonPanel.GetComponent<ScrollRect>();
-            var scrollRect2 = ButtonScrollPanel.GetComponent<RectTransform>();
+            var scrollPanelRect = ButtonScrollPanel.GetComponent<RectTransform>();
             
             // bottom
             if (currentSoftwareItemIndex == totalSoftwareItems - 1) {
@@ -484,10 +484,10 @@ namespace Code.Game.Gui {
             }
             else if (currentSoftwareItemIndex > 3) {
                 var position = selectedObjectRect.sizeDelta.y * (currentSoftwareItemIndex - 3);
-                scrollRect2.anchoredPosition = new Vector2(scrollRect2.anchoredPosition.x, position);
+                scrollPanelRect.anchoredPosition = new Vector2(scrollPanelRect.anchoredPosition.x, position);
             }
             else {
-                scrollRect2.anchoredPosition = new Vector2(scrollRect2.anchoredPosition.x, 0);
+                scrollPanelRect.anchoredPosition = new Vector2(scrollPanelRect.anchoredPosition.x, 0);
             }
         }
 
@@ -537,16 +537,16 @@ namespace Code.Game.Gui {
                 if (button.interactable) {
                     button.gameObject.AddComponent<GuiSounds>();
 
-                    var upperButton = selectables[index].navigation;
-                    upperButton.selectOnUp = findPreviousInteractableButton(selectables, index);
-                    upperButton.selectOnDown = findNextInteractableButton(selectables, index);
-                    selectables[index].navigation = upperButton;
+                    var navigation = selectables[index].navigation;
+                    navigation.selectOnUp = findPreviousInteractableButton(selectables, index);
+                    navigation.selectOnDown = findNextInteractableButton(selectables, index);
+                    selectables[index].navigation = navigation;
 
                     var eventTrigger = button.GetComponent<EventTrigger>();
 
-                    var clickUseItemEntry = new EventTrigger.Entry();
-                    clickUseItemEntry.eventID = EventTriggerType.Submit;
-                    clickUseItemEntry.callback.AddListener(eventData => {
+                    var submitEntry = new EventTrigger.Entry();
+                    submitEntry.eventID = EventTriggerType.Submit;
+                    submitEntry.callback.AddListener(eventData => {
                         var clickedButtonAction = button.GetComponent<ButtonAction>();
                         HideSoftware();
                         buttonAction.SelectAction();
@@ -554,21 +554,21 @@ namespace Code.Game.Gui {
                     });
 
                     if (buttonAction.TargetSelf) {
-                        clickUseItemEntry.callback.AddListener(eventData => { ShowEnemyPanel(true); });
+                        submitEntry.callback.AddListener(eventData => { ShowEnemyPanel(true); });
                     }
                     else {
-                        clickUseItemEntry.callback.AddListener(eventData => { ShowEnemyPanel(); });
+                        submitEntry.callback.AddListener(eventData => { ShowEnemyPanel(); });
                     }
 
-                    var cancelUseItemEntry = new EventTrigger.Entry();
-                    cancelUseItemEntry.eventID = EventTriggerType.Cancel;
-                    cancelUseItemEntry.callback.AddListener(eventData => {
+                    var cancelEntry = new EventTrigger.Entry();
+                    cancelEntry.eventID = EventTriggerType.Cancel;
+                    cancelEntry.callback.AddListener(eventData => {
                         HideSoftware();
                         ShowMenuFromSoftware();
                     });
 
-                    eventTrigger.triggers.Add(clickUseItemEntry);
-                    eventTrigger.triggers.Add(cancelUseItemEntry);
+                    eventTrigger.triggers.Add(submitEntry);
+                    eventTrigger.triggers.Add(cancelEntry);
                 }
             }
         }
@@ -587,9 +587,9 @@ namespace Code.Game.Gui {
                 Destroy(useItemAction);
             }
             
-            var buttonActions = ItemScrollPanelContent.GetComponentsInChildren<ItemSelectable>();
-            for (var index = 0; index < buttonActions.Count(); index++) {
-                Destroy(buttonActions[index].gameObject);
+            var itemSelectables = ItemScrollPanelContent.GetComponentsInChildren<ItemSelectable>();
+            for (var index = 0; index < itemSelectables.Count(); index++) {
+                Destroy(itemSelectables[index].gameObject);
             }
 
             foreach (var itemQuantity in itemQuantities) {
@@ -616,10 +616,10 @@ namespace Code.Game.Gui {
                 selectItemEntry.eventID = EventTriggerType.Submit;
                 selectItemEntry.callback.AddListener(eventData =>    {
                     if (baseItem.CanUseInBattle) {
-                        var item = SingletonMonoBehaviour<BattleController>.Instance.PlayerActor.gameObject.AddComponent<UseItemAction>();
-                        item.Item = itemQuantity.Item;
-                        item.Actor = SingletonMonoBehaviour<BattleController>.Instance.PlayerActor;
-                        SingletonMonoBehaviour<BattleController>.Instance.SelectedAction = item;
+                        var useItemAction = SingletonMonoBehaviour<BattleController>.Instance.PlayerActor.gameObject.AddComponent<UseItemAction>();
+                        useItemAction.Item = itemQuantity.Item;
+                        useItemAction.Actor = SingletonMonoBehaviour<BattleController>.Instance.PlayerActor;
+                        SingletonMonoBehaviour<BattleController>.Instance.SelectedAction = useItemAction;
                         HideItems();
                         confirmItemSelection();
                         SingletonMonoBehaviour<AudioController>.Instance.PlayGuiSfx(GuiSFX.Confirm);
@@ -740,24 +740,24 @@ namespace Code.Game.Gui {
                     });
                     trigger.triggers.Add(selectSelfEntry);
                 
-                    var clickEntry = new EventTrigger.Entry();
-                    clickEntry.eventID = EventTriggerType.Cancel;
-                    clickEntry.callback.AddListener(eventData => {
+                    var cancelEntry = new EventTrigger.Entry();
+                    cancelEntry.eventID = EventTriggerType.Cancel;
+                    cancelEntry.callback.AddListener(eventData => {
                         CancelActorSelection();
                     });
-                    trigger.triggers.Add(clickEntry);
+                    trigger.triggers.Add(cancelEntry);
                 }
                 else {
                     var selectEntry = new EventTrigger.Entry();
                     selectEntry.eventID = EventTriggerType.Select;
                     selectEntry.callback.AddListener(eventData => {
                         var selectedObject = eventData.selectedObject;
-                        var selectSiblingIndex = selectedObject.transform;
+                        var selectedTransform = selectedObject.transform;
                         if (includePlayer) {
-                            SelectEnemyAtIndex(selectSiblingIndex.GetSiblingIndex() - 1);    
+                            SelectEnemyAtIndex(selectedTransform.GetSiblingIndex() - 1);    
                         }
                         else {
-                            SelectEnemyAtIndex(selectSiblingIndex.GetSiblingIndex());
+                            SelectEnemyAtIndex(selectedTransform.GetSiblingIndex());
                         }
                         DeselectSelf();
                     });
@@ -771,12 +771,12 @@ namespace Code.Game.Gui {
                     });
                     trigger.triggers.Add(selectEnemyEntry);
                     
-                    var clickEntry = new EventTrigger.Entry();
-                    clickEntry.eventID = EventTriggerType.Cancel;
-                    clickEntry.callback.AddListener(eventData => {
+                    var cancelEntry = new EventTrigger.Entry();
+                    cancelEntry.eventID = EventTriggerType.Cancel;
+                    cancelEntry.callback.AddListener(eventData => {
                         CancelActorSelection();
                     });
-                    trigger.triggers.Add(clickEntry);
+                    trigger.triggers.Add(cancelEntry);
                 }
             }
 
