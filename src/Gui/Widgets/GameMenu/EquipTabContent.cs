@@ -664,8 +664,8 @@ namespace Code.Game.Gui.Widgets.GameMenu
 					return;
 				}
 
-				var currentSoftwareSelectables = CurrentSoftwareListContent.GetComponentInChildren<Selectable>();
-				currentSoftwareSelectables.Select();
+				var currentSoftwareSelectable = CurrentSoftwareListContent.GetComponentInChildren<Selectable>();
+				currentSoftwareSelectable.Select();
 			}
 		}
 

@@ -126,9 +126,9 @@ namespace Code.Game.Gui.Widgets.GameMenu
             }
 
             EventTrigger trigger = go.GetComponent<EventTrigger>();
-            EventTrigger.Entry eventTrigger = new EventTrigger.Entry();
-            eventTrigger.eventID = EventTriggerType.Submit;
-            eventTrigger.callback.AddListener(eventData => {
+            EventTrigger.Entry submitEntry = new EventTrigger.Entry();
+            submitEntry.eventID = EventTriggerType.Submit;
+            submitEntry.callback.AddListener(eventData => {
                 if (baseSoftware.CanUseOutsideBattle && action != null && action.CanApplyAction())
                 {
                     action.ApplyAction();
@@ -139,11 +139,11 @@ namespace Code.Game.Gui.Widgets.GameMenu
                     SingletonMonoBehaviour<AudioController>.Instance.PlayGuiSfx(GuiSFX.Error, GuiSFXPriority.Low);
                 }
             });
-            trigger.triggers.Add(eventTrigger);
+            trigger.triggers.Add(submitEntry);
 
-            EventTrigger.Entry eventTrigger2 = new EventTrigger.Entry();
-            eventTrigger2.eventID = EventTriggerType.Select;
-            eventTrigger2.callback.AddListener(eventData => {
+            EventTrigger.Entry selectEntry = new EventTrigger.Entry();
+            selectEntry.eventID = EventTriggerType.Select;
+            selectEntry.callback.AddListener(eventData => {
                 SingletonMonoBehaviour<AudioController>.Instance.PlayGuiSfx(GuiSFX.Select, GuiSFXPriority.Low);
 
                 Description.text = baseSoftware.GetLocalisedDescription();
@@ -167,16 +167,16 @@ namespace Code.Game.Gui.Widgets.GameMenu
 
                 HelpTextContainer.SetCancelText("Return to main menu");
             });
-            trigger.triggers.Add(eventTrigger2);
+            trigger.triggers.Add(selectEntry);
 
-            EventTrigger.Entry eventTrigger3 = new EventTrigger.Entry();
-            eventTrigger3.eventID = EventTriggerType.Cancel;
-            eventTrigger3.callback.AddListener(eventData => {
+            EventTrigger.Entry cancelEntry = new EventTrigger.Entry();
+            cancelEntry.eventID = EventTriggerType.Cancel;
+            cancelEntry.callback.AddListener(eventData => {
                 SingletonMonoBehaviour<AudioController>.Instance.PlayGuiSfx(GuiSFX.Cancel, GuiSFXPriority.Low);
                 OnCancelPressed();
             });
 
-            trigger.triggers.Add(eventTrigger3);
+            trigger.triggers.Add(cancelEntry);
         }
     }
 }

@@ -288,21 +288,21 @@ namespace Code.Game.Gui.Widgets.GameMenu
 
             int remainingRam = deck.RamSizeExcludingAndIncludingHardware(selectedExpansionSlot.ExpansionSlot.BaseHardware, availableHardwareSelectable.Hardware);
 
-            List<int> badGuids = new List<int>();
+            List<int> blockingPresets = new List<int>();
             for (int i = 0; i < deck.SoftwarePresets.Count; i++)
             {
                 int presetCost = deck.CurrentTotalRamCostForPresetList(deck.SoftwarePresets[i].SoftwareGuids);
 
                 if (remainingRam < presetCost)
                 {
-                    badGuids.Add(i);
+                    blockingPresets.Add(i);
                 }
             }
 
-            if (badGuids.Count > 0)
+            if (blockingPresets.Count > 0)
             {
                 hardwareTabState = HardwareTabState.RamWarning;
-                RamWarning.Show(badGuids);
+                RamWarning.Show(blockingPresets);
                 RamWarning.Selectable.Select();
             }
             else

@@ -107,11 +107,11 @@ namespace Code.Game.Gui.Widgets.GameMenu
             itemListItem.transform.localScale = Vector3.one;
             Destroy(itemListItem.GetComponent<GuiSounds>());
 
-            var currentSoftwareSelectable = itemListItem.GetComponent<ItemSelectable>();
-            currentSoftwareSelectable.Item = itemQuantity.Item;
-            currentSoftwareSelectable.Name.text = itemQuantity.Item.Name;
-            currentSoftwareSelectable.Quantity.text = itemQuantity.Quantity.ToString();
-            currentSoftwareSelectable.QuantityValue = itemQuantity.Quantity;
+            var itemSelectable = itemListItem.GetComponent<ItemSelectable>();
+            itemSelectable.Item = itemQuantity.Item;
+            itemSelectable.Name.text = itemQuantity.Item.Name;
+            itemSelectable.Quantity.text = itemQuantity.Quantity.ToString();
+            itemSelectable.QuantityValue = itemQuantity.Quantity;
 
             var icons = itemListItem.GetComponent<SoftwareSelectableIcons>();
 
@@ -145,13 +145,13 @@ namespace Code.Game.Gui.Widgets.GameMenu
                         itemQuantityCount = playerCharacter.Inventory.GetItemCounts(itemQuantity.Item);
                         if (itemQuantityCount.Quantity == 0)
                         {
-                            Destroy(currentSoftwareSelectable.gameObject);
+                            Destroy(itemSelectable.gameObject);
                             StartCoroutine(waitOneFrameToCheckIfWeShouldCreateAnEmptyItem());
                         }
                         else
                         {
-                            currentSoftwareSelectable.Quantity.text = itemQuantityCount.Quantity.ToString();
-                            currentSoftwareSelectable.QuantityValue = itemQuantityCount.Quantity;
+                            itemSelectable.Quantity.text = itemQuantityCount.Quantity.ToString();
+                            itemSelectable.QuantityValue = itemQuantityCount.Quantity;
                         }       
                     }
                     else
@@ -208,11 +208,11 @@ namespace Code.Game.Gui.Widgets.GameMenu
             itemListItem.transform.SetParent(ItemScrollPanelContent.transform, false);
             itemListItem.transform.localScale = Vector3.one;
 
-            var currentSoftwareSelectable = itemListItem.GetComponent<ItemSelectable>();
-            currentSoftwareSelectable.Name.text = "None";
-            currentSoftwareSelectable.Quantity.text = "-";
+            var itemSelectable = itemListItem.GetComponent<ItemSelectable>();
+            itemSelectable.Name.text = "None";
+            itemSelectable.Quantity.text = "-";
 
-            currentSoftwareSelectable.Item = ScriptableObject.CreateInstance<BaseItem>();
+            itemSelectable.Item = ScriptableObject.CreateInstance<BaseItem>();
 
             var icons = itemListItem.GetComponent<SoftwareSelectableIcons>();
             icons.SoftwareIcon.gameObject.SetActive(false);
