@@ -95,7 +95,7 @@ namespace Code.Game.Gui.Widgets
             {
                 animationTime += Time.deltaTime;
 
-                float percentComplete = Mathf.Min((float)animationTime / (float)animationTimeMax, 1f) * 100;
+                float percentComplete = Mathf.Min(animationTime / animationTimeMax, 1f) * 100;
 
                 incrementStats(percentComplete);
 

@@ -21,9 +21,9 @@ namespace Code.Game.Gui.Widgets
         public void UpdateProgress(float percent)
         //Takes the maximum height of the mask and scales that by how much you want it to show
         {
-            float num = ScaleNumber(0, 100, MinSize, MaxSize, percent);
-            UnityEngine.Debug.Log(percent.ToString() + " : " + num.ToString());
-            MaskRectTransform.sizeDelta = new Vector2(cachedSize.x, Mathf.Floor(num));
+            float height = ScaleNumber(0, 100, MinSize, MaxSize, percent);
+            UnityEngine.Debug.Log(percent.ToString() + " : " + height.ToString());
+            MaskRectTransform.sizeDelta = new Vector2(cachedSize.x, Mathf.Floor(height));
         }
     }
 }

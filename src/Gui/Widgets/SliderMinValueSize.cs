@@ -85,10 +85,10 @@ namespace Code.Game.Gui.Widgets
                 Vector2 anchorMin = Vector2.zero;
                 Vector2 anchorMax = Vector2.one;
 
-                var containerSize = (int)axis == 0 ? fillContainerRect.rect.width : fillContainerRect.rect.height;
+                var containerSize = axis == Axis.Horizontal ? fillContainerRect.rect.width : fillContainerRect.rect.height;
 
                 Vector4 border = fillImage != null && fillImage.sprite != null ? fillImage.sprite.border : Vector4.zero;
-                float borderSize = ((int)axis == (int)Axis.Horizontal)
+                float borderSize = (axis == Axis.Horizontal)
                     ? border.x + border.z
                     : border.w + border.y;
 
