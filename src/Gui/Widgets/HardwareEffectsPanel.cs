@@ -108,20 +108,19 @@ namespace Code.Game.Gui.Widgets
     /// </summary>
     private void setDeckStatsExcludingHardware(BaseHardware baseHardware)
     {
-      var sm = SingletonMonoBehaviour<SessionManager>.Instance;
-      var pcs = sm.SessionData.PlayerCharacterSheet;
-      var bonusStats = pcs.Deck.GetBonusStatsExcludingSpecifiedHardware(baseHardware);
-      RamStat.SetStat(pcs.Deck.RamSizeExcludingHardware(baseHardware));
-      AttackStat.SetStat(pcs.GetAttack(0) + bonusStats.AttackBonus);
-      AttackPercentStat.SetStat(pcs.GetAttackPercent(0) +
+      var playerCharacter = SingletonMonoBehaviour<SessionManager>.Instance.SessionData.PlayerCharacterSheet;
+      var bonusStats = playerCharacter.Deck.GetBonusStatsExcludingSpecifiedHardware(baseHardware);
+      RamStat.SetStat(playerCharacter.Deck.RamSizeExcludingHardware(baseHardware));
+      AttackStat.SetStat(playerCharacter.GetAttack(0) + bonusStats.AttackBonus);
+      AttackPercentStat.SetStat(playerCharacter.GetAttackPercent(0) +
         bonusStats.AttackPercentBonus);
-      DefenseStat.SetStat(pcs.GetDefense(0) + bonusStats.DefenseBonus);
-      DefensePercentStat.SetStat(pcs.GetDefensePercent(0) +
+      DefenseStat.SetStat(playerCharacter.GetDefense(0) + bonusStats.DefenseBonus);
+      DefensePercentStat.SetStat(playerCharacter.GetDefensePercent(0) +
         bonusStats.DefenseBonusPercent);
-      MagicAttackStat.SetStat(pcs.GetMagicAttack(0) + bonusStats.MagicAttackBonus);
-      MagicDefenseStat.SetStat(pcs.GetMagicDefense(0) +
+      MagicAttackStat.SetStat(playerCharacter.GetMagicAttack(0) + bonusStats.MagicAttackBonus);
+      MagicDefenseStat.SetStat(playerCharacter.GetMagicDefense(0) +
         bonusStats.MagicDefenseBonus);
-      MagicDefensePercentStat.SetStat(pcs.GetMagicDefensePercent(0) +
+      MagicDefensePercentStat.SetStat(playerCharacter.GetMagicDefensePercent(0) +
         bonusStats.MagicDefenseBonusPercent);
     }
 
@@ -215,24 +214,23 @@ namespace Code.Game.Gui.Widgets
     private void updateDeckStatsExcludingAndIncludingHardware(
       BaseHardware hardwareToExclude, BaseHardware hardwareToInclude)
     {
-      var sm = SingletonMonoBehaviour<SessionManager>.Instance;
-      var pcs = sm.SessionData.PlayerCharacterSheet;
+      var playerCharacter = SingletonMonoBehaviour<SessionManager>.Instance.SessionData.PlayerCharacterSheet;
       var bonusStats =
-        pcs.Deck.GetBonusStatsExcludingAndIncludingSpecifiedHardware(
+        playerCharacter.Deck.GetBonusStatsExcludingAndIncludingSpecifiedHardware(
           hardwareToExclude, hardwareToInclude);
       RamStat.UpdateStat(
-        pcs.Deck.RamSizeExcludingAndIncludingHardware(hardwareToExclude,
+        playerCharacter.Deck.RamSizeExcludingAndIncludingHardware(hardwareToExclude,
           hardwareToInclude));
-      AttackStat.UpdateStat(pcs.GetAttack(0) + bonusStats.AttackBonus);
-      AttackPercentStat.UpdateStat(pcs.GetAttackPercent(0) +
+      AttackStat.UpdateStat(playerCharacter.GetAttack(0) + bonusStats.AttackBonus);
+      AttackPercentStat.UpdateStat(playerCharacter.GetAttackPercent(0) +
         bonusStats.AttackPercentBonus);
-      DefenseStat.UpdateStat(pcs.GetDefense(0) + bonusStats.DefenseBonus);
-      DefensePercentStat.UpdateStat(pcs.GetDefensePercent(0) +
+      DefenseStat.UpdateStat(playerCharacter.GetDefense(0) + bonusStats.DefenseBonus);
+      DefensePercentStat.UpdateStat(playerCharacter.GetDefensePercent(0) +
         bonusStats.DefenseBonusPercent);
-      MagicAttackStat.UpdateStat(pcs.GetMagicAttack(0) + bonusStats.MagicAttackBonus);
-      MagicDefenseStat.UpdateStat(pcs.GetMagicDefense(0) +
+      MagicAttackStat.UpdateStat(playerCharacter.GetMagicAttack(0) + bonusStats.MagicAttackBonus);
+      MagicDefenseStat.UpdateStat(playerCharacter.GetMagicDefense(0) +
         bonusStats.MagicDefenseBonus);
-      MagicDefensePercentStat.UpdateStat(pcs.GetMagicDefensePercent(0) +
+      MagicDefensePercentStat.UpdateStat(playerCharacter.GetMagicDefensePercent(0) +
         bonusStats.MagicDefenseBonusPercent);
     }
 
@@ -243,22 +241,21 @@ namespace Code.Game.Gui.Widgets
     private void updateDeckStatsAddingHardware(
       BaseHardware hardwareToInclude)
     {
-      var sm = SingletonMonoBehaviour<SessionManager>.Instance;
-      var pcs = sm.SessionData.PlayerCharacterSheet;
+      var playerCharacter = SingletonMonoBehaviour<SessionManager>.Instance.SessionData.PlayerCharacterSheet;
       var bonusStats =
-        pcs.Deck.GetBonusStatsIncludingSpecifiedHardware(hardwareToInclude);
+        playerCharacter.Deck.GetBonusStatsIncludingSpecifiedHardware(hardwareToInclude);
       RamStat.UpdateStat(
-        pcs.Deck.RamSizeIncludingHardware(hardwareToInclude));
-      AttackStat.UpdateStat(pcs.GetAttack(0) + bonusStats.AttackBonus);
-      AttackPercentStat.UpdateStat(pcs.GetAttackPercent(0) +
+        playerCharacter.Deck.RamSizeIncludingHardware(hardwareToInclude));
+      AttackStat.UpdateStat(playerCharacter.GetAttack(0) + bonusStats.AttackBonus);
+      AttackPercentStat.UpdateStat(playerCharacter.GetAttackPercent(0) +
         bonusStats.AttackPercentBonus);
-      DefenseStat.UpdateStat(pcs.GetDefense(0) + bonusStats.DefenseBonus);
-      DefensePercentStat.UpdateStat(pcs.GetDefensePercent(0) +
+      DefenseStat.UpdateStat(playerCharacter.GetDefense(0) + bonusStats.DefenseBonus);
+      DefensePercentStat.UpdateStat(playerCharacter.GetDefensePercent(0) +
         bonusStats.DefenseBonusPercent);
-      MagicAttackStat.UpdateStat(pcs.GetMagicAttack(0) + bonusStats.MagicAttackBonus);
-      MagicDefenseStat.UpdateStat(pcs.GetMagicDefense(0) +
+      MagicAttackStat.UpdateStat(playerCharacter.GetMagicAttack(0) + bonusStats.MagicAttackBonus);
+      MagicDefenseStat.UpdateStat(playerCharacter.GetMagicDefense(0) +
         bonusStats.MagicDefenseBonus);
-      MagicDefensePercentStat.UpdateStat(pcs.GetMagicDefensePercent(0) +
+      MagicDefensePercentStat.UpdateStat(playerCharacter.GetMagicDefensePercent(0) +
         bonusStats.MagicDefenseBonusPercent);
     }
 
