@@ -9,6 +9,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Code.Game.Gui.Widgets;
+using Code.Game.Character;
 using Code.Game.Character.Equipment.Hardware;
 using Code.Game.Character.Equipment.Software;
 using Code.Game.Cutscene;
@@ -235,7 +236,7 @@ namespace Code.Game.Gui {
 		/// Update.
 		/// </summary>
 		public void SetFullBonusMeter() {
-			SessionManager.Instance.SessionData.PlayerCharacterSheet.BonusMoveMeter = 255f;
+			SessionManager.Instance.SessionData.PlayerCharacterSheet.BonusMoveMeter = CharacterSheet.BonusMoveMeterMax;
 			BonusMoveCounterText.text = SessionManager.Instance.SessionData.PlayerCharacterSheet.BonusMoveMeter
 				.ToString();
 		}

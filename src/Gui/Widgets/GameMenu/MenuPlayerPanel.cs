@@ -43,7 +43,7 @@ namespace Code.Game.Gui.Widgets.GameMenu
             updateSlider(MagicSlider, playerCharacter.Magic, playerCharacter.MagicMax);
             updateText(MagicText, playerCharacter.Magic, playerCharacter.MagicMax);
             
-            updateSlider(BonusMoveSlider, playerCharacter.BonusMoveMeter, 255);
+            updateSlider(BonusMoveSlider, playerCharacter.BonusMoveMeter, CharacterSheet.BonusMoveMeterMax);
 
             if (XPSlider != null && XPText != null)
             {
