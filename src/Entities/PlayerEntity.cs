@@ -61,7 +61,7 @@ namespace Code.Game.Entities
         private PortalBehaviour collidingPortalBehaviour;
 
         //****************** Experimental 45 degrees controls ***********************
-        private float raidans;
+        private float radians;
         private float scaleZ;
 
         //****************** Experimental 45 degrees controls ***********************
@@ -77,8 +77,8 @@ namespace Code.Game.Entities
         {
             //****************** Experimental 45 degrees controls ***********************
 
-            raidans = Mathf.PI / 6f;
-            scaleZ = (float)(1.0 / Math.Sin((double)raidans));
+            radians = Mathf.PI / 6f;
+            scaleZ = (float)(1.0 / Math.Sin((double)radians));
             //****************** Experimental 45 degrees controls ***********************
 
             setAnimation("IdleDownLeft", 0f);

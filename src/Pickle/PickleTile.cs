@@ -16,15 +16,15 @@ namespace Code.Game.Pickle {
 
 		
 		
-		private Transform cachedTranform;
+		private Transform cachedTransform;
 		
 		private string tileLabel;
 		
 		private void Awake()
 		{
-			if (cachedTranform == null)
+			if (cachedTransform == null)
 			{
-				cachedTranform = transform;
+				cachedTransform = transform;
 			}
 
 			if (SpriteRenderer == null)
@@ -37,9 +37,9 @@ namespace Code.Game.Pickle {
 
 		private void OnEnable()
 		{
-			if (cachedTranform == null)
+			if (cachedTransform == null)
 			{
-				cachedTranform = transform;
+				cachedTransform = transform;
 			}
 			
 			if (SpriteRenderer == null)

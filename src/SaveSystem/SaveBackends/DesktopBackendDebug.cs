@@ -25,10 +25,10 @@ namespace Code.Game.SaveSystem.SaveBackends
             }
 
             // StreamWriter overwrites an existing file, so each save replaces the one before it.
-            using (StreamWriter stremWriter = new StreamWriter(Path.Combine(GetSaveLocation(), fileName)))
+            using (StreamWriter streamWriter = new StreamWriter(Path.Combine(GetSaveLocation(), fileName)))
             {
                 JsonSerializer serializer = new JsonSerializer { Formatting = Formatting.Indented };
-                serializer.Serialize(stremWriter, saveFile);
+                serializer.Serialize(streamWriter, saveFile);
             }
 
             // Always returns true; failures come out as exceptions.
