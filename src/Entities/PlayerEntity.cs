@@ -203,12 +203,12 @@ namespace Code.Game.Entities
 
             randomBattleBehaviour = other.GetComponent<RandomBattleBehaviour>();
 
-            bool isInWorld = WorldController.Instance.WorldState != WorldState.Gameplay;
+            bool sceneIsPlaying = WorldController.Instance.WorldState != WorldState.Gameplay;
 
             if (collidingInteractableBehaviour != null && collidingInteractableBehaviour.IsInteractable(this))
             {
                 interactableBehaviour = collidingInteractableBehaviour;
-                interactableBehaviour.TriggerStay(this, isInWorld);
+                interactableBehaviour.TriggerStay(this, sceneIsPlaying);
             }
             else if (randomBattleBehaviour != null)
             {

@@ -28,10 +28,10 @@ namespace Code.Game.Pickle {
 		[Button]
 		public void ResetTilemapRenderers()
 		{
-			var pickleLayers = GetComponentsInChildren<SpriteBaker>();
-			foreach (var pickleLayer in pickleLayers)
+			var spriteBakers = GetComponentsInChildren<SpriteBaker>();
+			foreach (var spriteBaker in spriteBakers)
 			{
-				pickleLayer.ResetTexture();
+				spriteBaker.ResetTexture();
 			}
 		}
 	}

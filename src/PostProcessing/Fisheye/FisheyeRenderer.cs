@@ -27,7 +27,7 @@ namespace Code.Game.PostProcessing.Fisheye
 		/// </summary>
 		private void lazyInit(PostProcessRenderContext context)
 		{
-			bool widthChanged = false;
+			bool sizeChanged = false;
 			if (tempRenderTexture == null || !tempRenderTexture.IsCreated())
 			{
 				if (tempRenderTexture != null) RenderTexture.ReleaseTemporary(tempRenderTexture);
@@ -40,10 +40,10 @@ namespace Code.Game.PostProcessing.Fisheye
 				tempRenderTexture.Release();
 				tempRenderTexture.width = context.width;
 				tempRenderTexture.height = context.height;
-				widthChanged = true;
+				sizeChanged = true;
 			}
 			
-			if (widthChanged) {
+			if (sizeChanged) {
 				tempRenderTexture.Create();
 			}
 		}
