@@ -42,9 +42,9 @@ namespace Code.Game
 
             foreach (CutsceneFrame cfr in CurrentCutsceneData.CutsceneFrames)
             {
-                foreach (BaseCutsceneAction s in cfr.CutsceneActions)
+                foreach (BaseCutsceneAction cutsceneAction in cfr.CutsceneActions)
                 {
-                    s.CancelAction();
+                    cutsceneAction.CancelAction();
 
                 }
             }
@@ -68,9 +68,9 @@ namespace Code.Game
                 }
 
                 // remove the items from world
-                foreach (GameObject l in ItemsToDisable)
+                foreach (GameObject itemToDisable in ItemsToDisable)
                 {
-                    l.SetActive(false);
+                    itemToDisable.SetActive(false);
                 }
 
                 WorldController.Instance.PlayerEntity.ResetInteractableBehaviour();
@@ -107,9 +107,9 @@ namespace Code.Game
 
 
             // remove the items from world
-            foreach (GameObject l in ItemsToDisable)
+            foreach (GameObject itemToDisable in ItemsToDisable)
             {
-                l.SetActive(false);
+                itemToDisable.SetActive(false);
             }
 
             if (cutsceneData.FollowPlayerPostCutscene)

@@ -53,17 +53,17 @@ namespace Code.Game
 
             if (deviceClass == InputDeviceClass.Keyboard)
             {
-                returnIconSet = InputIconSets.FirstOrDefault(iIs => iIs.InputDeviceClass == deviceClass);
+                returnIconSet = InputIconSets.FirstOrDefault(iconSet => iconSet.InputDeviceClass == deviceClass);
             }
             else if (deviceClass == InputDeviceClass.Controller)
             {
-                returnIconSet = InputIconSets.FirstOrDefault(iIs => iIs.InputDeviceClass == deviceClass && iIs.InputDeviceStyle == deviceStyle);
+                returnIconSet = InputIconSets.FirstOrDefault(iconSet => iconSet.InputDeviceClass == deviceClass && iconSet.InputDeviceStyle == deviceStyle);
             }
 
             // If it still hasn't found one, then find the first Keyboard one in the list
             if (returnIconSet == null)
             {
-                returnIconSet = InputIconSets.First(iIs => iIs.InputDeviceClass == InputDeviceClass.Keyboard);
+                returnIconSet = InputIconSets.First(iconSet => iconSet.InputDeviceClass == InputDeviceClass.Keyboard);
             }
 
 

@@ -60,17 +60,17 @@ namespace Code.Game.Cutscene
             {
                 name = System.Text.RegularExpressions.Regex.Replace(type.Name, "(\\B[A-Z]+?(?=[A-Z][^A-Z])|\\B[A-Z]+?(?=[^A-Z]))", " $1"),
             };
-            var BaseCutsceneAction = (BaseCutsceneAction)cutsceneActionStubGameObject.AddComponent(type);
+            var cutsceneAction = (BaseCutsceneAction)cutsceneActionStubGameObject.AddComponent(type);
 
             cutsceneActionStubGameObject.transform.SetParent(transform);
             cutsceneActionStubGameObject.transform.localPosition = Vector3.zero;
 
             if (addToList)
             {
-                CutsceneActions.Add(BaseCutsceneAction);
+                CutsceneActions.Add(cutsceneAction);
             }
 
-            return BaseCutsceneAction;
+            return cutsceneAction;
         }
 
         /// <summary>
