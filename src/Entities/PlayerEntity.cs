@@ -78,7 +78,7 @@ namespace Code.Game.Entities
             //****************** Experimental 45 degrees controls ***********************
 
             radians = Mathf.PI / 6f;
-            scaleZ = (float)(1.0 / Math.Sin((double)radians));
+            scaleZ = (float)(1.0 / Math.Sin(radians));
             //****************** Experimental 45 degrees controls ***********************
 
             setAnimation("IdleDownLeft", 0f);

@@ -15,7 +15,7 @@ namespace Code.Game.SaveSystem
         {
             // Resources.FindObjectsOfTypeAll also finds loaded assets that are not in the current
             // scene; Instantiate then returns a separate copy, and a GUID with no asset gives null.
-            var asset = Resources.FindObjectsOfTypeAll<T>().FirstOrDefault(i => ((JMScriptableObject)i).JmGuid == guid);
+            var asset = Resources.FindObjectsOfTypeAll<T>().FirstOrDefault(i => i.JmGuid == guid);
             return asset == null ? null : Object.Instantiate(asset);
         }
 
