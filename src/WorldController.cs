@@ -726,7 +726,7 @@ namespace Code.Game
             AudioController.Instance.FadeOutSceneMusic(1);
             CameraFade.Fade(new Color(0, 0, 0), 1, (() =>
             {
-                WorldController.Instance.LoadLevel(3);
+                WorldController.Instance.LoadLevel((int)JMGameScene.MainMenu);
                 Destroy(WorldController.Instance.gameObject);
             }));
         }
@@ -888,7 +888,7 @@ namespace Code.Game
         {
             CameraFade.Fade(new Color(0, 0, 0), 1, (() =>
             {
-                SceneManager.LoadSceneAsync(3);
+                SceneManager.LoadSceneAsync((int)JMGameScene.MainMenu);
                 Destroy(TilemapTransform.gameObject);
                 Destroy(SceneryTransform.gameObject);
                 Destroy(PlayerEntity.gameObject);

@@ -281,7 +281,7 @@ namespace Code.Game.Behaviours
 
                 CameraFade.Fade(new Color(0, 0, 0, 1), 0.5f, () =>
                 {
-                    SceneManager.LoadSceneAsync(1);
+                    SceneManager.LoadSceneAsync((int)WorldScenes.World);
                 });
             }
 

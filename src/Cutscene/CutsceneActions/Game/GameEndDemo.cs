@@ -18,7 +18,7 @@ namespace Code.Game.Cutscene.CutsceneActions.Game {
             Destroy(SingletonMonoBehaviour<WorldController>.Instance.SceneryTransform.gameObject);
             Destroy(SingletonMonoBehaviour<WorldController>.Instance.PlayerEntity.gameObject);
             Destroy(SingletonMonoBehaviour<WorldController>.Instance.gameObject);
-            SingletonMonoBehaviour<WorldController>.Instance.LoadLevel(3);
+            SingletonMonoBehaviour<WorldController>.Instance.LoadLevel((int)JMGameScene.MainMenu);
         }
     }
 }
