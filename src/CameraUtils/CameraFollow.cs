@@ -146,8 +146,7 @@ namespace Code.Game.CameraUtils
         /// </summary>
         public Vector3 PixelPositionLock(Vector3 cameraPosition)
         {
-            Vector3 snappedCameraPosition = new Vector3(Mathf.Round(cameraPosition.x) , Mathf.Round(cameraPosition.y), Mathf.Round(cameraPosition.z));
-            return snappedCameraPosition;
+            return new Vector3(Mathf.Round(cameraPosition.x) , Mathf.Round(cameraPosition.y), Mathf.Round(cameraPosition.z));
         }
 
         public void Follow(GameObject target, bool takeTime = false, float time = 1, Ease ease = Ease.InOutQuad)

@@ -68,8 +68,7 @@ namespace Code.Game.Session
         //From menu loading
         public void LoadSave(SaveFile saveFile)
         {
-            var sessionData = SessionDataFactory.CreateSessionData(saveFile.SerializableSessionData);
-            SessionData = sessionData;
+            SessionData = SessionDataFactory.CreateSessionData(saveFile.SerializableSessionData);
 
             if( WorldController.Instance == null)
             {
@@ -86,8 +85,7 @@ namespace Code.Game.Session
         { 
             if (useLastAutoSave == true)
             {
-                var sessionData = SessionDataFactory.CreateSessionData(SaveSystem.LoadLastAutoSave().SerializableSessionData);
-                SessionData = sessionData;
+                SessionData = SessionDataFactory.CreateSessionData(SaveSystem.LoadLastAutoSave().SerializableSessionData);
 
                 if (WorldController.Instance == null)
                 {
