@@ -107,7 +107,7 @@ namespace Code.Game
 
             public int GetGameScale()
             {
-                return Mathf.Clamp((int)Math.Ceiling((double)(Screen.height / GameSettings.GuiDivider)), 1, 16);
+                return Mathf.Clamp((int)Math.Ceiling(Screen.height / GameSettings.GuiDivider), 1, 16);
             }
 
             public Vector2 GetRenderSize()
